@@ -1,0 +1,54 @@
+using System.Collections;
+using UnityEngine;
+
+public class RainScript : MonoBehaviour
+{
+    // Particle system
+    private ParticleSystem rainParticleSystem;
+
+    public float startRainRate;
+    public float stopRainRate;
+    public float startRainDamping;
+    public float stopRainDamping;
+
+    private void Awake()
+    {
+        rainParticleSystem = gameObject.GetComponent<ParticleSystem>();
+        // Starts at the stopped rate so that StartRaining fades up from it.
+        rainParticleSystem.emissionRate = stopRainRate;
+    }
+
+    public void StartRaining()
+    {
+        rainParticleSystem.Play();
+        StartCoroutine(ChangeRainRate(startRainRate, startRainDamping, true));
+    }
+
+    public void StopRaining()
+    {
+        // Stopping does not cancel a running start fade. Both coroutines would lerp the same rate
+        // until each gets within 2 of its own target.
+        StartCoroutine(ChangeRainRate(stopRainRate, stopRainDamping, false));
+    }
+
+    IEnumerator ChangeRainRate(float targetRainRate, float fadeTime, bool start)
+    {
+        // The loop ends within 2 particles per second of the target and then snaps. fadeTime acts
+        // as a rate, so a larger value means a faster fade.
+        while (Mathf.Abs(rainParticleSystem.emissionRate - targetRainRate) > 2)
+        {
+            rainParticleSystem.emissionRate = Mathf.Lerp(rainParticleSystem.emissionRate, targetRainRate, fadeTime * Time.deltaTime);
+            yield return null;
+        }
+
+        rainParticleSystem.emissionRate = targetRainRate;
+
+        if (!start)
+        {
+            // Stop is called only after the fade-out, so the drops already falling can finish.
+            rainParticleSystem.Stop();
+        }
+
+        yield return null;
+    }
+}
