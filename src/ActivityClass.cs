@@ -24,6 +24,7 @@ public class ActivityClass
 		cushion = 16,
 		piratehat = 17,
 		squeakytoy = 18,
+		bouncingcloud = 19,
 	}
 	public enum roomActivityType
 	{

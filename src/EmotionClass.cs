@@ -13,7 +13,9 @@ public class EmotionClass : MonoBehaviour
     // EmotionSystem attaches the proper script to the emotionController game object upon request.
 
 
-    public enum emotion { indifferent, excited, veryHappy, bored, tired, sad, verySad, angry, veryAngry }
+    public enum emotion { indifferent, excited, veryHappy, bored, tired, sad, verySad, angry, veryAngry,
+        // Other names the scripts use for the indifferent mood.
+        happy = indifferent, neutral = indifferent, normal = indifferent, nothing = indifferent, content = indifferent, curious = indifferent, proud = indifferent }
     /// <summary>
     /// Static, so it is shared by every emotion instance. Subclasses often read it before
     /// overwriting it, to learn which emotion the dog is leaving.

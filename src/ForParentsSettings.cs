@@ -35,7 +35,7 @@ public class ForParentsSettings : MonoBehaviour
 
 	private void Start()
 	{
-		if (DeviceSystem.DS.store == DeviceSystem.storeEnum.apple)
+		if (DeviceSystem.DS.store == DeviceSystem.storeEnum.appstore)
 		{
 			// Links are chosen once at start from the device's store; any other store leaves the
 			// inspector values.

@@ -581,7 +581,7 @@ public class GameSystem : MonoBehaviour {
 		if(dog.transform.position.x < -1f || dog.transform.position.x > 1.5f || dog.transform.position.z < -1.5f){
 			dogMovement.isScared = true;
 			dogAnimator.SetBool(hash.isScaredBool, true);
-			if(EmotionClass.currentEmotionType == EmotionClass.emotionType.happy){
+			if(EmotionClass.currentEmotionType == EmotionClass.emotion.happy){
 				emotionSystem.currentEmotion.ChangeToExcited();
 				dogAnimator.SetTrigger(hash.scaredRunTrigger);
 			}

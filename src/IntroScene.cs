@@ -100,6 +100,10 @@ public class IntroScene : MonoBehaviour
 				soundSystem.PlayNormalMusic();
 			}
 		}
+		else
+		{
+			soundSystem.PlayIntroMusic();
+		}
 	}
 
 	private IEnumerator Start()

@@ -33,7 +33,7 @@ public class ItemHelmet : ItemClass
         // on, and HoldItem switches to layer 0 while it is held.
         gameObject.layer = 8;
 
-        thisItemType = activityType.helmet;
+        thisItemType = ActivityClass.activityType.helmet;
 
         itemRigidbody = GetComponent<Rigidbody>();
         itemRigidbody.isKinematic = true;
@@ -797,14 +797,14 @@ public class ItemHelmet : ItemClass
                 {
                     // GetComponent is called for each comparison, so any collider tagged Item must
                     // carry an ItemClass component.
-                    if (other.gameObject.GetComponent<ItemClass>().thisItemType == activityType.airplane
-                        || other.gameObject.GetComponent<ItemClass>().thisItemType == activityType.cushion
-                        || other.gameObject.GetComponent<ItemClass>().thisItemType == activityType.football
-                        || other.gameObject.GetComponent<ItemClass>().thisItemType == activityType.bouncingball
-                        || other.gameObject.GetComponent<ItemClass>().thisItemType == activityType.hairdryer
-                        || other.gameObject.GetComponent<ItemClass>().thisItemType == activityType.hairdryerplug
-                        || other.gameObject.GetComponent<ItemClass>().thisItemType == activityType.stick
-                        || other.gameObject.GetComponent<ItemClass>().thisItemType == activityType.squeakytoy)
+                    if (other.gameObject.GetComponent<ItemClass>().thisItemType == ActivityClass.activityType.airplane
+                        || other.gameObject.GetComponent<ItemClass>().thisItemType == ActivityClass.activityType.cushion
+                        || other.gameObject.GetComponent<ItemClass>().thisItemType == ActivityClass.activityType.football
+                        || other.gameObject.GetComponent<ItemClass>().thisItemType == ActivityClass.activityType.bouncingball
+                        || other.gameObject.GetComponent<ItemClass>().thisItemType == ActivityClass.activityType.hairdryer
+                        || other.gameObject.GetComponent<ItemClass>().thisItemType == ActivityClass.activityType.hairdryerplug
+                        || other.gameObject.GetComponent<ItemClass>().thisItemType == ActivityClass.activityType.stick
+                        || other.gameObject.GetComponent<ItemClass>().thisItemType == ActivityClass.activityType.squeakytoy)
                     {
                         if (other.relativeVelocity.magnitude > 3f)
                         {

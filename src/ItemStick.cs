@@ -24,7 +24,7 @@ public class ItemStick : ItemClass
     {
         // The base setup runs first so the fields set below are not overwritten by it.
         base.Awake();
-        thisItemType = activityType.stick;
+        thisItemType = ActivityClass.activityType.stick;
         // The stick starts kinematic and without gravity so it stays put on the shelf until
         // FromShelf releases it.
         itemRigidbody = gameObject.GetComponent<Rigidbody>();

@@ -755,7 +755,7 @@ public class PlayWithItemsBehaviour : StateMachineBehaviour
 
         if (stateInfo.IsName("PlayHelmet"))
         {
-            if (EmotionClass.currentEmotionType == EmotionClass.emotionType.proud)
+            if (EmotionClass.currentEmotionType == EmotionClass.emotion.proud)
             {
                 EmotionSystem.happyMeter = 1f;
                 EmotionSystem.sadMeter = 0f;

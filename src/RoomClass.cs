@@ -20,6 +20,10 @@ public class RoomClass : MonoBehaviour
     [HideInInspector] public bool isFlashing;
     public Color activateColor;
     public Material roomMaterial;
+    public float hintDuration = 1f;
+    public float hintLoopDuration = 0.5f;
+    public float activateDuration = 0.3f;
+    public float activateLoopDuration = 0.3f;
 
     // Systems
     [HideInInspector] public GameObject gameController;

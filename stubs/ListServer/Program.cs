@@ -1,0 +1,115 @@
+// Stand-in for the newsletter list server: keeps the addresses posted to .../subscribe/post and lists them at /subscribers.
+// Usage: ListServer [port (default 8089, 0 = any free port)] [file to append kept addresses to]
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+
+static class Program
+{
+	static readonly List<string> subscribers = new List<string>();
+	static string storeFile;
+
+	static async Task Main(string[] args)
+	{
+		int port = args.Length > 0 ? int.Parse(args[0]) : 8089;
+		storeFile = args.Length > 1 ? args[1] : null;
+		var listener = new TcpListener(IPAddress.Loopback, port);
+		listener.Start();
+		Console.WriteLine("listening on 127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
+		Console.Out.Flush();
+		while (true)
+		{
+			TcpClient client = await listener.AcceptTcpClientAsync();
+			_ = Task.Run(() => Handle(client));
+		}
+	}
+
+	static async Task Handle(TcpClient client)
+	{
+		using (client)
+		{
+			try
+			{
+				NetworkStream stream = client.GetStream();
+				var reader = new StreamReader(stream, Encoding.ASCII); // url-encoded bodies are ASCII, so chars = bytes
+				string requestLine = await reader.ReadLineAsync();
+				int length = 0;
+				string line;
+				while (!string.IsNullOrEmpty(line = await reader.ReadLineAsync()))
+					if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
+						length = int.Parse(line.Substring(15).Trim());
+				char[] body = new char[length];
+				await reader.ReadBlockAsync(body, 0, length);
+				var (code, text) = Answer(requestLine ?? "", new string(body));
+				Console.WriteLine(requestLine + " -> " + code);
+				string reason = code == 200 ? "OK" : code == 400 ? "Bad Request" : "Not Found";
+				byte[] payload = Encoding.UTF8.GetBytes(text);
+				string head = $"HTTP/1.1 {code} {reason}\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: {payload.Length}\r\nConnection: close\r\n\r\n";
+				await stream.WriteAsync(Encoding.ASCII.GetBytes(head));
+				await stream.WriteAsync(payload);
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine("connection failed: " + e.Message);
+			}
+		}
+	}
+
+	static (int, string) Answer(string requestLine, string body)
+	{
+		string[] parts = requestLine.Split(' ');
+		if (parts.Length < 2)
+			return (400, "bad request\n");
+		string target = parts[1];
+		if (Uri.TryCreate(target, UriKind.Absolute, out Uri uri))
+			target = uri.AbsolutePath; // proxy form: POST http://host/path?query HTTP/1.1
+		else if (target.Contains('?'))
+			target = target.Substring(0, target.IndexOf('?'));
+		if (parts[0] == "POST" && target.EndsWith("/subscribe/post"))
+		{
+			string email = ParseForm(body).GetValueOrDefault("EMAIL", "");
+			if (!IsAddress(email))
+				return (400, "invalid address\n");
+			lock (subscribers)
+			{
+				subscribers.Add(email);
+				if (storeFile != null)
+					File.AppendAllText(storeFile, email + "\n");
+			}
+			return (200, "subscribed " + email + "\n");
+		}
+		if (parts[0] == "GET" && target == "/subscribers")
+			lock (subscribers)
+				return (200, string.Concat(subscribers.ConvertAll(s => s + "\n")));
+		return (404, "not found\n");
+	}
+
+	static Dictionary<string, string> ParseForm(string body)
+	{
+		var form = new Dictionary<string, string>();
+		foreach (string pair in body.Split('&', StringSplitOptions.RemoveEmptyEntries))
+		{
+			int eq = pair.IndexOf('=');
+			string key = WebUtility.UrlDecode(eq < 0 ? pair : pair.Substring(0, eq));
+			form[key] = eq < 0 ? "" : WebUtility.UrlDecode(pair.Substring(eq + 1));
+		}
+		return form;
+	}
+
+	// name@domain.tld: one '@', non-empty local part, dotted domain with non-empty labels, tld of 2+ letters, no spaces.
+	static bool IsAddress(string email)
+	{
+		string[] at = email.Split('@');
+		if (at.Length != 2 || at[0].Length == 0 || email.Contains(' '))
+			return false;
+		string[] labels = at[1].Split('.');
+		if (labels.Length < 2 || Array.Exists(labels, l => l.Length == 0))
+			return false;
+		string tld = labels[^1];
+		return tld.Length >= 2 && Array.TrueForAll(tld.ToCharArray(), char.IsLetter);
+	}
+}

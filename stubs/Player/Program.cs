@@ -1,0 +1,213 @@
+// Stand-in for the Unity player: builds the scenes in code (Scenes*.cs), runs frames at a fixed step, feeds the
+// touches, buttons and keys typed on standard input, and prints what happens (Engine.Log).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+/// <summary>What the Inspector would set on the starter scene's DeviceController and AppStarterScript.</summary>
+public static class Settings
+{
+	public static DeviceSystem.storeEnum store;
+	public static bool deletePrefs, googlePlayDebug;
+}
+
+public static partial class Scenes
+{
+	/// <summary>The room's builder, once the play scene exists.</summary>
+	public static Action room;
+	/// <summary>Extra words for the `show` status line.</summary>
+	public static Func<string> status = () => "";
+
+	/// <summary>Finds a scene by a word of its name: the names the game loads, or the plain words of --scene.</summary>
+	public static Action Find(string name)
+	{
+		bool has(string word) { return name.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0; }
+		if (has("Starter")) return Starter;
+		if (has("Intro")) return Intro;
+		if (has("Credits")) return Credits;
+		if (has("Subscribe")) return Subscribe;
+		if (has("Play")) return room;
+		return null;
+	}
+}
+
+public static class Player
+{
+	class Finger { public int id; public Vector2 pos, delta; public TouchPhase phase; }
+	static readonly List<Finger> fingers = new List<Finger>();
+
+	public static void Boot(string scene)
+	{
+		Engine.Reset();
+		fingers.Clear();
+		UnityEngine.Random.InitState(1);
+		Engine.FindScene = Scenes.Find;
+		if (Scenes.Find(scene) == null) throw new ArgumentException("no such scene: " + scene);
+		Engine.SwitchScene(scene);
+		Wait(0.1f);
+	}
+
+	public static void Frame()
+	{
+		Input.SetTouches(fingers.Select(f => new Touch { fingerId = f.id, position = f.pos, deltaPosition = f.delta, deltaTime = Time.deltaTime, phase = f.phase, pressure = 1f, tapCount = 1 }).ToArray());
+		Finger first = fingers.FirstOrDefault();
+		Input.SetMouse(first != null ? (Vector3)first.pos : Input.mousePosition, first != null && first.phase != TouchPhase.Ended);
+		Engine.Frame();
+		fingers.RemoveAll(f => f.phase == TouchPhase.Ended);
+		foreach (Finger f in fingers) { f.phase = TouchPhase.Stationary; f.delta = Vector2.zero; }
+	}
+
+	public static void Wait(float seconds)
+	{
+		int frames = Math.Max(1, (int)Math.Round(seconds / Engine.FrameStep));
+		for (int i = 0; i < frames; i++) Frame();
+	}
+
+	static void Down(params Vector2[] points)
+	{
+		foreach (Vector2 p in points) fingers.Add(new Finger { id = fingers.Count, pos = p, phase = TouchPhase.Began });
+		Frame();
+	}
+
+	static void Move(float seconds, params Vector2[] to)
+	{
+		int frames = Math.Max(1, (int)Math.Round(seconds / Engine.FrameStep));
+		Vector2[] from = fingers.Select(f => f.pos).ToArray();
+		for (int i = 1; i <= frames; i++)
+		{
+			for (int k = 0; k < fingers.Count && k < to.Length; k++)
+			{
+				Vector2 p = from[k] + (to[k] - from[k]) * ((float)i / frames);
+				fingers[k].delta = p - fingers[k].pos;
+				fingers[k].pos = p;
+				fingers[k].phase = TouchPhase.Moved;
+			}
+			Frame();
+		}
+	}
+
+	static void Release()
+	{
+		foreach (Finger f in fingers) f.phase = TouchPhase.Ended;
+		Frame();
+	}
+
+	/// <summary>A screen point: "x y" on the screen, "x y z" in the world, or a named object (its collider's centre).</summary>
+	static Vector2 Point(string[] words, ref int at)
+	{
+		if (at + 1 < words.Length && float.TryParse(words[at], NumberStyles.Float, CultureInfo.InvariantCulture, out float x))
+		{
+			float y = Num(words[at + 1]);
+			if (at + 2 < words.Length && float.TryParse(words[at + 2], NumberStyles.Float, CultureInfo.InvariantCulture, out float z)) { at += 3; return ToScreen(new Vector3(x, y, z)); }
+			at += 2;
+			return new Vector2(x, y);
+		}
+		GameObject go = Named(words[at++]);
+		Collider col = go.GetComponent<Collider>();
+		return ToScreen(col != null ? col.bounds.center : go.transform.position);
+	}
+
+	static GameObject Named(string name)
+	{
+		GameObject go = GameObject.Find(name);
+		if (go == null) throw new ArgumentException("no active object named " + name);
+		return go;
+	}
+
+	public static Vector2 ToScreen(Vector3 world)
+	{
+		Camera cam = Camera.main;
+		if (cam == null) return new Vector2(Screen.width / 2f, Screen.height / 2f);
+		Vector3 local = Quaternion.Inverse(cam.transform.rotation) * (world - cam.transform.position);
+		float f = Screen.height / 2f / (float)Math.Tan(cam.fieldOfView * Mathf.Deg2Rad / 2f);
+		return new Vector2(Screen.width / 2f + local.x / local.z * f, Screen.height / 2f + local.y / local.z * f);
+	}
+
+	static float Num(string s) { return float.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture); }
+
+	/// <summary>Runs one command line at the current game time.</summary>
+	public static void Execute(string line)
+	{
+		string[] w = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0 || w[0].StartsWith("#")) return;
+		int at = 1;
+		switch (w[0])
+		{
+			case "wait": Wait(Num(w[1])); break;
+			case "tap": Down(Point(w, ref at)); Release(); break;
+			case "hold": Down(Point(w, ref at)); Wait(Num(w[at])); Release(); break;
+			case "touch": Down(Point(w, ref at)); break;
+			case "move": { Vector2 to = Point(w, ref at); Move(at < w.Length ? Num(w[at]) : 0.5f, to); break; }
+			case "release": Release(); break;
+			case "drag":
+			{
+				Down(Point(w, ref at));
+				Vector2 to = Point(w, ref at);
+				Move(at < w.Length ? Num(w[at]) : 0.5f, to);
+				Release();
+				break;
+			}
+			case "swipe2":
+			{
+				Vector2 dir = w[1] == "up" ? Vector2.up : w[1] == "down" ? new Vector2(0f, -1f) : w[1] == "left" ? new Vector2(-1f, 0f) : Vector2.right;
+				Vector2 a = new Vector2(Screen.width / 2f - 100f, Screen.height / 2f), b = new Vector2(Screen.width / 2f + 100f, Screen.height / 2f);
+				float d = Screen.height / 3f;
+				Down(a, b);
+				Move(0.2f, a + dir * d, b + dir * d);
+				Release();
+				break;
+			}
+			case "press":
+			{
+				GameObject go = Named(w[1]);
+				Toggle toggle = go.GetComponent<Toggle>();
+				if (toggle != null) toggle.isOn = !toggle.isOn;
+				else go.GetComponent<Button>().Press();
+				Frame();
+				break;
+			}
+			case "type": Named(w[1]).GetComponent<Text>().text = string.Join(" ", w.Skip(2)); Frame(); break;
+			case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); Frame(); break;
+			case "pause": Engine.Pause(true); Frame(); break;
+			case "resume": Engine.Pause(false); Frame(); break;
+			case "screen": Screen.width = (int)Num(w[1]); Screen.height = (int)Num(w[2]); break;
+			case "show": Engine.Log("show: scene " + Engine.ActiveScene + ", time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + Scenes.status()); break;
+			default: throw new ArgumentException("unknown command: " + w[0]);
+		}
+	}
+
+	public static int Main(string[] args)
+	{
+		string scene = "Starter";
+		for (int i = 0; i < args.Length; i++)
+		{
+			switch (args[i])
+			{
+				case "--scene": scene = args[++i]; break;
+				case "--prefs": PlayerPrefs.path = args[++i]; break;
+				case "--store": Settings.store = (DeviceSystem.storeEnum)Enum.Parse(typeof(DeviceSystem.storeEnum), args[++i]); break;
+				case "--delete-prefs": Settings.deletePrefs = true; break;
+				case "--google-play-debug": Settings.googlePlayDebug = true; break;
+				case "--screen": Screen.width = int.Parse(args[++i]); Screen.height = int.Parse(args[++i]); break;
+				default: Console.Error.WriteLine("usage: Player [--scene NAME] [--prefs FILE] [--store appstore|amazon|google] [--delete-prefs] [--google-play-debug] [--screen W H]"); return 2;
+			}
+		}
+		Boot(scene);
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			Engine.Log("> " + line);
+			try { Execute(line); }
+			catch (Exception e) when (e is ArgumentException || e is IndexOutOfRangeException || e is FormatException || e is NullReferenceException)
+			{
+				Engine.Log("error: " + e.Message);
+			}
+			if (Engine.QuitRequested) break;
+		}
+		return 0;
+	}
+}

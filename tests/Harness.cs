@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test runs the player in this process, with its own PlayerPrefs file, and fails on any exception the game raised.</summary>
+public abstract class PlayerTest : IDisposable
+{
+	protected readonly string prefs = Path.GetTempFileName();
+
+	protected PlayerTest()
+	{
+		Engine.Out = TextWriter.Null;
+		PlayerPrefs.path = prefs;
+		Settings.store = DeviceSystem.storeEnum.appstore;
+		Settings.deletePrefs = Settings.googlePlayDebug = false;
+		Screen.width = 1024;
+		Screen.height = 768;
+	}
+
+	protected static void Start(string scene = "Starter") { Player.Boot(scene); }
+
+	protected static void Run(params string[] commands) { foreach (string c in commands) Player.Execute(c); }
+
+	protected static bool Logged(string text) { return Engine.Lines.Any(l => l.Contains(text)); }
+
+	protected static int Count(string text) { return Engine.Lines.Count(l => l.Contains(text)); }
+
+	protected static T Find<T>(string name) { return GameObject.Find(name).GetComponent<T>(); }
+
+	protected static T Only<T>() { return Engine.AllComponents<T>().Single(); }
+
+	public void Dispose()
+	{
+		File.Delete(prefs);
+		Assert.Empty(Engine.Exceptions);
+	}
+}
