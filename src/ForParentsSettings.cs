@@ -52,6 +52,7 @@ public class ForParentsSettings : MonoBehaviour
 			moreLink = "https://play.google.com/store/apps/dev?id=YOUR_DEVELOPER_ID";
 			rateLink = "market://details?id=com.ixtaza.welrivia";
 		}
+		CheckToggle();
 		lastInteractionTime = Time.time;
 	}
 

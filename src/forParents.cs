@@ -210,8 +210,8 @@ public class forParents : MonoBehaviour
 	private void ParentalControl()
 	{
 		endedCheck = false;
-		StopCoroutine(delayedActivate());
-		StopCoroutine(endedCheckrot());
+		StopCoroutine("delayedActivate");
+		StopCoroutine("endedCheckrot");
 		if (!PopUp && SceneManager.GetActiveScene().name != "ReggysPlaydate")
 		{
 			logoButton.enabled = false;
@@ -221,7 +221,7 @@ public class forParents : MonoBehaviour
 		index = Random.Range(0, 4);
 		textChange(index);
 		swipeObject.SetActive(true);
-		StartCoroutine(endedCheckrot());
+		StartCoroutine("endedCheckrot");
 	}
 
 	private void IAmAnAdult()
@@ -330,7 +330,7 @@ public class forParents : MonoBehaviour
 			textChange(99);
 			ResetButtons();
 			// The logo button comes back after a second so the cancelling touch cannot press it.
-			StartCoroutine(delayedActivate());
+			StartCoroutine("delayedActivate");
 		}
 		else
 		{

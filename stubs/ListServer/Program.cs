@@ -43,7 +43,8 @@ static class Program
 					if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
 						length = int.Parse(line.Substring(15).Trim());
 				char[] body = new char[length];
-				await reader.ReadBlockAsync(body, 0, length);
+				if (length > 0)
+					await reader.ReadBlockAsync(body, 0, length);
 				var (code, text) = Answer(requestLine ?? "", new string(body));
 				Console.WriteLine(requestLine + " -> " + code);
 				string reason = code == 200 ? "OK" : code == 400 ? "Bad Request" : "Not Found";
@@ -51,6 +52,7 @@ static class Program
 				string head = $"HTTP/1.1 {code} {reason}\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: {payload.Length}\r\nConnection: close\r\n\r\n";
 				await stream.WriteAsync(Encoding.ASCII.GetBytes(head));
 				await stream.WriteAsync(payload);
+				client.Client.Shutdown(SocketShutdown.Send);
 			}
 			catch (Exception e)
 			{

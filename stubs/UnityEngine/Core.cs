@@ -85,7 +85,7 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = this;
 			components.Add(c);
-			if (activeInHierarchy) Engine.Wake(c);
+			if (activeInHierarchy && !Engine.Building(this)) Engine.Wake(c);
 			return c;
 		}
 

@@ -60,6 +60,8 @@ namespace UnityEngine.StandIn
 		/// <summary>A prefab: an object outside the scene, only for Instantiate.</summary>
 		public static GameObject NewPrefab(string name) { return new GameObject(name, true); }
 
+		internal static bool Building(GameObject go) { return building != null && building.Contains(go); }
+
 		internal static void Register(GameObject go) { objects.Add(go); if (building != null) building.Add(go); }
 
 		// ---- scenes ----
@@ -235,7 +237,7 @@ namespace UnityEngine.StandIn
 
 		internal static void ActivationChanged(GameObject go, bool nowActive)
 		{
-			if (building != null && building.Contains(go) && nowActive) return;
+			if (Building(go) && nowActive) return;
 			foreach (Component c in go.components.ToArray())
 			{
 				if (nowActive) Wake(c);
@@ -347,7 +349,7 @@ namespace UnityEngine.StandIn
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (!engine && !f.IsPublic) continue;
-					if (f.IsNotSerialized || f.IsInitOnly && !engine) continue;
+					if (f.IsInitOnly && !engine) continue;
 					f.SetValue(to, Remap(f.GetValue(from), map));
 				}
 			}
