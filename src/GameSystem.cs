@@ -855,5 +855,7 @@ public class GameSystem : MonoBehaviour {
 		
 		soundSystem.ambienceATrack.Stop();
 		soundSystem.ambienceBTrack.Stop();
+		soundSystem.playingDayLoop = false;
+		soundSystem.playingNightLoop = false;
 	}
 }

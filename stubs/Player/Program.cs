@@ -17,8 +17,6 @@ public static class Settings
 
 public static partial class Scenes
 {
-	/// <summary>The room's builder, once the play scene exists.</summary>
-	public static Action room;
 	/// <summary>Extra words for the `show` status line.</summary>
 	public static Func<string> status = () => "";
 
@@ -30,7 +28,7 @@ public static partial class Scenes
 		if (has("Intro")) return Intro;
 		if (has("Credits")) return Credits;
 		if (has("Subscribe")) return Subscribe;
-		if (has("Play")) return room;
+		if (has("Play")) return Room;
 		return null;
 	}
 }
