@@ -24,6 +24,14 @@ public abstract class PlayerTest : IDisposable
 
 	protected static void Start(string scene = "Starter") { Player.Boot(scene); }
 
+	/// <summary>Starts at the play scene and waits for its fade-in to end.</summary>
+	protected static GameSystem Room()
+	{
+		Start("play");
+		Run("wait 1.2");
+		return Only<GameSystem>();
+	}
+
 	protected static void Run(params string[] commands) { foreach (string c in commands) Player.Execute(c); }
 
 	protected static bool Logged(string text) { return Engine.Lines.Any(l => l.Contains(text)); }
