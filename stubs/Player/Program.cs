@@ -88,6 +88,18 @@ public static class Player
 		}
 	}
 
+	/// <summary>Rubs the fingers that are down back and forth around where they are.</summary>
+	static void Rub(float seconds)
+	{
+		int frames = Math.Max(1, (int)Math.Round(seconds / Engine.FrameStep));
+		for (int i = 0; i < frames; i++)
+		{
+			Vector2 step = new Vector2(i % 10 < 5 ? 12f : -12f, 0f);
+			foreach (Finger f in fingers) { f.pos += step; f.delta = step; f.phase = TouchPhase.Moved; }
+			Frame();
+		}
+	}
+
 	static void Release()
 	{
 		foreach (Finger f in fingers) f.phase = TouchPhase.Ended;
@@ -141,6 +153,7 @@ public static class Player
 			case "touch": Down(Point(w, ref at)); break;
 			case "move": { Vector2 to = Point(w, ref at); Move(at < w.Length ? Num(w[at]) : 0.5f, to); break; }
 			case "release": Release(); break;
+			case "rub": Rub(Num(w[1])); break;
 			case "drag":
 			{
 				Down(Point(w, ref at));
