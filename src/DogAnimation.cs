@@ -754,7 +754,7 @@ public class DogAnimation : MonoBehaviour
 						} else {
 							dogSound.PlayHitSound (1);
 						}
-					} else if (EmotionClass.currentEmotionType == EmotionClass.emotion.angry || EmotionClass.currentEmotionType == EmotionClass.emotion.veryAngry) {
+					} else if (EmotionClass.currentEmotionType == EmotionClass.emotion.angry) {
 						dogAnimator.SetTrigger (hash.reactionHitIndifferentTrigger);
 						if (hitByThis == ActivityClass.activityType.bouncingball || hitByThis == ActivityClass.activityType.cracker || hitByThis == ActivityClass.activityType.cushion || hitByThis == ActivityClass.activityType.football || hitByThis == ActivityClass.activityType.pillow || hitByThis == ActivityClass.activityType.sausage || hitByThis == ActivityClass.activityType.squeakytoy || hitByThis == ActivityClass.activityType.waterballoon) {
 							dogSound.PlayHitSound(3);
