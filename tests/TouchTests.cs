@@ -33,7 +33,6 @@ public class TouchTests : PlayerTest
 
 	static void Meters(float happy, float sad, float angry)
 	{
-		System.IO.File.WriteAllLines("/tmp/touch.log", Engine.Lines.Where(l => !l.Contains("Blink") && !l.Contains("EyesOpen")));
 		Assert.Equal(happy, EmotionSystem.happyMeter, 3);
 		Assert.Equal(sad, EmotionSystem.sadMeter, 3);
 		Assert.Equal(angry, EmotionSystem.angryMeter, 3);
@@ -219,5 +218,63 @@ public class TouchTests : PlayerTest
 		Assert.True(Triggered("ReactionHitVeryAngry"));
 		Assert.False(Triggered("ReactionHitIndifferent"));
 		Assert.True(Logged("plays dogHit01"));
+	}
+
+	[Fact]
+	public void TheStormScaresTheDogUntilItEndsAndAScaredDogIsPokedAndComforted()
+	{
+		GameSystem game = RoomIn(1f);
+		Run("touch Window", "wait 0.3", "move -1.6 2.6 2.45 0.3", "release");
+		for (int k = 0; k < 40 && !game.windowIsOpen; k++) Run("wait 0.25");
+		Assert.True(game.windowIsOpen);
+		game.thunderstormDuration = 8f;
+		game.StopThunderStormIdle();
+		game.thunderstormIdleMin = game.thunderstormIdleMax = 0.5f;
+		game.StartThunderStormIdle();
+		for (int k = 0; k < 40 && !Triggered("GetScared"); k++) Run("wait 0.25");
+		Assert.True(dog.GetBool("IsScared"));
+		Assert.True(move.isScared);
+		Assert.False(input.dogMoveReady);
+		Assert.Equal(game.thunderStorm.transform.position, Find<DogLookAt>("Dog").newLookAtTarget.position);
+		Run("wait 1.6");
+		Assert.Equal(2f, dog.GetFloat("JawType"));
+
+		Run("tap Dog", "wait 1.6");
+		Assert.True(Triggered("ReactionPokeScared"));
+		Run("touch Dog", "rub 3", "release");
+		Assert.True(Triggered("InteractComfortScared"));
+		Assert.False(input.isInteracting);
+		Assert.True(move.isScared);
+
+		for (int k = 0; k < 60 && !Logged("animator Dog: enter ScaredEnd"); k++) Run("wait 0.25");
+		Assert.False(dog.GetBool("IsScared"));
+		Assert.Equal(0f, dog.GetFloat("JawType"));
+		Assert.Equal(EmotionClass.emotion.excited, EmotionClass.currentEmotionType);
+		Run("wait 1.6");
+		Assert.True(input.dogMoveReady);
+	}
+
+	[Fact]
+	public void AVeryHappyDogHoppingAfterAnItemCanStumbleAndComfortHealsItsInjury()
+	{
+		RoomIn(2f);
+		Run("touch Football(Clone)", "wait 0.3", "move 0 0.8 -2.5 0.5");
+		for (int k = 0; k < 20 && !Logged("animator Dog: enter GetInjured"); k++) Run("move 1.2 1 -1.5 0.6", "move -1.2 1 -1.5 0.6");
+		Run("release");
+		Assert.True(Logged("animator Dog: enter Stumble"));
+		Assert.True(move.isHurt);
+		Assert.True(dog.GetBool("IsHurt"));
+		DogEffects effects = Find<DogEffects>("Dog");
+		Assert.True(effects.dogBumpA.activeSelf || effects.dogBumpB.activeSelf || effects.dogBumpC.activeSelf);
+		for (int k = 0; k < 20 && !Logged("animator Dog: enter InjuredLoop"); k++) Run("wait 0.25");
+
+		Run("tap Dog", "wait 1.6");
+		Assert.True(Triggered("ReactionPokeInjured"));
+		Run("touch Dog", "rub 3", "release", "wait 1");
+		Assert.True(Triggered("InteractComfortInjured"));
+		Assert.False(move.isHurt);
+		Assert.False(dog.GetBool("IsHurt"));
+		Assert.False(effects.dogBumpA.activeSelf || effects.dogBumpB.activeSelf || effects.dogBumpC.activeSelf);
+		Assert.True(input.dogInputReady);
 	}
 }
