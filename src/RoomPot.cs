@@ -45,7 +45,7 @@ public class RoomPot : RoomClass
                 if (up < 1f)
                 {
                     StopCoroutine("Respawn");
-                    StartCoroutine(Respawn(5f));
+                    StartCoroutine("Respawn", 5f);
                 }
             }
         }
@@ -146,10 +146,9 @@ public class RoomPot : RoomClass
 
             //Respawn the pot
             potRigidbody.isKinematic = true;
-            // A string stop does not halt coroutines started from the IEnumerator, so a pending
-            // respawn can still run.
+            // Started by name, so that the string stop halts a pending respawn.
             StopCoroutine("Respawn");
-            StartCoroutine(Respawn(10f));
+            StartCoroutine("Respawn", 10f);
         }
     }
 

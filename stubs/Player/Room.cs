@@ -59,6 +59,7 @@ public static partial class Scenes
 				Collider c = (Collider)script.gameObject.AddComponent(t == typeof(Collider) ? typeof(BoxCollider) : t);
 				c.enabled = false;
 				c.isTrigger = f.Name.EndsWith("Trigger");
+				if (c is BoxCollider box) box.size = Vector3.one * 0.14f;
 				value = c;
 			}
 			if (value != null) f.SetValue(script, value);
@@ -150,7 +151,10 @@ public static partial class Scenes
 		// The funnel sits on the sausage machine (RoomObjects.cs places it).
 		GameObject machine = Engine.Objects.FirstOrDefault(o => o.name == "SausageMachine");
 		Vector3 top = (machine != null ? machine.transform.position : new Vector3(3f, 0f, 1.6f)) + new Vector3(0f, 1.85f, 0f);
-		Box("Funnel", top, new Vector3(0.5f, 0.2f, 0.5f), "Funnel", 2).isTrigger = true;
+		// Its mouth reaches back to the rear drag plane (z 2.2), so that an item held over it drops in.
+		BoxCollider funnel = Box("Funnel", top, new Vector3(0.5f, 0.3f, 0.9f), "Funnel", 2);
+		funnel.center = new Vector3(0f, 0f, 0.25f);
+		funnel.isTrigger = true;
 		Tagged(Place("FunnelTop", top.x, top.y + 0.3f, top.z), "FunnelTop");
 
 		DogController(dog.GetComponent<Animator>());

@@ -139,11 +139,9 @@ public static partial class Scenes
 		window.windowHintAudioSource = Sound(window.gameObject, "WindowHint", 1f);
 		window.holdForce = 2f;
 
-		// Pot on a stand by the window.
-		GameObject potStand = Part("PotStand", new Vector3(-2.8f, 0.45f, 2f));
-		BoxOn(potStand, new Vector3(0.5f, 0.9f, 0.5f));
-		RoomPot pot = Room<RoomPot>("Pot", "Room", ActivityClass.roomActivityType.none, new Vector3(-2.8f, 0.9f, 2f), new Vector3(0.3f, 0.35f, 0.3f), new Vector3(0f, 0.175f, 0f));
-		Body(pot.gameObject, false, true, 0.5f);
+		// Pot on the window sill, in front of the sash: light enough that a tap makes it hop.
+		RoomPot pot = Room<RoomPot>("Pot", "Room", ActivityClass.roomActivityType.none, new Vector3(-2.05f, 0.98f, 2.35f), new Vector3(0.3f, 0.35f, 0.3f), new Vector3(0f, 0.175f, 0f));
+		Body(pot.gameObject, false, true, 0.5f).mass = 0.1f;
 		Mesh<MeshRenderer>(pot.gameObject, "PotMesh");
 		pot.spawnPosition = pot.transform.position;
 		pot.potAudioSource = Sound(pot.gameObject, "PotImpact", 0.5f);
@@ -242,9 +240,8 @@ public static partial class Scenes
 		wheel.ignoreColliderD = lamp.roomCollider;
 		wheel.ignoreColliderE = lampToggle.roomCollider;
 
-		// Balloons tied to one anchor: a trigger box around them takes the taps.
+		// Balloons tied to one anchor: a box around them takes the taps and the items' hits; the balloons pass through it.
 		RoomBalloons balloons = Room<RoomBalloons>("Balloons", "Room", ActivityClass.roomActivityType.none, new Vector3(1.6f, 2.6f, 1.6f), new Vector3(1.5f, 0.9f, 0.6f));
-		balloons.roomCollider.isTrigger = true;
 		balloons.ignoreColliderA = wheel.roomCollider;
 		balloons.ignoreColliderB = frame.roomCollider;
 		balloons.balloonStrings = Part("BalloonStrings", new Vector3(1.6f, 1.8f, 1.6f), balloons.transform).transform;
@@ -255,6 +252,7 @@ public static partial class Scenes
 			Tether(b, b.transform.position, 10f);
 			col = b.AddComponent<SphereCollider>();
 			((SphereCollider)col).radius = 0.2f;
+			Physics.IgnoreCollision(col, balloons.roomCollider);
 			b.AddComponent<MeshRenderer>().material = new Material("Balloon" + side);
 			line = Part("BalloonString" + side, balloons.balloonStrings.position, balloons.transform).AddComponent<LineRenderer>();
 			return rb;
