@@ -1,5 +1,7 @@
+using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 
 public class MachineTests : PlayerTest
@@ -30,6 +32,26 @@ public class MachineTests : PlayerTest
 		item.transform.rotation = Quaternion.identity;
 		item.velocity = velocity;
 		return item;
+	}
+
+	/// <summary>Taps a collider at its centre or, when the dog is in front of that, at its left or right end, waiting
+	/// (up to 10 s) while the dog hides all of it.</summary>
+	static void TapWhereVisible(Collider target)
+	{
+		for (int wait = 0; wait < 20; wait++, Run("wait 0.5"))
+		{
+			Bounds b = target.bounds;
+			foreach (float dx in new[] { 0f, -0.8f, 0.8f })
+			{
+				Vector3 p = b.center + new Vector3(b.extents.x * dx, 0f, 0f);
+				if (Physics.Raycast(Camera.main.ScreenPointToRay(Player.ToScreen(p)), out RaycastHit hit, 100f, 1 << 8) && hit.collider == target)
+				{
+					Run(FormattableString.Invariant($"tap {p.x} {p.y} {p.z}"));
+					return;
+				}
+			}
+		}
+		Assert.Fail("the dog hides " + target.name);
 	}
 
 	[Fact]
@@ -109,5 +131,121 @@ public class MachineTests : PlayerTest
 		Run("wait 1.5");
 		Assert.False(body.isKinematic);
 		Assert.True(Vector3.Distance(pot.spawnPosition, pot.transform.position) < 0.3f);
+	}
+
+	[Fact]
+	public void PropellerSpunPastFifteenRunsFiveSecondsAndCallsTheDogWhichPlaysAndDries()
+	{
+		Room();
+		RoomPropeller propeller = Find<RoomPropeller>("Propeller");
+		Animator stand = propeller.propellerAnimator;
+		Only<DogEffects>().ToggleWetParticle(true);
+		Run("drag Propeller 2.4 0.85 1 0.3", "wait 0.1");
+		Assert.True(propeller.isOn);
+		Assert.True(stand.GetBool("Running"));
+		Assert.True(propeller.propellerAirParticle.isPlaying);
+		Assert.True(Logged("Propeller plays PropellerStart"));
+		Run("wait 0.5");
+		Assert.Same(propeller.loopClip, propeller.propellerAudioSource.clip);
+		Assert.True(propeller.propellerAudioSource.loop);
+
+		Run("tap Propeller", "wait 2.5");
+		Assert.Equal(ActivityClass.roomActivityType.propeller, Only<GameSystem>().currentRoomActivityType);
+		Assert.Contains("PlayPropeller", DogAnimator().triggerLog);
+		Assert.True(DogAnimator().GetBool("PlayPropellerIsOn"));
+		Run("wait 3");
+		Assert.False(propeller.isOn);
+		Assert.False(stand.GetBool("Running"));
+		Assert.False(propeller.propellerAirParticle.isPlaying);
+		Assert.Same(propeller.stopClip, propeller.propellerAudioSource.clip);
+		Assert.False(Only<DogMovement>().isWet);
+		Assert.Contains("ReactionShakeOffWater", DogAnimator().triggerLog);
+		Assert.Equal(ActivityClass.roomActivityType.none, Only<GameSystem>().currentRoomActivityType);
+	}
+
+	[Fact]
+	public void SausageMachineFiresOnATapReloadsFromTheDropperAndFiresAnItemFedIntoTheFunnel()
+	{
+		Room();
+		Run("tap SausageMachine", "wait 0.5");
+		Assert.True(Logged("animator SausageMachine: enter FireRight"));
+		Assert.True(Logged("particles: FireRightParticle play"));
+		Assert.True(Logged("SausageMachine plays MachineFire"));
+		Assert.Single(Engine.AllComponents<ItemSausage>());
+		Run("wait 3");
+		Assert.Contains(DogAnimator().triggerLog, t => t.StartsWith("PlayEat"));
+
+		Run("tap SausageDropper", "wait 2.5");
+		Assert.True(Logged("animator SausageMachine: enter Reload"));
+		Assert.True(Logged("animator SausageMachine: enter FireLeft"));
+		Assert.True(Logged("particles: FireLeftParticle play"));
+
+		Run("touch Bandaid(Clone)", "move 0 2.9 2.2", "move 3 2.9 2.2", "move 3 1.9 2.2", "wait 0.1");
+		Assert.True(Logged("SausageMachine plays FunnelSuck"));
+		Run("release", "wait 2.5");
+		Assert.Equal(3, Count("SausageMachine plays MachineFireEffect"));
+		Assert.Contains(Engine.AllComponents<ItemBandaid>(), b => b.transform.position.x > 2.5f);
+	}
+
+	[Fact]
+	public void SocketTapMakesTheDogFacingTheCameraRefuseAndItHintsWhileTheHairDryerLooksForIt()
+	{
+		Room();
+		Face(GameObject.FindWithTag("Player").transform.position + Vector3.forward);
+		Run("tap Socket", "wait 0.1");
+		Assert.DoesNotContain("ReactionRefuse", DogAnimator().triggerLog);
+		Face(Camera.main.transform.position);
+		Run("tap Socket", "wait 0.1");
+		Assert.Contains("ReactionRefuse", DogAnimator().triggerLog);
+
+		SoundSystem sound = Only<SoundSystem>();
+		Run("wait 2", "touch HairDryerHead", "move 0 1.5 2.2", "wait 3.2");
+		Assert.Same(sound.hintClip, sound.effectTrack.clip);
+		Assert.True(sound.effectTrack.isPlaying);
+	}
+
+	[Fact]
+	public void WaterTapFillsTheBasinFromWhichAThirstyDogDrinksAndAtWhichItBarksWhenEmpty()
+	{
+		Room();
+		RoomWaterTap tap = Find<RoomWaterTap>("WaterTap");
+		RoomWaterbasin basin = Find<RoomWaterbasin>("WaterBasin");
+		DogMovement dog = Only<DogMovement>();
+		Run("tap WaterBasin", "wait 0.1");
+		Assert.Contains("ReactionRefuse", DogAnimator().triggerLog);
+
+		dog.EatCount();
+		// The dog walks up to the empty basin, turns to the tap and barks at it.
+		Run("wait 2");
+		TapWhereVisible(basin.roomCollider);
+		Run("wait 4");
+		TapWhereVisible(basin.roomCollider);
+		Run("wait 2");
+		TapWhereVisible(basin.roomCollider);
+		Run("wait 0.1");
+		Assert.Contains(DogAnimator().triggerLog, t => t.StartsWith("ReactionBark"));
+
+		Run("wait 2", "drag WaterTap -0.6 1.2 2.35 0.3");
+		Assert.True(tap.tapOpen);
+		Assert.True(Find<Animator>("WaterTap").GetBool("Open"));
+		Assert.True(tap.waterFlowing.activeSelf);
+		Run("wait 4.1");
+		Assert.Equal(2, basin.waterLevel);
+		Run("drag WaterTap -0.6 0.4 2.35 0.3", "wait 3");
+		Assert.False(tap.tapOpen);
+		Assert.False(tap.waterFlowing.activeSelf);
+		Assert.Equal(2, basin.waterLevel);
+		Run("tap WaterTap", "wait 6.2");
+		Assert.Equal(5, basin.waterLevel);
+		Run("wait 2");
+		Assert.False(tap.tapOpen);
+
+		// From across the room, the fed dog walks to the filled basin and drinks.
+		Run("tap 1.5 0 -1.5", "wait 4");
+		TapWhereVisible(basin.roomCollider);
+		Run("wait 6");
+		Assert.Contains("PlayDrinkWater", DogAnimator().triggerLog);
+		Assert.Equal(4, basin.waterLevel);
+		Assert.Equal(0, dog.thirstyCount);
 	}
 }
