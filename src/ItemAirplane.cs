@@ -304,7 +304,7 @@ public class ItemAirplane : ItemClass
 			if(!airplaneSpinAudioSource.isPlaying)
 			{
 				// Small random pitch variation, within ±0.1.
-				airplaneAudioSource.pitch = 1 + Random.Range(-0.1f, 0.1f);
+				airplaneSpinAudioSource.pitch = 1 + Random.Range(-0.1f, 0.1f);
 				airplaneSpinAudioSource.Play();
 			}
 		}

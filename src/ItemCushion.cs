@@ -748,9 +748,7 @@ public class ItemCushion : ItemClass
 			
 			//lerp scale.
 			funnelScaleSpeed += 0.01f;
-			// All three Lerp arguments are funnelTargetScale, so the result is always
-			// funnelTargetScale; funnelScaleSpeed is increased but not read here.
-			funnelScale = Mathf.Lerp(funnelTargetScale, funnelTargetScale, funnelTargetScale);
+			funnelScale = Mathf.Lerp(funnelScale, funnelTargetScale, funnelScaleSpeed);
 			transform.localScale = new Vector3(funnelScale, funnelScale, funnelScale);
 			
 			//wait for next frame.

@@ -40,7 +40,7 @@ public class ItemFeather : ItemClass
 		{
 			// The item material is shared by this object's renderer, so changing the keyword here
 			// affects only this feather.
-			itemMaterial.EnableKeyword("_EmissionColor");
+			itemMaterial.EnableKeyword("_EMISSION");
 		}
 
 		//	Others

@@ -27,7 +27,7 @@ public class ItemPillow : ItemClass
 		base.Awake ();
 
 		// object layer
-		gameObject.layer = LayerMask.NameToLayer ("Item");
+		gameObject.layer = 8;
 
 		// item type
 		thisItemType = ActivityClass.activityType.pillow;
@@ -417,7 +417,7 @@ public class ItemPillow : ItemClass
 			checkSleeping = true;
 
 			// layer
-			gameObject.layer = LayerMask.NameToLayer ("Item");
+			gameObject.layer = 8;
 
 			// restore wall collider
 			Physics.IgnoreCollision (collision, rearWallColliderA, false);
@@ -514,7 +514,7 @@ public class ItemPillow : ItemClass
 			RemoveFromLookAtList ();
 			itemManagementSystem.RemoveFromSingleItemList (gameObject, itemSlot);
 			gameSystem.ResetCurrentActivity (gameObject);
-			gameObject.layer = LayerMask.NameToLayer ("Item");
+			gameObject.layer = 8;
 			itemRigidbody.isKinematic = true;
 			itemRigidbody.useGravity = false;
 			// The trigger stays off during the move so that it does not fire again before
@@ -780,7 +780,7 @@ public class ItemPillow : ItemClass
 		// is not undone by physics.
 		if(!enterFunnel && !inBed && !placingInBed)
 		{
-			gameObject.layer = LayerMask.NameToLayer ("Item");
+			gameObject.layer = 8;
 			StopItemIdle();
 			ActivatePhysics();
 			checkSleeping = true;

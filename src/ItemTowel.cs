@@ -24,7 +24,7 @@ public class ItemTowel : ItemClass
         itemMaterial = gameObject.GetComponentInChildren<SkinnedMeshRenderer>().material;
         // The emission keyword has to be enabled before HintFlash can drive "_EmissionColor" on
         // this material instance.
-        itemMaterial.EnableKeyword("_EmissionColor");
+        itemMaterial.EnableKeyword("_EMISSION");
         impactAudioSource.clip = impactClip;
         onShelf = true;
     }
@@ -136,7 +136,8 @@ public class ItemTowel : ItemClass
         {
             if (EmotionClass.currentEmotionType == EmotionClass.emotion.excited || EmotionClass.currentEmotionType == EmotionClass.emotion.veryHappy || 
                 EmotionClass.currentEmotionType == EmotionClass.emotion.happy || EmotionClass.currentEmotionType == 
-                EmotionClass.emotion.angry || EmotionClass.currentEmotionType == EmotionClass.emotion.tired)
+                EmotionClass.emotion.angry || EmotionClass.currentEmotionType == EmotionClass.emotion.tired ||
+                EmotionClass.currentEmotionType == EmotionClass.emotion.sad)
             {
                 gameSystem.SetCurrentActivity(gameObject);
                 dogLookAt.AddToLookAtList(gameObject.transform);

@@ -130,6 +130,7 @@ public static partial class Scenes
 		Tagged(Obj("Effects"), "EffectsFolder");
 		input.inputPlaneWaterB = Box("InputPlaneWaterB", new Vector3(0f, 1.6f, 1.9f), new Vector3(8f, 3.2f, 0.02f), "Untagged", 9);
 		input.inputPlaneWaterB.enabled = false;
+		input.inputPlaneWaterB.isTrigger = true;
 
 		// Named positions the scripts find by name.
 		Place("ReturnStickPosition", 0f, 0f, -2.4f);
@@ -409,6 +410,7 @@ public static partial class Scenes
 		s.shelfToggleTrigger = toggle;
 		s.inputPlaneShelf = Tagged(Local("InputPlaneShelf", shelf.transform, 0.8f, 1.5f, -0.6f), "Untagged", 9).AddComponent<BoxCollider>();
 		((BoxCollider)s.inputPlaneShelf).size = new Vector3(3f, 4f, 0.02f);
+		s.inputPlaneShelf.isTrigger = true;
 		s.shelfReturnCollider = Tagged(Local("ShelfReturnZone", shelf.transform, 0f, 1.5f, 0f), "Untagged", 10).AddComponent<BoxCollider>();
 		((BoxCollider)s.shelfReturnCollider).size = new Vector3(1.2f, 3f, 1f);
 		s.shelfNavMeshObstacle = Local("ShelfObstacle", shelf.transform, 0.3f, 0f, -0.3f, false, false).AddComponent<NavMeshObstacle>();
@@ -529,6 +531,11 @@ public static partial class Scenes
 			w.itemMaterial = w.GetComponentInChildren<SkinnedMeshRenderer>().material;
 			w.waterDropsRate = 10f;
 			w.waterDropsLifetime = 1f;
+			w.shelfForce = new Vector3(0.7f, 0.2f, -0.1f);
+			w.waterSplashPrefab = Engine.NewPrefab("WaterSplash").transform;
+			w.waterSplashPrefab.gameObject.AddComponent<ParticleSystem>();
+			w.soundEffectPrefab = Engine.NewPrefab("SoundEffect");
+			w.soundEffectPrefab.AddComponent<SoundEffectScript>().soundEffectSource = w.soundEffectPrefab.AddComponent<AudioSource>();
 		});
 		s.squeakyToyPrefab = Prefab<ItemSqueakyToy>("SqueakyToy", 15, true, q => q.squeakyToyTrigger = (CapsuleCollider)q.trigger, typeof(CapsuleCollider));
 

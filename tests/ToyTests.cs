@@ -1,0 +1,60 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+/// <summary>The toys from the shelf: airplane, bandaid, cushion, feather, hair dryer, helmet, pirate hat, pillow, towel, water balloon.</summary>
+public class ToyTests : PlayerTest
+{
+	static GameObject dog { get { return GameObject.FindWithTag("Player"); } }
+
+	/// <summary>Starts in the room with the shelf down.</summary>
+	static GameSystem ShelfDown()
+	{
+		PlayerPrefs.DeleteAll();
+		GameSystem game = Room();
+		Run("tap ShelfToggle", "wait 2");
+		return game;
+	}
+
+	/// <summary>Sets the meters and lets the dog change to the mood they give.</summary>
+	static void Mood(float happy, float tired, float sad, float angry)
+	{
+		EmotionSystem.happyMeter = happy;
+		EmotionSystem.tiredMeter = tired;
+		EmotionSystem.sadMeter = sad;
+		EmotionSystem.angryMeter = angry;
+		Only<EmotionSystem>().CheckForEmotionChange();
+		Run("wait 3");
+	}
+
+	static ItemClass Item(string name) { return Find<ItemClass>(name + "(Clone)"); }
+
+	[Fact]
+	public void WaterBalloonSplashesOnItsFirstContactAndWetsTheDogNearOrHit()
+	{
+		// Launched from the shelf it splashes on the floor near the dog.
+		ShelfDown();
+		Run("tap Waterballoon(Clone)", "wait 1");
+		DogMovement move = dog.GetComponent<DogMovement>();
+		Assert.True(move.isWet);
+		Assert.True(dog.GetComponent<Animator>().GetBool("IsWet"));
+		Assert.True(Item("Towel").shelfHinting);
+		Assert.True(Logged("SoundEffect(Clone) plays waterSplashAudioClip"));
+		Assert.NotNull(GameObject.Find("WaterSplash(Clone)"));
+		Assert.Null(GameObject.Find("Waterballoon(Clone)"));
+		Assert.True(Logged("Dog: trigger ReactionShakeOffWater"));
+		Assert.Equal(1.2f, EmotionSystem.happyMeter, 3);
+
+		// Swung on its spring into the dog, it wets it and leaves the finger.
+		ShelfDown();
+		Run("touch Waterballoon(Clone)", "move -1.5 1.5 -1.8 0.3", "move 0 1 -1.3 0.5");
+		move = dog.GetComponent<DogMovement>();
+		Assert.True(move.isWet);
+		Assert.Null(Only<InputSystem>().grabbedRigidbody);
+		Assert.Equal(1, Count("SoundEffect(Clone) plays waterSplashAudioClip"));
+		Run("release", "wait 2");
+		Assert.True(Logged("Dog: trigger ReactionHitExcited"));
+		Assert.Equal(1.2f, EmotionSystem.happyMeter, 3);
+	}
+}
