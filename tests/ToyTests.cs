@@ -57,4 +57,55 @@ public class ToyTests : PlayerTest
 		Assert.True(Logged("Dog: trigger ReactionHitExcited"));
 		Assert.Equal(1.2f, EmotionSystem.happyMeter, 3);
 	}
+
+	/// <summary>Takes an item from the shelf (down) to the side of the shelf, held.</summary>
+	static GameObject Take(string name)
+	{
+		GameObject item = GameObject.Find(name + "(Clone)");
+		Run("touch " + item.name, "move -1.5 1.2 -1.8 0.3");
+		return item;
+	}
+
+	/// <summary>A water balloon from the shelf splashes next to the dog.</summary>
+	static void WetTheDog()
+	{
+		Run("tap Waterballoon(Clone)", "wait 3");
+		Assert.True(dog.GetComponent<DogMovement>().isWet);
+	}
+
+	[Fact]
+	public void TowelRubbedOnAWetDogDriesItAndIsUsedUpADryDogRefuses()
+	{
+		foreach (bool sad in new[] { false, true })
+		{
+			ShelfDown();
+			WetTheDog();
+			if (sad) Mood(1f, 0f, 1.2f, 0f);
+			Assert.Equal(sad ? EmotionClass.emotion.sad : EmotionClass.emotion.excited, EmotionClass.currentEmotionType);
+			float happy = EmotionSystem.happyMeter;
+			Run("tap ShelfToggle", "wait 2");
+			Assert.True(Item("Towel").itemMaterial.IsKeywordEnabled("_EMISSION"));
+			GameObject towel = Take("Towel");
+			Run("move Dog 0.5", "rub 5");
+			Assert.True(Logged("Dog: trigger InteractTowel"));
+			Assert.True(Logged("Dog: enter TowelThanks"));
+			Assert.False(dog.GetComponent<DogMovement>().isWet);
+			Assert.False(dog.GetComponent<Animator>().GetBool("IsWet"));
+			Assert.True(towel == null);
+			Assert.NotNull(GameObject.Find("TowelDestroyEffect(Clone)"));
+			Assert.True(Logged("Effects plays Success"));
+			if (!sad) Assert.Equal(happy + 0.3f, EmotionSystem.happyMeter, 3);
+			Run("release", "wait 3");
+			Assert.Equal(EmotionClass.emotion.excited, EmotionClass.currentEmotionType);
+		}
+
+		ShelfDown();
+		Take("Towel");
+		Run("move Dog 0.5", "rub 0.6");
+		Assert.False(Logged("Dog: trigger ReactionRefuse"));
+		Run("rub 1");
+		Assert.True(Logged("Dog: trigger ReactionRefuse"));
+		Assert.False(Logged("Dog: trigger InteractTowel"));
+		Run("release");
+	}
 }

@@ -497,7 +497,15 @@ public static partial class Scenes
 			p.pillowInsides.SetActive(false);
 		});
 		s.stickPrefab = Prefab<ItemStick>("Stick", 6, false);
-		s.towelPrefab = Prefab<ItemTowel>("Towel", 7, true, t => { t.towelCloth = t.gameObject.AddComponent<Cloth>(); t.towelCloth.enabled = false; });
+		s.towelPrefab = Prefab<ItemTowel>("Towel", 7, true, t =>
+		{
+			t.towelCloth = t.gameObject.AddComponent<Cloth>();
+			t.towelCloth.enabled = false;
+			t.interactionItem = t.destroyOnFinish = true;
+			t.happyValue = 0.3f;
+			t.destroyEffect = Engine.NewPrefab("TowelDestroyEffect");
+			t.destroyEffect.AddComponent<ParticleSystem>();
+		});
 		s.crackerPrefab = Prefab<ItemCracker>("Cracker", 8, false);
 		s.featherPrefab = Prefab<ItemFeather>("Feather", 9, true, f => { f.emissionRateA = f.emissionRateB = 10f; f.startSpeedA = f.startSpeedB = 0.2f; f.startLifetimeA = f.startLifetimeB = 1f; });
 		s.helmetPrefab = Prefab<ItemHelmet>("Helmet", 10, true, h =>
