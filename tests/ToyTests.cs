@@ -108,4 +108,43 @@ public class ToyTests : PlayerTest
 		Assert.False(Logged("Dog: trigger InteractTowel"));
 		Run("release");
 	}
+
+	/// <summary>Wiggles the held finger over the side of the dog's head that sticks out of its body.</summary>
+	static void WiggleOnHead(int frames)
+	{
+		Vector3 head = GameObject.Find("DogHead").transform.position;
+		float x = head.x + Mathf.Sign(head.x - dog.transform.position.x) * 0.25f;
+		string At(float dx) { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "move {0} {1} {2} 0.02", x + dx, head.y, head.z); }
+		for (int i = 0; i < frames; i++) Run(At(i % 2 == 0 ? 0.03f : -0.03f));
+	}
+
+	[Fact]
+	public void FeatherTicklesTheBodyMakesTheHeadSneezeAndIsRefusedBySadOrAngryDogs()
+	{
+		ShelfDown();
+		Assert.True(Item("Feather").itemMaterial.IsKeywordEnabled("_EMISSION"));
+		Take("Feather");
+		Run("move Dog 0.5", "rub 0.8");
+		Assert.False(Logged("Dog: trigger InteractFeather"));
+		Run("rub 0.6");
+		Assert.True(Logged("Dog: trigger InteractFeather"));
+		Assert.Equal(1f, EmotionSystem.happyMeter, 3);
+		Run("rub 2.6");
+		Assert.Equal(1.2f, EmotionSystem.happyMeter, 3);
+		Assert.False(Logged("Dog: trigger ReactionSneeze"));
+		WiggleOnHead(200);
+		Assert.True(Logged("Dog: trigger ReactionSneeze"));
+		Run("release");
+
+		foreach (var mood in new[] { new[] { 1f, 0f, 1.2f, 0f }, new[] { 1f, 0f, 0f, 1.2f }, new[] { 1f, 0f, 0f, 1.9f } })
+		{
+			ShelfDown();
+			Mood(mood[0], mood[1], mood[2], mood[3]);
+			Take("Feather");
+			Run("move Dog 0.5", "rub 3");
+			Assert.False(Logged("Dog: trigger InteractFeather"));
+			Assert.True(Logged(mood[3] > 1.75f ? "Dog: trigger ReactionBarkVeryAngry" : "Dog: trigger ReactionRefuse"));
+			Run("release");
+		}
+	}
 }
