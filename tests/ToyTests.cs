@@ -147,4 +147,31 @@ public class ToyTests : PlayerTest
 			Run("release");
 		}
 	}
+
+	[Fact]
+	public void PillowTappedIsPlayedWithOrTornAndInTheBedSendsATiredDogToSleep()
+	{
+		ShelfDown();
+		Run("drag Pillow(Clone) 0.8 0.4 -1.8", "wait 2", "tap Pillow(Clone)", "wait 5");
+		Assert.True(Logged("Dog: enter PlayPillow"));
+		Assert.False(Item("Pillow").isTorn);
+
+		ShelfDown();
+		Mood(1f, 0f, 0f, 1.2f);
+		Assert.Equal(EmotionClass.emotion.angry, EmotionClass.currentEmotionType);
+		Run("drag Pillow(Clone) 0.8 0.4 -1.8", "wait 2", "tap Pillow(Clone)", "wait 6");
+		Assert.True(Logged("Dog: enter PlayPillowTrash"));
+		Assert.True(Item("Pillow").isTorn);
+		Assert.Equal(new[] { 0f, 0f, 0f, 0f }, new[] { EmotionSystem.happyMeter, EmotionSystem.tiredMeter, EmotionSystem.sadMeter, EmotionSystem.angryMeter });
+
+		ShelfDown();
+		Run("drag Pillow(Clone) Bed", "wait 2");
+		ItemPillow pillow = (ItemPillow)Item("Pillow");
+		Assert.True(pillow.inBed);
+		Assert.Equal(GameObject.Find("PillowPlacement").transform.position, pillow.transform.position);
+		Mood(0.5f, 1.9f, 0f, 0f);
+		Assert.Equal(EmotionClass.emotion.tired, EmotionClass.currentEmotionType);
+		Run("tap Pillow(Clone)", "wait 0.5");
+		Assert.True(dog.GetComponent<DogMovement>().isGoingToBed);
+	}
 }
