@@ -174,4 +174,27 @@ public class ToyTests : PlayerTest
 		Run("tap Pillow(Clone)", "wait 0.5");
 		Assert.True(dog.GetComponent<DogMovement>().isGoingToBed);
 	}
+
+	[Fact]
+	public void CushionTappedFartsAndTheDogLaughsAnExcitedDogPlaysWithItAndTheFunnelShrinksItGradually()
+	{
+		ShelfDown();
+		Run("drag Cushion(Clone) 0.8 0.4 -1.8", "wait 2", "tap 0 0 -2.6", "wait 3", "tap Cushion(Clone)", "wait 0.5");
+		Assert.True(Logged("CushionArt: trigger Deflate"));
+		Assert.True(Logged("cushionAudioSource plays cushionFart"));
+		Assert.True(Logged("Dog: trigger ReactionLaugh"));
+		Assert.False(Logged("Dog: enter PlayCushion"));
+		Run("wait 15");
+		Assert.True(Logged("Dog: enter PlayCushion"));
+		Assert.True(Count("cushionAudioSource plays cushionFart") >= 2);
+
+		// Into the sausage machine's funnel: the cushion eases from its size down to the funnel's.
+		ItemClass cushion = Item("Cushion");
+		cushion.SendMessage("OnTriggerEnter", GameObject.FindWithTag("Funnel").GetComponent<Collider>());
+		var scales = new System.Collections.Generic.List<float>();
+		for (int i = 0; i < 200 && cushion != null; i++) { Run("wait 0.02"); if (cushion != null) scales.Add(cushion.transform.localScale.x); }
+		Assert.True(cushion == null);
+		Assert.Contains(scales, x => x > 0.5f && x < 1f);
+		Assert.True(scales.Zip(scales.Skip(1), (a, b) => b <= a).All(d => d));
+	}
 }

@@ -449,9 +449,10 @@ public static partial class Scenes
 		item.dogHitboxHeight = 1f;
 		item.dogHitboxRadius = 0.4f;
 		item.dogHeadHitboxRadius = 0.25f;
+		item.funnelScale = 1f;
 		item.funnelTargetScale = 0.2f;
 		item.funnelSpeed = 2f;
-		item.funnelScaleSpeed = 2f;
+		item.funnelScaleSpeed = 0.02f;
 		item.hintColor = new Color(1f, 0.9f, 0.5f);
 		item.activateColor = Color.white;
 		item.itemTrailSize = 0.1f;
