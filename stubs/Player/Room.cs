@@ -453,9 +453,10 @@ public static partial class Scenes
 		item.dogHitboxHeight = 1f;
 		item.dogHitboxRadius = 0.4f;
 		item.dogHeadHitboxRadius = 0.25f;
+		item.funnelScale = 1f;
 		item.funnelTargetScale = 0.2f;
 		item.funnelSpeed = 2f;
-		item.funnelScaleSpeed = 2f;
+		item.funnelScaleSpeed = 0.02f;
 		item.hintColor = new Color(1f, 0.9f, 0.5f);
 		item.activateColor = Color.white;
 		item.itemTrailSize = 0.1f;
@@ -501,9 +502,17 @@ public static partial class Scenes
 			p.pillowInsides.SetActive(false);
 		});
 		s.stickPrefab = Prefab<ItemStick>("Stick", 6, false);
-		s.towelPrefab = Prefab<ItemTowel>("Towel", 7, true, t => { t.towelCloth = t.gameObject.AddComponent<Cloth>(); t.towelCloth.enabled = false; });
+		s.towelPrefab = Prefab<ItemTowel>("Towel", 7, true, t =>
+		{
+			t.towelCloth = t.gameObject.AddComponent<Cloth>();
+			t.towelCloth.enabled = false;
+			t.interactionItem = t.destroyOnFinish = true;
+			t.happyValue = 0.3f;
+			t.destroyEffect = Engine.NewPrefab("TowelDestroyEffect");
+			t.destroyEffect.AddComponent<ParticleSystem>();
+		});
 		s.crackerPrefab = Prefab<ItemCracker>("Cracker", 8, false);
-		s.featherPrefab = Prefab<ItemFeather>("Feather", 9, true, f => { f.emissionRateA = f.emissionRateB = 10f; f.startSpeedA = f.startSpeedB = 0.2f; f.startLifetimeA = f.startLifetimeB = 1f; });
+		s.featherPrefab = Prefab<ItemFeather>("Feather", 9, true, f => { f.interactionItem = true; f.dogHitboxRadius = f.dogHeadHitboxRadius = 0.3f; f.emissionRateA = f.emissionRateB = 10f; f.startSpeedA = f.startSpeedB = 0.2f; f.startLifetimeA = f.startLifetimeB = 1f; });
 		s.helmetPrefab = Prefab<ItemHelmet>("Helmet", 10, true, h =>
 		{
 			h.helmetTrigger = (SphereCollider)h.trigger;

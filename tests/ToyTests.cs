@@ -1,0 +1,200 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+/// <summary>The toys from the shelf: airplane, bandaid, cushion, feather, hair dryer, helmet, pirate hat, pillow, towel, water balloon.</summary>
+public class ToyTests : PlayerTest
+{
+	static GameObject dog { get { return GameObject.FindWithTag("Player"); } }
+
+	/// <summary>Starts in the room with the shelf down.</summary>
+	static GameSystem ShelfDown()
+	{
+		PlayerPrefs.DeleteAll();
+		GameSystem game = Room();
+		Run("tap ShelfToggle", "wait 2");
+		return game;
+	}
+
+	/// <summary>Sets the meters and lets the dog change to the mood they give.</summary>
+	static void Mood(float happy, float tired, float sad, float angry)
+	{
+		EmotionSystem.happyMeter = happy;
+		EmotionSystem.tiredMeter = tired;
+		EmotionSystem.sadMeter = sad;
+		EmotionSystem.angryMeter = angry;
+		Only<EmotionSystem>().CheckForEmotionChange();
+		Run("wait 3");
+	}
+
+	static ItemClass Item(string name) { return Find<ItemClass>(name + "(Clone)"); }
+
+	[Fact]
+	public void WaterBalloonSplashesOnItsFirstContactAndWetsTheDogNearOrHit()
+	{
+		// Launched from the shelf it splashes on the floor near the dog.
+		ShelfDown();
+		Run("tap Waterballoon(Clone)", "wait 1");
+		DogMovement move = dog.GetComponent<DogMovement>();
+		Assert.True(move.isWet);
+		Assert.True(dog.GetComponent<Animator>().GetBool("IsWet"));
+		Assert.True(Item("Towel").shelfHinting);
+		Assert.True(Logged("SoundEffect(Clone) plays waterSplashAudioClip"));
+		Assert.NotNull(GameObject.Find("WaterSplash(Clone)"));
+		Assert.Null(GameObject.Find("Waterballoon(Clone)"));
+		Assert.True(Logged("Dog: trigger ReactionShakeOffWater"));
+		Assert.Equal(1.2f, EmotionSystem.happyMeter, 3);
+
+		// Swung on its spring into the dog, it wets it and leaves the finger.
+		ShelfDown();
+		Run("touch Waterballoon(Clone)", "move -1.5 1.5 -1.8 0.3", "move 0 1 -1.3 0.5");
+		move = dog.GetComponent<DogMovement>();
+		Assert.True(move.isWet);
+		Assert.Null(Only<InputSystem>().grabbedRigidbody);
+		Assert.Equal(1, Count("SoundEffect(Clone) plays waterSplashAudioClip"));
+		Run("release", "wait 2");
+		Assert.True(Logged("Dog: trigger ReactionHitExcited"));
+		Assert.Equal(1.2f, EmotionSystem.happyMeter, 3);
+	}
+
+	/// <summary>Takes an item from the shelf (down) to the side of the shelf, held.</summary>
+	static GameObject Take(string name)
+	{
+		GameObject item = GameObject.Find(name + "(Clone)");
+		Run("touch " + item.name, "move -1.5 1.2 -1.8 0.3");
+		return item;
+	}
+
+	/// <summary>A water balloon from the shelf splashes next to the dog.</summary>
+	static void WetTheDog()
+	{
+		Run("tap Waterballoon(Clone)", "wait 3");
+		Assert.True(dog.GetComponent<DogMovement>().isWet);
+	}
+
+	[Fact]
+	public void TowelRubbedOnAWetDogDriesItAndIsUsedUpADryDogRefuses()
+	{
+		foreach (bool sad in new[] { false, true })
+		{
+			ShelfDown();
+			WetTheDog();
+			if (sad) Mood(1f, 0f, 1.2f, 0f);
+			Assert.Equal(sad ? EmotionClass.emotion.sad : EmotionClass.emotion.excited, EmotionClass.currentEmotionType);
+			float happy = EmotionSystem.happyMeter;
+			Run("tap ShelfToggle", "wait 2");
+			Assert.True(Item("Towel").itemMaterial.IsKeywordEnabled("_EMISSION"));
+			GameObject towel = Take("Towel");
+			Run("move Dog 0.5", "rub 5");
+			Assert.True(Logged("Dog: trigger InteractTowel"));
+			Assert.True(Logged("Dog: enter TowelThanks"));
+			Assert.False(dog.GetComponent<DogMovement>().isWet);
+			Assert.False(dog.GetComponent<Animator>().GetBool("IsWet"));
+			Assert.True(towel == null);
+			Assert.NotNull(GameObject.Find("TowelDestroyEffect(Clone)"));
+			Assert.True(Logged("Effects plays Success"));
+			if (!sad) Assert.Equal(happy + 0.3f, EmotionSystem.happyMeter, 3);
+			Run("release", "wait 3");
+			Assert.Equal(EmotionClass.emotion.excited, EmotionClass.currentEmotionType);
+		}
+
+		ShelfDown();
+		Take("Towel");
+		Run("move Dog 0.5", "rub 0.6");
+		Assert.False(Logged("Dog: trigger ReactionRefuse"));
+		Run("rub 1");
+		Assert.True(Logged("Dog: trigger ReactionRefuse"));
+		Assert.False(Logged("Dog: trigger InteractTowel"));
+		Run("release");
+	}
+
+	/// <summary>Wiggles the held finger over the side of the dog's head that sticks out of its body.</summary>
+	static void WiggleOnHead(int frames)
+	{
+		Vector3 head = GameObject.Find("DogHead").transform.position;
+		float x = head.x + Mathf.Sign(head.x - dog.transform.position.x) * 0.25f;
+		string At(float dx) { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "move {0} {1} {2} 0.02", x + dx, head.y, head.z); }
+		for (int i = 0; i < frames; i++) Run(At(i % 2 == 0 ? 0.03f : -0.03f));
+	}
+
+	[Fact]
+	public void FeatherTicklesTheBodyMakesTheHeadSneezeAndIsRefusedBySadOrAngryDogs()
+	{
+		ShelfDown();
+		Assert.True(Item("Feather").itemMaterial.IsKeywordEnabled("_EMISSION"));
+		Take("Feather");
+		Run("move Dog 0.5", "rub 0.8");
+		Assert.False(Logged("Dog: trigger InteractFeather"));
+		Run("rub 0.6");
+		Assert.True(Logged("Dog: trigger InteractFeather"));
+		Assert.Equal(1f, EmotionSystem.happyMeter, 3);
+		Run("rub 2.6");
+		Assert.Equal(1.2f, EmotionSystem.happyMeter, 3);
+		Assert.False(Logged("Dog: trigger ReactionSneeze"));
+		WiggleOnHead(200);
+		Assert.True(Logged("Dog: trigger ReactionSneeze"));
+		Run("release");
+
+		foreach (var mood in new[] { new[] { 1f, 0f, 1.2f, 0f }, new[] { 1f, 0f, 0f, 1.2f }, new[] { 1f, 0f, 0f, 1.9f } })
+		{
+			ShelfDown();
+			Mood(mood[0], mood[1], mood[2], mood[3]);
+			Take("Feather");
+			Run("move Dog 0.5", "rub 3");
+			Assert.False(Logged("Dog: trigger InteractFeather"));
+			Assert.True(Logged(mood[3] > 1.75f ? "Dog: trigger ReactionBarkVeryAngry" : "Dog: trigger ReactionRefuse"));
+			Run("release");
+		}
+	}
+
+	[Fact]
+	public void PillowTappedIsPlayedWithOrTornAndInTheBedSendsATiredDogToSleep()
+	{
+		ShelfDown();
+		Run("drag Pillow(Clone) 0.8 0.4 -1.8", "wait 2", "tap Pillow(Clone)", "wait 5");
+		Assert.True(Logged("Dog: enter PlayPillow"));
+		Assert.False(Item("Pillow").isTorn);
+
+		ShelfDown();
+		Mood(1f, 0f, 0f, 1.2f);
+		Assert.Equal(EmotionClass.emotion.angry, EmotionClass.currentEmotionType);
+		Run("drag Pillow(Clone) 0.8 0.4 -1.8", "wait 2", "tap Pillow(Clone)", "wait 6");
+		Assert.True(Logged("Dog: enter PlayPillowTrash"));
+		Assert.True(Item("Pillow").isTorn);
+		Assert.Equal(new[] { 0f, 0f, 0f, 0f }, new[] { EmotionSystem.happyMeter, EmotionSystem.tiredMeter, EmotionSystem.sadMeter, EmotionSystem.angryMeter });
+
+		ShelfDown();
+		Run("drag Pillow(Clone) Bed", "wait 2");
+		ItemPillow pillow = (ItemPillow)Item("Pillow");
+		Assert.True(pillow.inBed);
+		Assert.Equal(GameObject.Find("PillowPlacement").transform.position, pillow.transform.position);
+		Mood(0.5f, 1.9f, 0f, 0f);
+		Assert.Equal(EmotionClass.emotion.tired, EmotionClass.currentEmotionType);
+		Run("tap Pillow(Clone)", "wait 0.5");
+		Assert.True(dog.GetComponent<DogMovement>().isGoingToBed);
+	}
+
+	[Fact]
+	public void CushionTappedFartsAndTheDogLaughsAnExcitedDogPlaysWithItAndTheFunnelShrinksItGradually()
+	{
+		ShelfDown();
+		Run("drag Cushion(Clone) 0.8 0.4 -1.8", "wait 2", "tap 0 0 -2.6", "wait 3", "tap Cushion(Clone)", "wait 0.5");
+		Assert.True(Logged("CushionArt: trigger Deflate"));
+		Assert.True(Logged("cushionAudioSource plays cushionFart"));
+		Assert.True(Logged("Dog: trigger ReactionLaugh"));
+		Assert.False(Logged("Dog: enter PlayCushion"));
+		Run("wait 15");
+		Assert.True(Logged("Dog: enter PlayCushion"));
+		Assert.True(Count("cushionAudioSource plays cushionFart") >= 2);
+
+		// Into the sausage machine's funnel: the cushion eases from its size down to the funnel's.
+		ItemClass cushion = Item("Cushion");
+		cushion.SendMessage("OnTriggerEnter", GameObject.FindWithTag("Funnel").GetComponent<Collider>());
+		var scales = new System.Collections.Generic.List<float>();
+		for (int i = 0; i < 200 && cushion != null; i++) { Run("wait 0.02"); if (cushion != null) scales.Add(cushion.transform.localScale.x); }
+		Assert.True(cushion == null);
+		Assert.Contains(scales, x => x > 0.5f && x < 1f);
+		Assert.True(scales.Zip(scales.Skip(1), (a, b) => b <= a).All(d => d));
+	}
+}
