@@ -254,8 +254,8 @@ public class DogLookAt : MonoBehaviour
     {
         lookCount++;
 
-        // Wraps back to index 0 after the last entry.
-        if (lookCount == lookAtList.Count)
+        // Wraps back to index 0 after the last entry, or past it once an entry has left the list.
+        if (lookCount >= lookAtList.Count)
         {
             lookCount = 0;
         }

@@ -74,4 +74,59 @@ public class MoodTests : PlayerTest
 			Assert.Equal(c.e.angryEyes, dog.GetFloat(hash.faceAngryEyes));
 		}
 	}
+
+	[Fact]
+	public void NearItemsJoinTheLookListTheDogCyclesThemAndARemovedItemLeavesIt()
+	{
+		Room();
+		DogLookAt look = Only<DogLookAt>();
+		LookAtSystem scene = Only<LookAtSystem>();
+		Meters(0.3f, 0f, 0f, 0f);
+		Run("wait 3");
+		// Items that landed in the room announce themselves to the LookAtSystem (ItemClass.FromShelf).
+		Transform[] items = new[] { "Football(Clone)", "Cushion(Clone)", "Stick(Clone)" }.Select(n => GameObject.Find(n).transform).ToArray();
+		items[0].position = new Vector3(-1f, 0.1f, -2.5f);
+		items[1].position = new Vector3(1f, 0.1f, -2.5f);
+		items[2].position = new Vector3(0f, 0.1f, 1.8f);
+		foreach (Transform t in items) scene.AddToLookAtList(t);
+		Run("wait 1.1");
+		Assert.Contains(items[0], look.lookAtList);
+		Assert.Contains(items[1], look.lookAtList);
+		Assert.DoesNotContain(items[2], look.lookAtList);
+		Assert.Same(look.dogLooking, look.lookAtList[0]);
+		// The dog cycles its list every 4-5 s; index 0 is where it looks between items: the camera or forward.
+		var seen = new List<(float time, Transform target)>();
+		for (int i = 0; i < 240; i++)
+		{
+			Run("wait 0.05");
+			if (seen.Count == 0 || seen[seen.Count - 1].target != look.newLookAtTarget) seen.Add((Time.time, look.newLookAtTarget));
+		}
+		Assert.Contains(seen, s => s.target == items[0]);
+		Assert.Contains(seen, s => s.target == items[1]);
+		Assert.InRange(seen.First(s => s.target == items[1]).time - seen.First(s => s.target == items[0]).time, 3.95f, 5.05f);
+		Assert.True(Vector3.Distance(look.dogLooking.position, look.lookInCamera.position) < 0.01f || Vector3.Distance(look.dogLooking.position, look.lookForward.position) < 0.01f);
+		Assert.True(Vector3.Distance(look.lookAtTarget.position, look.newLookAtTarget.position) < 0.5f);
+
+		// An item that leaves the room (DestroyItem) leaves both lists, also while the dog looks at the list's last entry.
+		ItemClass Earlier() { return look.lookCount == look.lookAtList.Count - 1 ? look.lookAtList.Take(look.lookCount).Select(t => t.GetComponent<ItemClass>()).FirstOrDefault(c => c != null) : null; }
+		for (int i = 0; i < 400 && Earlier() == null; i++)
+		{
+			Transform d = Dog.transform;
+			items[0].position = d.position + d.forward * 1.5f - d.right * 0.8f + Vector3.up * 0.1f;
+			items[1].position = d.position + d.forward * 1.5f + d.right * 0.8f + Vector3.up * 0.1f;
+			Run("wait 0.05");
+		}
+		ItemClass gone = Earlier();
+		Assert.NotNull(gone);
+		gone.DestroyItem();
+		// The next cycle step, as an idle routine starts it again once the dog stands in the centre.
+		DogEmotionalState state = Dog.GetComponent<DogEmotionalState>();
+		state.StopCycleLookAt();
+		state.StartCycleLookAt();
+		Run("wait 0.5");
+		Assert.Empty(Engine.Exceptions);
+		Assert.DoesNotContain(look.lookAtList, t => ReferenceEquals(t, gone.transform));
+		Assert.DoesNotContain(scene.SceneLookAtList, t => ReferenceEquals(t, gone.transform));
+		Assert.Same(look.lookAtList[look.lookCount], look.newLookAtTarget);
+	}
 }
