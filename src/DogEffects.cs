@@ -111,7 +111,7 @@ public class DogEffects : MonoBehaviour
             StopCoroutine ("HintFlash");
             foreach (Material dogMaterial in dogMaterials)
             {
-                dogMaterial.SetColor ("_EMISSION", Color.black);
+                dogMaterial.SetColor ("_EmissionColor", Color.black);
             }
             isHinting = false;
         }
@@ -133,7 +133,7 @@ public class DogEffects : MonoBehaviour
  
             foreach (Material dogMaterial in dogMaterials)
             {
-                dogMaterial.SetColor("_EMISSION", finalColor);  
+                dogMaterial.SetColor("_EmissionColor", finalColor);  
             }
             hintTimer += Time.deltaTime;
             yield return null;
@@ -142,7 +142,7 @@ public class DogEffects : MonoBehaviour
         yield return null;
         foreach (Material dogMaterial in dogMaterials)
         {
-            dogMaterial.SetColor("_EMISSION", Color.black);  
+            dogMaterial.SetColor("_EmissionColor", Color.black);  
         }
         // After the one-second flash and a one-second pause, the coroutine restarts itself, so
         // each gap between flashes is 5 to 7 seconds. DogHint(false) must stop it by name, because
@@ -177,9 +177,9 @@ public class DogEffects : MonoBehaviour
             {
                 StopCoroutine("DogRaging");
                 isRaging = true;
-                // Started with arguments, not by name, so StopCoroutine("DogRaging") may not stop
-                // this instance. The isRaging flag is what ends its second loop.
-                StartCoroutine(DogRaging(rageMin, rageMax));
+                // Started by name, with both limits in one value, so StopCoroutine("DogRaging")
+                // stops this instance too.
+                StartCoroutine("DogRaging", new Vector2(rageMin, rageMax));
             }            
         }
         else
@@ -197,8 +197,9 @@ public class DogEffects : MonoBehaviour
         }
     }
     
-    private IEnumerator DogRaging(float rageMin, float rageMax)
+    private IEnumerator DogRaging(Vector2 rageLimits)
     {
+        float rageMin = rageLimits.x, rageMax = rageLimits.y;
         // Eases _Rage toward rageMin first so the pulse does not jump. The yield is inside the
         // foreach, so each frame updates just one material, and all three materials are written
         // every third frame.

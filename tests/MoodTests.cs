@@ -129,4 +129,67 @@ public class MoodTests : PlayerTest
 		Assert.DoesNotContain(scene.SceneLookAtList, t => ReferenceEquals(t, gone.transform));
 		Assert.Same(look.lookAtList[look.lookCount], look.newLookAtTarget);
 	}
+
+	[Fact]
+	public void SadAngryInjuredAndWetDogsShowTheirEffects()
+	{
+		Room();
+		DogEffects fx = Only<DogEffects>();
+		Animator dog = Dog.GetComponent<Animator>();
+		float Rage() { return fx.dogMaterials.Max(m => m.GetFloat("_Rage")); }
+		float Glow(float seconds)
+		{
+			float max = 0f;
+			for (int i = 0; i < seconds / 0.05f; i++) { Run("wait 0.05"); max = Math.Max(max, fx.dogMaterials.Max(m => m.GetColor("_EmissionColor").r)); }
+			return max;
+		}
+		// Sad: tears once GetSad ends, and the sad hint glow flashes every 5-7 s.
+		Meters(1f, 0f, 1.2f, 0f);
+		Run("wait 2.5");
+		Assert.True(fx.dogTearsFallingLeft.isPlaying && fx.dogTearsFallingRight.isPlaying);
+		Assert.True(fx.isHinting);
+		Assert.InRange(Glow(8f), 0.1f, 0.5f);
+		// Very sad: the tears burst from GetVerySad's event.
+		Meters(1f, 0f, 1.8f, 0f);
+		Run("wait 3.5");
+		Assert.True(Logged("particles: dogTearsBurstingLeft play") && Logged("particles: dogTearsBurstingRight play"));
+		// Angry: no tears, _Rage rises towards 0.4; calmed early, it cools down to 0.
+		Meters(1f, 0f, 0f, 1.2f);
+		Assert.False(fx.dogTearsFallingLeft.isPlaying);
+		Run("wait 1");
+		Assert.InRange(Rage(), 0.01f, 0.39f);
+		Meters(0.3f, 0f, 0f, 0f);
+		Run("wait 6");
+		Assert.Equal(0f, Rage());
+		Assert.False(fx.isHinting);
+		Assert.Equal(Color.black, fx.dogMaterials[0].GetColor("_EmissionColor"));
+		// Very angry: _Rage pulses between 0.4 and 0.6, and cools down once the dog calms.
+		Meters(1f, 0f, 0f, 1.8f);
+		Run("wait 6");
+		float low = 1f, high = 0f;
+		for (int i = 0; i < 40; i++) { Run("wait 0.05"); low = Math.Min(low, Rage()); high = Math.Max(high, Rage()); }
+		Assert.InRange(low, 0.35f, 0.5f);
+		Assert.InRange(high, 0.5f, 0.6f);
+		Meters(0.3f, 0f, 0f, 0f);
+		Run("wait 6");
+		Assert.Equal(0f, Rage());
+		// Injured: bumps on the head and the injured hint glow.
+		dog.Play("GetInjured");
+		Run("wait 2.5");
+		Assert.True(fx.bumpA || fx.bumpB || fx.bumpC);
+		Assert.True(fx.dogBumpA.activeSelf || fx.dogBumpB.activeSelf || fx.dogBumpC.activeSelf);
+		Assert.InRange(Glow(8f), 0.1f, 0.5f);
+		// Wet: gloss, drips and the IsWet bool.
+		fx.ToggleWetParticle(true);
+		Assert.True(dog.GetBool("IsWet") && Only<DogMovement>().isWet && fx.dogWetBackParticle.isPlaying);
+		Assert.Equal(fx.dogGlossWet, fx.dogMaterials[2].GetFloat("_Gloss"));
+		// The particles the animation events name.
+		foreach (var (name, particle) in new[] { ("DogDrinkWater", fx.dogDrinkWaterParticle), ("DogFall", fx.dogFallParticle), ("DogShakeOffWater", fx.dogShakeOffWaterParticle),
+			("Chewing", fx.sausageLeftParticle), ("FootLeftFront", fx.dogLeftFrontFoot), ("FootRightRear", fx.dogRightRearFoot), ("FootballChew", fx.footballChewParticle), ("PillowChew", fx.pillowChewParticle) })
+		{
+			particle.Stop();
+			Dog.SendMessage("PlayParticle", name);
+			Assert.True(particle.isPlaying, name);
+		}
+	}
 }
