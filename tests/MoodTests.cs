@@ -192,4 +192,74 @@ public class MoodTests : PlayerTest
 			Assert.True(particle.isPlaying, name);
 		}
 	}
+
+	[Fact]
+	public void TheMoodsBlinkTriggerFiresOncePerIntervalBetweenItsBlinkRates()
+	{
+		Room();
+		Animator dog = Dog.GetComponent<Animator>();
+		var blinks = new List<(float time, string trigger)>();
+		void Watch(float seconds)
+		{
+			for (int i = 0; i < seconds / 0.05f; i++)
+			{
+				int before = dog.triggerLog.Count;
+				Run("wait 0.05");
+				blinks.AddRange(dog.triggerLog.Skip(before).Where(t => t.StartsWith("FaceBlink")).Select(t => (Time.time, t)));
+			}
+		}
+		Watch(16f);
+		Meters(1f, 0f, 1.2f, 0f);
+		Watch(16f);
+		// Blink rates 2 to 5 s in the room.
+		for (int i = 1; i < blinks.Count; i++) Assert.InRange(blinks[i].time - blinks[i - 1].time, 1.95f, 5.1f);
+		Assert.True(blinks.Count >= 6);
+		Assert.Contains(blinks, b => b.trigger == "FaceBlinkNeutral" && b.time < 16f);
+		Assert.True(blinks.Where(b => b.time > 22f).All(b => b.trigger == "FaceBlinkSad"));
+	}
+
+	[Fact]
+	public void AnimationEventsPlayTheDogsSoundsAndThrownItemsItsHitSounds()
+	{
+		Room();
+		DogSound sound = Only<DogSound>();
+		AudioSource audio = sound.dogAudio;
+		// A soft item thrown at the excited dog gives hit sound 2.
+		Run("tap ShelfToggle", "wait 3", "drag Football(Clone) 0 0.5 -1 0.1", "wait 1");
+		Assert.True(Logged("dogAudio plays dogHit02"));
+		Assert.False(Logged("dogAudio plays dogHit01") || Logged("dogAudio plays dogHit03"));
+		foreach (var (name, clips) in new[] { ("RandomBark", "dogBark"), ("RandomBreathe", "dogBreathe"), ("RandomChewing", "dogChewing"), ("RandomExclamation", "dogExclamation"),
+			("RandomLaugh", "dogLaugh"), ("RandomSatisfied", "dogSatisfied"), ("RandomScared", "dogScared"), ("RandomSurprised", "dogSurprised"), ("RandomWee", "dogWee"), ("RandomWhine", "dogWhine") })
+		{
+			var picked = new HashSet<string>();
+			for (int i = 0; i < 12; i++)
+			{
+				audio.Stop();
+				Dog.SendMessage("PlaySound", new AnimationEvent { stringParameter = name, floatParameter = 0.2f, intParameter = 1 });
+				Assert.True(audio.isPlaying, name);
+				Assert.StartsWith(clips, audio.clip.name);
+				Assert.InRange(audio.pitch, 0.8f, 1.2f);
+				picked.Add(audio.clip.name);
+			}
+			Assert.True(picked.Count >= 2, name);
+		}
+		Dog.SendMessage("PlaySound", new AnimationEvent { stringParameter = "DogFall" });
+		Assert.Equal(sound.dogFall01, audio.clip);
+		Assert.Equal(0.8f, audio.pitch);
+		// The event's own clip wins over its string; its int sets the odds (4: one in three).
+		AudioClip own = AudioClip.Create("EventClip", 1f);
+		int played = 0;
+		for (int i = 0; i < 60; i++)
+		{
+			audio.Stop();
+			Dog.SendMessage("PlaySound", new AnimationEvent { stringParameter = "RandomBark", objectReferenceParameter = own, floatParameter = 0.1f, intParameter = 4 });
+			if (audio.isPlaying) { played++; Assert.Same(own, audio.clip); }
+		}
+		Assert.InRange(played, 10, 32);
+		// The Get state's event barks.
+		audio.Stop();
+		Meters(1f, 0f, 0f, 1.2f);
+		Run("wait 1.5");
+		Assert.StartsWith("dogBark", audio.clip.name);
+	}
 }
