@@ -262,4 +262,57 @@ public class MoodTests : PlayerTest
 		Run("wait 1.5");
 		Assert.StartsWith("dogBark", audio.clip.name);
 	}
+
+	[Fact]
+	public void EachMoodIdlesItsOwnWay()
+	{
+		Room();
+		Animator dog = Dog.GetComponent<Animator>();
+		DogEmotionalState state = Only<DogEmotionalState>();
+		DogMovement move = Only<DogMovement>();
+		DogLookAt look = Only<DogLookAt>();
+		state.angryIdleTime = state.sadIdleTime = 4f;
+		state.thirstyIdleTime = 8f;
+		// Excited: three routine steps, then the happy meter drops by 0.5.
+		Run("wait 11");
+		Assert.Equal(1f, EmotionSystem.happyMeter);
+		Run("wait 2.5");
+		Assert.Equal(0.5f, EmotionSystem.happyMeter);
+		// Indifferent: dances while the radio is on.
+		Run("tap Radio");
+		Meters(0.3f, 0f, 0f, 0f);
+		Run("wait 3");
+		dog.triggerLog.Clear();
+		Run("wait 5");
+		Assert.Contains(dog.triggerLog, t => t.StartsWith("ReactionRadio"));
+		Run("tap Radio", "wait 1");
+		// Tired: walks to the centre, yawns or sits down.
+		Meters(0f, 1.8f, 0f, 0f);
+		dog.triggerLog.Clear();
+		Run("wait 15");
+		Assert.Contains(dog.triggerLog, t => t.StartsWith("ReactionYawning") || t == "TiredSitDown");
+		// Angry and very angry calm down to indifferent after angryIdleTime.
+		foreach (float angry in new[] { 1.2f, 1.8f })
+		{
+			Meters(0f, 0f, 0f, angry);
+			Run("wait 3");
+			Assert.NotEqual(EmotionClass.emotion.indifferent, EmotionClass.currentEmotionType);
+			for (int i = 0; i < 40 && EmotionClass.currentEmotionType != EmotionClass.emotion.indifferent; i++) Run("wait 0.5");
+			Assert.Equal(EmotionClass.emotion.indifferent, EmotionClass.currentEmotionType);
+		}
+		// Thirsty after eating: looks at the tap, asks for water, and turns sad without any.
+		Run("wait 3");
+		for (int i = 0; i < move.thirstyLimit; i++) move.EatCount();
+		Run("wait 4.5");
+		Assert.True(state.thirstyIdle);
+		Assert.Same(state.waterTapLookAt, look.newLookAtTarget);
+		Run("wait 8");
+		Assert.Equal(EmotionClass.emotion.sad, EmotionClass.currentEmotionType);
+		// Sad turns very sad after sadIdleTime; very sad walks to its place and lies down.
+		for (int i = 0; i < 40 && EmotionClass.currentEmotionType != EmotionClass.emotion.verySad; i++) Run("wait 0.5");
+		Assert.Equal(EmotionClass.emotion.verySad, EmotionClass.currentEmotionType);
+		for (int i = 0; i < 40 && !dog.triggerLog.Contains("VerySadLyingDown"); i++) Run("wait 0.5");
+		Assert.Contains("VerySadLyingDown", dog.triggerLog);
+		Assert.True(Vector3.Distance(Dog.transform.position, state.verySadPosition.position) < 1f || move.CheckCenterOfRoom(1.5f));
+	}
 }
