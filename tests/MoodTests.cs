@@ -10,6 +10,15 @@ public class MoodTests : PlayerTest
 {
 	static GameObject Dog => GameObject.FindWithTag("Player");
 
+	/// <summary>The room as a fresh app start has it: the emotions' static blink values are still unset when the
+	/// dog's first blink is timed (an earlier test's room would leave its own).</summary>
+	static void FreshRoom()
+	{
+		EmotionClass.blinkRateMin = EmotionClass.blinkRateMax = 0f;
+		EmotionClass.blinkTrigger = 0;
+		Room();
+	}
+
 	/// <summary>Sets the meters as the game's reactions do and lets the emotion system pick the mood.</summary>
 	static bool Meters(float happy, float tired, float sad, float angry)
 	{
@@ -23,7 +32,7 @@ public class MoodTests : PlayerTest
 	[Fact]
 	public void MetersPickTheMoodInOrderAndEachChangeSetsFaceBlinkJawAndPlaysItsGetState()
 	{
-		Room();
+		FreshRoom();
 		Animator dog = Dog.GetComponent<Animator>();
 		HashIDs hash = Only<HashIDs>();
 		EmotionSystem es = Only<EmotionSystem>();
@@ -78,7 +87,7 @@ public class MoodTests : PlayerTest
 	[Fact]
 	public void NearItemsJoinTheLookListTheDogCyclesThemAndARemovedItemLeavesIt()
 	{
-		Room();
+		FreshRoom();
 		DogLookAt look = Only<DogLookAt>();
 		LookAtSystem scene = Only<LookAtSystem>();
 		Meters(0.3f, 0f, 0f, 0f);
@@ -133,7 +142,7 @@ public class MoodTests : PlayerTest
 	[Fact]
 	public void SadAngryInjuredAndWetDogsShowTheirEffects()
 	{
-		Room();
+		FreshRoom();
 		DogEffects fx = Only<DogEffects>();
 		Animator dog = Dog.GetComponent<Animator>();
 		float Rage() { return fx.dogMaterials.Max(m => m.GetFloat("_Rage")); }
@@ -196,7 +205,7 @@ public class MoodTests : PlayerTest
 	[Fact]
 	public void TheMoodsBlinkTriggerFiresOncePerIntervalBetweenItsBlinkRates()
 	{
-		Room();
+		FreshRoom();
 		Animator dog = Dog.GetComponent<Animator>();
 		var blinks = new List<(float time, string trigger)>();
 		void Watch(float seconds)
@@ -221,7 +230,7 @@ public class MoodTests : PlayerTest
 	[Fact]
 	public void AnimationEventsPlayTheDogsSoundsAndThrownItemsItsHitSounds()
 	{
-		Room();
+		FreshRoom();
 		DogSound sound = Only<DogSound>();
 		AudioSource audio = sound.dogAudio;
 		// A soft item thrown at the excited dog gives hit sound 2.
@@ -266,7 +275,7 @@ public class MoodTests : PlayerTest
 	[Fact]
 	public void EachMoodIdlesItsOwnWay()
 	{
-		Room();
+		FreshRoom();
 		Animator dog = Dog.GetComponent<Animator>();
 		DogEmotionalState state = Only<DogEmotionalState>();
 		DogMovement move = Only<DogMovement>();
