@@ -104,8 +104,9 @@ public static partial class Scenes
 		"ReactionPokeAngry|Poke|1.5|||R|PlaySound:RandomBark@0.2",
 		"ReactionPokeVeryAngry|Poke|1.5|||R|PlaySound:RandomBark@0.2",
 		"ReactionPokeTired|Poke|1.5|||R|PlaySound:RandomBreathe@0.2",
-		"ReactionRadioA|Radio|4|||R|",
-		"ReactionRadioB|Radio|4|||R|",
+		// The radio dance loops for as long as the radio plays: ReactionRadioStop cancels it.
+		"ReactionRadioA|Radio|4|loop||R|",
+		"ReactionRadioB|Radio|4|loop||R|",
 		"ReactionReadyA|Ready|1.5|||R|PlaySound:RandomExclamation@0.2",
 		"ReactionReadyB|Ready|1.5|||R|PlaySound:RandomExclamation@0.2",
 		"ReactionReadyBark|Ready|1.5|||R|PlaySound:RandomBark@0.2",

@@ -241,7 +241,9 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public float mass = 1f, drag, angularDrag = 0.05f, maxAngularVelocity = 7f, sleepThreshold = 0.005f;
-		public bool useGravity = true;
+		bool gravity = true;
+		// As in Unity, turning gravity on or off wakes a sleeping body.
+		public bool useGravity { get { return gravity; } set { if (gravity != value) WakeUp(); gravity = value; } }
 		public Vector3 angularVelocity, centerOfMass;
 		public Quaternion inertiaTensorRotation = Quaternion.identity;
 		internal Vector3 linear;
