@@ -59,7 +59,6 @@ public static partial class Scenes
 				Collider c = (Collider)script.gameObject.AddComponent(t == typeof(Collider) ? typeof(BoxCollider) : t);
 				c.enabled = false;
 				c.isTrigger = f.Name.EndsWith("Trigger");
-				if (c is BoxCollider box) box.size = Vector3.one * 0.14f;
 				value = c;
 			}
 			if (value != null) f.SetValue(script, value);
@@ -483,6 +482,10 @@ public static partial class Scenes
 		{
 			GameObject art = Local("BandaidArt", b.transform, 0f, 0f, 0f, true);
 			art.AddComponent<BandaidOnScript>();
+			BoxCollider extra = b.gameObject.AddComponent<BoxCollider>();
+			extra.size = Vector3.one * 0.14f;
+			extra.enabled = false;
+			b.bandaidColliderA = extra;
 			States(art.AddComponent<Animator>()).AddState("bandaidOn", "bandaidOn").events.Add(new AnimationEvent { functionName = "BandaidOn", time = 0.5f });
 		});
 		s.airplanePrefab = Prefab<ItemAirplane>("Airplane", 2, true, a =>
