@@ -189,4 +189,49 @@ public class ShelfToyTests : PlayerTest
 		Assert.False(Move.isJumpingOutWindow);
 		Assert.True(ball != null && ball.transform.position.z < 2.4f);
 	}
+
+	[Fact]
+	public void FootballIsPlayedHeadedTrashedByAnAngryDogAndRefusedByTiredAndSadOnes()
+	{
+		Room();
+		ShelfSystem shelf = Only<ShelfSystem>();
+		GameSystem game = Only<GameSystem>();
+		Animator dog = Dog.GetComponent<Animator>();
+		// Thrown from the shelf, it rolls; the dog goes to it and plays, and the play's end applies its values.
+		Run("tap ShelfToggle", "wait 2.5");
+		ItemFootball ball = Find<ItemFootball>("Football(Clone)");
+		Run("tap Football(Clone)", "wait 1");
+		Assert.Same(ball.gameObject, game.currentActivity);
+		Run("wait 6");
+		Assert.Contains("PlayFootball", dog.triggerLog);
+		Assert.Null(game.currentActivity);
+		Assert.InRange(EmotionSystem.happyMeter, 1.39f, 1.41f);
+		Assert.InRange(EmotionSystem.tiredMeter, 0.2f, 0.3f);
+
+		// A ball falling high by the followed dog is headed.
+		Run("tap ShelfToggle", "wait 2.5");
+		ItemFootball second = shelf.shelfItemList[11].GetComponent<ItemFootball>();
+		Run("tap " + At(second.gameObject), "wait 0.2");
+		Vector3 catchZone = GameObject.FindWithTag("DogCatch").transform.position;
+		second.transform.position = catchZone + new Vector3(0f, 0.8f, 0f);
+		second.GetComponent<Rigidbody>().velocity = Vector3.zero;
+		Run("wait 0.5");
+		Assert.Contains("PlayFootballHead", dog.triggerLog);
+		Run("wait 4");
+
+		// Tapped on the floor, it is refused by tired and sad dogs and trashed by an angry one, which calms down.
+		foreach (float[] mood in new[] { new[] { 0.6f, 2f, 0f, 0f }, new[] { 0.6f, 0f, 1.2f, 0f } })
+		{
+			Mood(mood[0], mood[1], mood[2], mood[3]);
+			dog.triggerLog.Clear();
+			Run("tap " + At(ball.gameObject), "wait 0.5");
+			Assert.Contains(dog.triggerLog, t => t.StartsWith("ReactionRefuse"));
+			Assert.Null(game.currentActivity);
+		}
+		Mood(0.6f, 0f, 0f, 1.2f);
+		Assert.Equal(EmotionClass.emotion.angry, EmotionClass.currentEmotionType);
+		Run("tap " + At(ball.gameObject), "wait 6");
+		Assert.Contains("PlayFootballTrash", dog.triggerLog);
+		Assert.Equal(new[] { 0f, 0f, 0f, 0f }, new[] { EmotionSystem.happyMeter, EmotionSystem.tiredMeter, EmotionSystem.sadMeter, EmotionSystem.angryMeter });
+	}
 }

@@ -509,7 +509,7 @@ public static partial class Scenes
 			h.propeller = Local("Propeller", h.transform, 0f, 0.1f, 0f, true);
 			h.propellerDamping = 2f;
 		});
-		s.footballPrefab = Prefab<ItemFootball>("Football", 11, true);
+		s.footballPrefab = Prefab<ItemFootball>("Football", 11, true, f => { f.happyValue = 0.4f; f.tiredValue = 0.2f; });
 		s.piratehatPrefab = Prefab<ItemPirateHat>("PirateHat", 12, false, h =>
 		{
 			h.pirateHatTrigger = (SphereCollider)h.trigger;
