@@ -21,6 +21,12 @@ public class ShelfToyTests : PlayerTest
 
 	static Vector2 Screen(Vector3 world) { return Player.ToScreen(world); }
 
+	/// <summary>Runs the game in steps of 0.1 s until a condition holds, at most for the given time.</summary>
+	static void Until(System.Func<bool> done, float seconds)
+	{
+		for (float t = 0f; t < seconds && !done(); t += 0.1f) Run("wait 0.1");
+	}
+
 	/// <summary>A touch target at an object's collider (for one of two items of the same name).</summary>
 	static string At(GameObject go)
 	{
@@ -233,5 +239,57 @@ public class ShelfToyTests : PlayerTest
 		Run("tap " + At(ball.gameObject), "wait 6");
 		Assert.Contains("PlayFootballTrash", dog.triggerLog);
 		Assert.Equal(new[] { 0f, 0f, 0f, 0f }, new[] { EmotionSystem.happyMeter, EmotionSystem.tiredMeter, EmotionSystem.sadMeter, EmotionSystem.angryMeter });
+	}
+
+	[Fact]
+	public void SqueakyToyIsChewedAndThrownAwayAndOnTheWindowPaneOnlyReset()
+	{
+		Room();
+		ShelfSystem shelf = Only<ShelfSystem>();
+		GameSystem game = Only<GameSystem>();
+		Animator dog = Dog.GetComponent<Animator>();
+		// Dropped on the floor, the dog goes to it, chews it with a squeak and throws it away; it gets the toy's values.
+		Run("tap ShelfToggle", "wait 2.5");
+		ItemSqueakyToy toy = shelf.shelfItemList[15].GetComponent<ItemSqueakyToy>();
+		Run("touch SqueakyToy(Clone)", "move 0.8 0.45 -2 0.5", "wait 1.5", "release");
+		Until(() => dog.triggerLog.Contains("PlaySqueakyToyTrash"), 8f);
+		Until(() => game.currentActivity == null, 5f);
+		Assert.True(Logged("Squeak plays Squeak"));
+		Assert.Null(game.currentActivity);
+		Assert.InRange(EmotionSystem.happyMeter, 1.29f, 1.31f);
+		Assert.InRange(EmotionSystem.tiredMeter, 0.1f, 0.2f);
+
+		// Tapped on the floor by an angry dog's side, it is trashed too, and the angry dog's meters go to 0.
+		PlayerPrefs.DeleteAll(); // a first session again
+		Room();
+		game = Only<GameSystem>();
+		dog = Dog.GetComponent<Animator>();
+		Mood(0.6f, 0f, 0f, 1.2f);
+		Run("tap ShelfToggle", "wait 2.5");
+		toy = Only<ShelfSystem>().shelfItemList[15].GetComponent<ItemSqueakyToy>();
+		Run("touch SqueakyToy(Clone)", "move 0.8 0.45 -2 0.5", "wait 1.5", "release", "wait 2");
+		Assert.Null(game.currentActivity);
+		Run("tap " + At(toy.gameObject));
+		Until(() => dog.triggerLog.Contains("PlaySqueakyToyTrash"), 8f);
+		Until(() => game.currentActivity == null, 5f);
+		Assert.Contains("PlaySqueakyToyTrash", dog.triggerLog);
+		Assert.Equal(new[] { 0f, 0f, 0f, 0f }, new[] { EmotionSystem.happyMeter, EmotionSystem.tiredMeter, EmotionSystem.sadMeter, EmotionSystem.angryMeter });
+
+		// Resting on the closed window, in its pane, a tapped toy is only reset: the dog is not sent to it.
+		Mood(0.6f, 2f, 0f, 0f);
+		Run("tap ShelfToggle", "wait 2.5");
+		toy = Only<ShelfSystem>().shelfItemList[15].GetComponent<ItemSqueakyToy>();
+		Run("touch " + At(toy.gameObject), "move 0.8 0.45 -2 0.5", "wait 1.5", "release", "wait 2");
+		Assert.False(toy.onShelf);
+		Mood(1f, 0f, 0f, 0f);
+		Assert.Equal(EmotionClass.emotion.excited, EmotionClass.currentEmotionType);
+		toy.transform.rotation = Quaternion.identity;
+		toy.transform.position = new Vector3(-1.6f, 2.1f, 2.45f);
+		Run("wait 1");
+		Assert.True(toy != null);
+		Assert.True(toy.WindowPaneCheck(), toy.transform.position.ToString());
+		Run("tap " + At(toy.gameObject), "wait 0.1");
+		Assert.Null(game.currentActivity);
+		Assert.Equal(Vector3.zero, Move.targetDestination);
 	}
 }

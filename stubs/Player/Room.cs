@@ -530,7 +530,17 @@ public static partial class Scenes
 			w.waterDropsRate = 10f;
 			w.waterDropsLifetime = 1f;
 		});
-		s.squeakyToyPrefab = Prefab<ItemSqueakyToy>("SqueakyToy", 15, true, q => q.squeakyToyTrigger = (CapsuleCollider)q.trigger, typeof(CapsuleCollider));
+		s.squeakyToyPrefab = Prefab<ItemSqueakyToy>("SqueakyToy", 15, true, q =>
+		{
+			q.squeakyToyTrigger = (CapsuleCollider)q.trigger;
+			q.squeakyToyAudioSource = Sound(Local("Squeak", q.transform, 0f, 0f, 0f, true), "Squeak", 0.5f);
+			SphereCollider body = q.gameObject.AddComponent<SphereCollider>();
+			body.radius = 0.07f;
+			body.enabled = false;
+			q.squeakyToyColliderA = body;
+			q.happyValue = 0.3f;
+			q.tiredValue = 0.1f;
+		}, typeof(CapsuleCollider));
 
 		// The hair dryer: head (its ItemClass first) and plug under one parent with two mesh renderers.
 		GameObject dryer = Engine.NewPrefab("HairDryer");
