@@ -292,4 +292,34 @@ public class ShelfToyTests : PlayerTest
 		Assert.Null(game.currentActivity);
 		Assert.Equal(Vector3.zero, Move.targetDestination);
 	}
+
+	[Fact]
+	public void StickThrownFarIsFetchedBroughtBackAndDroppedAndRefusedByAngrySadAndTiredDogs()
+	{
+		Room();
+		GameSystem game = Only<GameSystem>();
+		Animator dog = Dog.GetComponent<Animator>();
+		Run("tap ShelfToggle", "wait 2.5");
+		ItemStick stick = Only<ShelfSystem>().shelfItemList[6].GetComponent<ItemStick>();
+		Run("touch Stick(Clone)", "move 0.8 0.45 0.3 0.5", "wait 1.5", "release");
+		Until(() => Move.hasStick, 10f);
+		Assert.Contains("PlayStick", dog.triggerLog);
+		Assert.Same(stick.dogMouth, stick.transform.parent);
+		Until(() => dog.triggerLog.Any(t => t.StartsWith("PlayReturnStick")), 6f);
+		Assert.True(Dog.position.z < -2f);
+		Until(() => game.currentActivity == null, 5f);
+		Assert.False(Move.hasStick);
+		Assert.Null(stick.transform.parent);
+		Assert.InRange(EmotionSystem.happyMeter, 1.29f, 1.31f);
+		Assert.InRange(EmotionSystem.tiredMeter, 0.1f, 0.2f);
+
+		foreach (float[] mood in new[] { new[] { 0.6f, 0f, 0f, 1.2f }, new[] { 0.6f, 0f, 1.2f, 0f }, new[] { 0.6f, 2f, 0f, 0f } })
+		{
+			Mood(mood[0], mood[1], mood[2], mood[3]);
+			dog.triggerLog.Clear();
+			Run("tap " + At(stick.gameObject), "wait 0.5");
+			Assert.Contains(dog.triggerLog, t => t.StartsWith("ReactionRefuse"));
+			Assert.Null(game.currentActivity);
+		}
+	}
 }

@@ -494,7 +494,20 @@ public static partial class Scenes
 			p.pillowInsides = Local("PillowInsides", p.transform, 0f, 0f, 0f, true);
 			p.pillowInsides.SetActive(false);
 		});
-		s.stickPrefab = Prefab<ItemStick>("Stick", 6, false);
+		s.stickPrefab = Prefab<ItemStick>("Stick", 6, false, k =>
+		{
+			// The stick's body: two thin boxes along it, off on the shelf.
+			BoxCollider a = k.gameObject.AddComponent<BoxCollider>(), b = k.gameObject.AddComponent<BoxCollider>();
+			a.size = b.size = new Vector3(0.04f, 0.04f, 0.2f);
+			a.center = new Vector3(0f, 0f, 0.1f);
+			b.center = new Vector3(0f, 0f, -0.1f);
+			a.enabled = b.enabled = false;
+			k.stickColliderA = a;
+			k.stickColliderB = b;
+			k.happyValue = 0.3f;
+			k.tiredValue = 0.1f;
+			k.shelfForce = new Vector3(0.6f, 1.2f, -0.4f); // an impulse for the stick
+		});
 		s.towelPrefab = Prefab<ItemTowel>("Towel", 7, true, t => { t.towelCloth = t.gameObject.AddComponent<Cloth>(); t.towelCloth.enabled = false; });
 		s.crackerPrefab = Prefab<ItemCracker>("Cracker", 8, false);
 		s.featherPrefab = Prefab<ItemFeather>("Feather", 9, true, f => { f.emissionRateA = f.emissionRateB = 10f; f.startSpeedA = f.startSpeedB = 0.2f; f.startLifetimeA = f.startLifetimeB = 1f; });
