@@ -17,6 +17,7 @@ public class ShelfToyTests : PlayerTest
 		EmotionSystem.angryMeter = angry;
 		Only<EmotionSystem>().CheckForEmotionChange();
 		Run("wait 3");
+		Until(() => !Move.hasEmotionChange, 3f);
 	}
 
 	static Vector2 Screen(Vector3 world) { return Player.ToScreen(world); }
@@ -321,5 +322,69 @@ public class ShelfToyTests : PlayerTest
 			Assert.Contains(dog.triggerLog, t => t.StartsWith("ReactionRefuse"));
 			Assert.Null(game.currentActivity);
 		}
+	}
+
+	[Fact]
+	public void FoodIsEatenOnTheFloorOrCaughtInTheAirUntilFullRefusedInBadMoodsAndEatenByTheIdleDog()
+	{
+		Room();
+		ShelfSystem shelf = Only<ShelfSystem>();
+		GameSystem game = Only<GameSystem>();
+		Animator dog = Dog.GetComponent<Animator>();
+		bool AteOnFloor() => dog.triggerLog.Any(t => t.StartsWith("PlayEatOnFloor"));
+		// A cracker thrown from the shelf is eaten on the floor; eating counts toward full and thirsty.
+		Run("tap ShelfToggle", "wait 2.5", "tap Cracker(Clone)");
+		Until(AteOnFloor, 10f);
+		Until(() => game.currentActivity == null, 5f);
+		Assert.Equal(1, Move.eatCount);
+		Assert.Equal(1, Move.thirstyCount);
+		// A cracker falling by the dog is caught in the air.
+		Run("tap ShelfToggle", "wait 2.5");
+		ItemCracker cracker = shelf.shelfItemList[8].GetComponent<ItemCracker>();
+		Run("tap " + At(cracker.gameObject), "wait 0.2");
+		cracker.transform.position = GameObject.FindWithTag("DogCatch").transform.position + new Vector3(0f, 0.7f, 0f);
+		cracker.GetComponent<Rigidbody>().velocity = Vector3.zero;
+		Run("wait 0.5");
+		Assert.Contains("PlayEatInAir", dog.triggerLog);
+		Until(() => game.currentActivity == null, 5f);
+		Assert.True(Move.eatCount >= 2);
+		// A sausage from the machine is eaten too, and the dog is full; it refuses the next sausage.
+		dog.triggerLog.Clear();
+		Run("tap SausageMachine");
+		Until(AteOnFloor, 10f);
+		Until(() => game.currentActivity == null, 5f);
+		Assert.Equal(3, Move.eatCount);
+		Assert.True(Move.isFull);
+		dog.triggerLog.Clear();
+		Run("tap SausageMachine", "wait 4");
+		Assert.False(AteOnFloor());
+		Run("tap " + At(Find<ItemSausage>("Sausage(Clone)").gameObject), "wait 0.5");
+		Assert.Contains(dog.triggerLog, t => t.StartsWith("ReactionRefuse"));
+		Assert.Null(game.currentActivity);
+
+		// Angry, sad and tired dogs refuse a cracker on the floor; the idle indifferent dog eats it and a sausage by itself.
+		PlayerPrefs.DeleteAll(); // a first session again
+		Room();
+		game = Only<GameSystem>();
+		dog = Dog.GetComponent<Animator>();
+		Mood(0.6f, 2f, 0f, 0f);
+		Run("tap ShelfToggle", "wait 2.5", "touch Cracker(Clone)", "move 0.8 0.45 -1.5 0.5", "wait 1.5", "release", "tap SausageMachine", "wait 4");
+		ItemCracker floor = Find<ItemCracker>("Cracker(Clone)");
+		ItemSausage sausage = Find<ItemSausage>("Sausage(Clone)");
+		Assert.False(floor.onShelf);
+		foreach (float[] mood in new[] { new[] { 0.6f, 0f, 0f, 1.2f }, new[] { 0.6f, 0f, 1.2f, 0f }, new[] { 0.6f, 2f, 0f, 0f } })
+		{
+			Mood(mood[0], mood[1], mood[2], mood[3]);
+			dog.triggerLog.Clear();
+			Run("tap " + At(floor.gameObject), "wait 0.5");
+			Assert.Contains(dog.triggerLog, t => t.StartsWith("ReactionRefuse"));
+			Assert.Null(game.currentActivity);
+		}
+		dog.triggerLog.Clear();
+		Mood(0.2f, 0f, 0f, 0f);
+		Assert.Equal(EmotionClass.emotion.indifferent, EmotionClass.currentEmotionType);
+		Until(() => floor == null && sausage == null, 60f);
+		Assert.True(floor == null && sausage == null);
+		Assert.True(Move.eatCount >= 2);
 	}
 }
