@@ -44,7 +44,7 @@ public class ShelfToyTests : PlayerTest
 	}
 
 	[Fact]
-	public void ShelfComesDownAndUpByTapDragAndDogShakesRestocksAndTakesItemsBack()
+	public void ShelfGoesDownForTheDogOrByTapAndDragShakesRestocksAndTakesItemsBack()
 	{
 		// The first time, the hint check lets the idle dog lower the shelf after 10 s.
 		Room();
