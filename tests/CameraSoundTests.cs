@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+public class CameraSoundTests : PlayerTest
+{
+	static void P(string s) { File.AppendAllText("/tmp/wt12/scratch.txt", s + "\n"); }
+
+	/// <summary>What each of the random hint loop's nine room objects shows when it plays its hint.</summary>
+	static readonly string[] roomHints = { "Curtain plays CurtainSlide", "Lamp: trigger LampHint", "Propeller plays PropellerPush", "Radio: trigger RadioHint",
+		"SausageMachine: trigger Hint", "Wheel: trigger WheelHint", "Window: trigger WindowHint", "Balloons plays", "WaterTap: trigger Hint" };
+
+	/// <summary>Waits in quarter seconds until the condition holds (at most the given time), noting when each room hint showed.</summary>
+	static List<(float time, string hint)> WaitNoting(Func<bool> until, float most)
+	{
+		var hints = new List<(float, string)>();
+		int seen = Engine.Lines.Count;
+		for (float end = Time.time + most; !until() && Time.time < end;)
+		{
+			Run("wait 0.25");
+			for (; seen < Engine.Lines.Count; seen++)
+				foreach (string h in roomHints.Where(h => Engine.Lines[seen].Contains(h))) hints.Add((Time.time, h));
+		}
+		Assert.True(until());
+		return hints;
+	}
+
+	static float Aim(Transform camera, Vector3 target) { return Vector3.Angle(camera.forward, target - camera.position); }
+
+	[Fact]
+	public void OpenWindowHasRandomRoomHintsUntilAStormTurnsTheCameraToItWithThunderWindAndWindowHints()
+	{
+		GameSystem game = Room();
+		HintSystem hints = Only<HintSystem>();
+		CameraSystem cameraSystem = Only<CameraSystem>();
+		SoundSystem sound = Only<SoundSystem>();
+		Run("drag Window -1.6 2.6 2.45 1", "wait 1");
+		Assert.True(game.windowIsOpen);
+
+		// Random hints: one of the nine room objects every hintTimeMin..hintTimeMax (+2) seconds.
+		var before = WaitNoting(() => game.thunderstorm, 150f);
+		Assert.True(before.Count >= 4);
+		Assert.True(before.Select(h => h.hint).Distinct().Count() >= 3);
+		for (int i = 1; i < before.Count; i++) Assert.InRange(before[i].time - before[i - 1].time, hints.hintTimeMin + 2f - 0.3f, hints.hintTimeMax + 2f + 0.3f);
+
+		// The storm: the window camera, thunder and wind with the music down, the cloud king's sound and particle events.
+		Run("wait 4");
+		Assert.True(cameraSystem.specialCamera);
+		Assert.Equal(cameraSystem.zoomWindowFov, Camera.main.fieldOfView);
+		Assert.True(Aim(cameraSystem.transform, cameraSystem.cameraWindowNormal.position) < 0.5f);
+		Assert.Same(sound.thunderstormClip, sound.ambienceATrack.clip);
+		Assert.Same(sound.windClip, sound.ambienceBTrack.clip);
+		Assert.True(sound.ambienceATrack.isPlaying && sound.ambienceBTrack.isPlaying);
+		Assert.Equal(1f, sound.ambienceATrack.volume);
+		Assert.Equal(0.3f, sound.ambienceBTrack.volume);
+		Assert.Equal(0.02f, sound.musicTrack.volume);
+		Assert.True(Logged("sound: CloudKing plays CloudKingEnter") && Logged("particles: CloudKingPuffIn play"));
+
+		// Only the window hints during the storm, every 3-4 seconds with the hint sound.
+		Assert.False(hints.isHinting);
+		int hintSounds = Count("Effects plays Hint");
+		var during = WaitNoting(() => !game.thunderstorm, 40f);
+		Assert.All(during, h => Assert.Equal("Window: trigger WindowHint", h.hint));
+		Assert.InRange(during.Count, 3, 7);
+		Assert.Equal(during.Count, Count("Effects plays Hint") - hintSounds);
+
+		// After it: the camera and the music come back, the storm's ambience fades out, the day ambience and random hints return.
+		Run("wait 3");
+		Assert.False(cameraSystem.specialCamera);
+		Assert.Equal(cameraSystem.transform.rotation, Quaternion.identity);
+		Assert.Equal(cameraSystem.myDesiredHorizontalFov * 768f / 1024f, Camera.main.fieldOfView, 3);
+		Assert.Equal(sound.musicVolume, sound.musicTrack.volume);
+		Assert.True(Logged("sound: CloudKing plays CloudKingExit") && Logged("particles: CloudKingPuffOut play"));
+		Assert.False(hints.windowIsHinting);
+		Assert.True(hints.isHinting);
+		Run("wait 3");
+		Assert.Same(sound.dayLoopClip, sound.ambienceATrack.clip);
+		Assert.Equal(sound.ambienceVolume, sound.ambienceATrack.volume);
+		Assert.Null(sound.ambienceBTrack.clip);
+		float until = Time.time + 20f;
+		Assert.NotEmpty(WaitNoting(() => Time.time >= until, 21f));
+	}
+
+	[Fact]
+	public void TiredDogHasTheBedHintAndGoesToBedUnderTheBedCameraWithSleepyMusic()
+	{
+		GameSystem game = Room();
+		HintSystem hints = Only<HintSystem>();
+		CameraSystem cameraSystem = Only<CameraSystem>();
+		SoundSystem sound = Only<SoundSystem>();
+		Animator bed = Find<Animator>("Bed");
+		// Each refused tap on the bed tires the happy dog a little; tired, it is sleepy time: night, and only the bed hint loop.
+		for (int i = 0; i < 19; i++) Run("tap Bed", "wait 1.1");
+		Assert.Equal(EmotionClass.emotion.tired, EmotionClass.currentEmotionType);
+		Assert.False(game.dayTime);
+		Assert.False(hints.isHinting);
+		Assert.True(hints.bedIsHinting);
+		Run("wait 3");
+		int bedHints = bed.triggerLog.Count(t => t.Contains("BedHint")), hintSounds = Count("Effects plays Hint");
+		Run("wait 10");
+		Assert.True(bed.triggerLog.Count(t => t.Contains("BedHint")) > bedHints);
+		Assert.True(Count("Effects plays Hint") > hintSounds);
+
+		// To bed: the bed camera and the sleepy music; no hints while it sleeps.
+		Run("tap Bed");
+		float start = Time.time;
+		while (!cameraSystem.specialCamera && Time.time < start + 15f) Run("wait 0.25");
+		Run("wait 3");
+		Assert.Equal(cameraSystem.zoomBedFov, Camera.main.fieldOfView);
+		Assert.True(Aim(cameraSystem.transform, cameraSystem.cameraBed.position) < 0.5f);
+		Assert.Same(sound.sleepyMusicClip, sound.musicTrack.clip);
+		Assert.True(sound.musicTrack.isPlaying);
+		Assert.Equal(sound.sleepyMusicVolume, sound.musicTrack.volume);
+		Assert.False(hints.isHinting || hints.bedIsHinting);
+		bedHints = bed.triggerLog.Count(t => t.Contains("BedHint"));
+		Assert.Empty(WaitNoting(() => !cameraSystem.specialCamera, 30f));
+		Assert.Equal(bedHints, bed.triggerLog.Count(t => t.Contains("BedHint")));
+
+		// Morning: the camera turns back, then the game music and the random hints return.
+		Run("wait 5");
+		Assert.Equal(Quaternion.identity, cameraSystem.transform.rotation);
+		Assert.Equal(cameraSystem.myDesiredHorizontalFov * 768f / 1024f, Camera.main.fieldOfView, 3);
+		Assert.Same(sound.gameMusicClip, sound.musicTrack.clip);
+		Assert.Equal(sound.musicVolume, sound.musicTrack.volume);
+		Assert.True(hints.isHinting);
+	}
+}
