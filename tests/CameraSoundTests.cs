@@ -9,6 +9,7 @@ using Xunit;
 public class CameraSoundTests : PlayerTest
 {
 	static void P(string s) { File.AppendAllText("/tmp/wt12/scratch.txt", s + "\n"); }
+	static string Cam() { CameraSystem cs = Only<CameraSystem>(); return "fov " + Camera.main.fieldOfView.ToString("0.00") + " rot " + cs.transform.rotation.eulerAngles + " inter " + cs.interactionCamera; }
 
 	/// <summary>What each of the random hint loop's nine room objects shows when it plays its hint.</summary>
 	static readonly string[] roomHints = { "Curtain plays CurtainSlide", "Lamp: trigger LampHint", "Propeller plays PropellerPush", "Radio: trigger RadioHint",
@@ -127,5 +128,54 @@ public class CameraSoundTests : PlayerTest
 		Assert.Same(sound.gameMusicClip, sound.musicTrack.clip);
 		Assert.Equal(sound.musicVolume, sound.musicTrack.volume);
 		Assert.True(hints.isHinting);
+	}
+
+	[Fact]
+	public void StrokingTheDogOverASecondZoomsTheInteractionCameraOnItUntilTheStrokeFades()
+	{
+		Room();
+		CameraSystem cameraSystem = Only<CameraSystem>();
+		Transform dog = GameObject.FindWithTag("Player").transform;
+		float fov = Camera.main.fieldOfView;
+		// The rub goes right and back in each fifth of a second.
+		Run("touch Dog", "rub 0.2");
+		Assert.False(cameraSystem.interactionCamera);
+		for (int i = 0; i < 7; i++) Run("rub 0.2");
+		Assert.True(cameraSystem.interactionCamera);
+		Assert.InRange(Camera.main.fieldOfView, cameraSystem.zoomCameraFov, cameraSystem.zoomCameraFov + 1f);
+		Vector3 focus = cameraSystem.zoomOffset * dog.position + new Vector3(0f, 1.5f, 0f);
+		Assert.True(Aim(cameraSystem.transform, focus) < 1f);
+		Assert.True(Aim(cameraSystem.transform, Vector3.forward * 10f + cameraSystem.transform.position) > 1f);
+		Run("release", "wait 0.1");
+		Assert.True(cameraSystem.interactionCamera);
+		Run("wait 2");
+		Assert.False(cameraSystem.interactionCamera);
+		Assert.Equal(fov, Camera.main.fieldOfView);
+		Assert.Equal(Quaternion.identity, cameraSystem.transform.rotation);
+	}
+
+	[Fact]
+	public void IntroCameraFitsItsFovToTheScreenAndAPinchChangesIt()
+	{
+		Screen.width = 1334;
+		Screen.height = 750;
+		Start("intro");
+		Assert.Equal(90f * 750f / 1334f, Camera.main.fieldOfView, 3);
+		Screen.width = 1024;
+		Screen.height = 768;
+		Start("intro");
+		Assert.Equal(67.5f, Camera.main.fieldOfView, 3);
+
+		// No scene holds CameraZoom: on the intro camera, fingers 200 px apart pinched to 100 widen the view by 50 * 0.5,
+		// spread to 250 narrow it by 75; three fingers don't zoom; it stops at 179.9.
+		Camera.main.gameObject.AddComponent<CameraZoom>();
+		Run("touch 412 384", "touch 612 384", "move 512 384");
+		Assert.Equal(67.5f + 50f, Camera.main.fieldOfView, 3);
+		Run("move 362 384", "release");
+		Assert.Equal(117.5f - 150f * 0.5f, Camera.main.fieldOfView, 3);
+		Run("touch 412 384", "touch 612 384", "touch 512 500", "move 512 384", "release");
+		Assert.Equal(42.5f, Camera.main.fieldOfView, 3);
+		Run("touch 12 384", "touch 1012 384", "move 1000 384", "release");
+		Assert.Equal(179.9f, Camera.main.fieldOfView, 3);
 	}
 }
