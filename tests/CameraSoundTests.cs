@@ -100,13 +100,18 @@ public class CameraSoundTests : PlayerTest
 		Assert.False(game.dayTime);
 		Assert.False(hints.isHinting);
 		Assert.True(hints.bedIsHinting);
-		Run("wait 3");
+		// The window opened at night brings the night ambience in for the day's.
+		Run("wait 3", "drag Window -1.6 2.6 2.45 1", "wait 2");
+		Assert.Same(sound.nightLoopClip, sound.ambienceBTrack.clip);
+		Assert.Equal(sound.ambienceVolume, sound.ambienceBTrack.volume);
+		Assert.False(sound.ambienceATrack.isPlaying);
+		Assert.Equal(0f, sound.ambienceATrack.volume);
 		int bedHints = bed.triggerLog.Count(t => t.Contains("BedHint")), hintSounds = Count("Effects plays Hint");
 		Run("wait 10");
 		Assert.True(bed.triggerLog.Count(t => t.Contains("BedHint")) > bedHints);
 		Assert.True(Count("Effects plays Hint") > hintSounds);
 
-		// To bed: the bed camera and the sleepy music; no hints while it sleeps.
+		// To bed: the bed camera and the sleepy music over the quieter night; no hints while it sleeps.
 		Run("tap Bed");
 		float start = Time.time;
 		while (!cameraSystem.specialCamera && Time.time < start + 15f) Run("wait 0.25");
@@ -116,6 +121,7 @@ public class CameraSoundTests : PlayerTest
 		Assert.Same(sound.sleepyMusicClip, sound.musicTrack.clip);
 		Assert.True(sound.musicTrack.isPlaying);
 		Assert.Equal(sound.sleepyMusicVolume, sound.musicTrack.volume);
+		Assert.Equal(0.2f, sound.ambienceBTrack.volume);
 		Assert.False(hints.isHinting || hints.bedIsHinting);
 		bedHints = bed.triggerLog.Count(t => t.Contains("BedHint"));
 		Assert.Empty(WaitNoting(() => !cameraSystem.specialCamera, 30f));
@@ -177,5 +183,51 @@ public class CameraSoundTests : PlayerTest
 		Assert.Equal(42.5f, Camera.main.fieldOfView, 3);
 		Run("touch 12 384", "touch 1012 384", "move 1000 384", "release");
 		Assert.Equal(179.9f, Camera.main.fieldOfView, 3);
+	}
+
+	[Fact]
+	public void MusicCarriesFromTheIntroThroughTheRoomAndBackTheRadioPausesItAndAHeldToyHasItsSound()
+	{
+		Start();
+		Run("wait 1");
+		SoundSystem sound = Only<SoundSystem>();
+		Assert.Same(sound.introMusicClip, sound.musicTrack.clip);
+		Assert.True(sound.musicTrack.isPlaying);
+		Assert.Equal(sound.introVolume, sound.musicTrack.volume);
+		Run("wait 10", "press Play", "wait 3.2");
+		Assert.Contains("Play", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		Assert.Same(sound, Only<SoundSystem>());
+		Assert.Same(sound.introMusicClip, sound.musicTrack.clip);
+		Assert.True(sound.musicTrack.isPlaying);
+
+		// The intro music's end brings the looping game music in.
+		Run("wait 48");
+		Assert.Same(sound.gameMusicClip, sound.musicTrack.clip);
+		Assert.True(sound.musicTrack.loop && sound.musicTrack.isPlaying);
+		Assert.Equal(sound.musicVolume, sound.musicTrack.volume);
+
+		// The radio pauses the music, turned off it resumes where it was.
+		Run("tap Radio");
+		Assert.False(sound.musicTrack.isPlaying);
+		float at = sound.musicTrack.time;
+		Run("wait 2", "tap Radio");
+		Assert.True(sound.musicTrack.isPlaying);
+		Assert.Same(sound.gameMusicClip, sound.musicTrack.clip);
+		Assert.InRange(sound.musicTrack.time, at, at + 0.1f);
+		// Holding a toy plays the input sound, its pitch a little off.
+		Run("tap ShelfToggle", "wait 3", "touch Stick(Clone)", "move 0 1 -1.5");
+		Assert.Same(sound.inputHoldClip, sound.inputTrack.clip);
+		Assert.True(sound.inputTrack.isPlaying);
+		Assert.InRange(sound.inputTrack.pitch, 0.95f, 1.05f);
+		Assert.NotEqual(1f, sound.inputTrack.pitch);
+		Run("release");
+
+		// Back to the intro: the same music goes on.
+		Run("wait 1", "key Escape", "wait 2");
+		Assert.Contains("Intro", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		Assert.Same(sound, Only<SoundSystem>());
+		Assert.Same(sound.gameMusicClip, sound.musicTrack.clip);
+		Assert.True(sound.musicTrack.isPlaying);
+		Assert.True(sound.musicTrack.time > at + 3f);
 	}
 }

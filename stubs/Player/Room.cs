@@ -452,6 +452,7 @@ public static partial class Scenes
 		item.funnelScaleSpeed = 2f;
 		item.hintColor = new Color(1f, 0.9f, 0.5f);
 		item.activateColor = Color.white;
+		item.itemTrail = true;
 		item.itemTrailSize = 0.1f;
 		item.impactOriginalPitch = 1f;
 		item.impactRP = true;
