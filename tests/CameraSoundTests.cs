@@ -230,4 +230,35 @@ public class CameraSoundTests : PlayerTest
 		Assert.True(sound.musicTrack.isPlaying);
 		Assert.True(sound.musicTrack.time > at + 3f);
 	}
+
+	[Fact]
+	public void SplashAndTouchEffectsRemoveThemselvesAndTheMillTurns()
+	{
+		Room();
+		// The mill outside turns at its speed about its forward axis.
+		Transform mill = GameObject.Find("Mill").transform;
+		float z = mill.rotation.eulerAngles.z;
+		Run("wait 2");
+		Assert.Equal((z + 2f * mill.GetComponent<MillScript>().speed) % 360f, mill.rotation.eulerAngles.z, 1);
+
+		// A tap on the floor leaves its effect for the particle's duration.
+		Run("tap Floor", "wait 0.8");
+		Assert.NotNull(GameObject.Find("ClickFloorEffect(Clone)"));
+		Run("wait 0.3");
+		Assert.Null(GameObject.Find("ClickFloorEffect(Clone)"));
+
+		// A water balloon dropped from the shelf splashes: its sound plays the clip, the pitch jittered, and goes after it.
+		Run("tap ShelfToggle", "wait 3", "touch Waterballoon(Clone)", "move 0 1.5 -2", "release");
+		GameObject splash = null;
+		for (int i = 0; i < 20 && splash == null; i++) { Run("wait 0.05"); splash = GameObject.Find("WaterSplashSound(Clone)"); }
+		AudioSource source = splash.GetComponent<AudioSource>();
+		Assert.Same(Only<ShelfSystem>().waterballoonPrefab.GetComponent<ItemWaterballoon>().waterSplashAudioClip, source.clip);
+		Assert.True(source.isPlaying);
+		Assert.InRange(source.pitch, 0.9f, 1.1f);
+		Assert.NotEqual(1f, source.pitch);
+		Run("wait " + (source.clip.length - source.time - 0.1f).ToString(System.Globalization.CultureInfo.InvariantCulture));
+		Assert.NotNull(GameObject.Find("WaterSplashSound(Clone)"));
+		Run("wait 0.2");
+		Assert.Null(GameObject.Find("WaterSplashSound(Clone)"));
+	}
 }

@@ -530,6 +530,13 @@ public static partial class Scenes
 			w.itemMaterial = w.GetComponentInChildren<SkinnedMeshRenderer>().material;
 			w.waterDropsRate = 10f;
 			w.waterDropsLifetime = 1f;
+			GameObject splash = Engine.NewPrefab("WaterSplash");
+			splash.AddComponent<ParticleSystem>();
+			splash.AddComponent<DestroyParticleScript>();
+			w.waterSplashPrefab = splash.transform;
+			SoundEffectScript splashSound = Engine.NewPrefab("WaterSplashSound").AddComponent<SoundEffectScript>();
+			splashSound.soundEffectSource = splashSound.gameObject.AddComponent<AudioSource>();
+			w.soundEffectPrefab = splashSound.gameObject;
 		});
 		s.squeakyToyPrefab = Prefab<ItemSqueakyToy>("SqueakyToy", 15, true, q => q.squeakyToyTrigger = (CapsuleCollider)q.trigger, typeof(CapsuleCollider));
 
