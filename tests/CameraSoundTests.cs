@@ -261,4 +261,38 @@ public class CameraSoundTests : PlayerTest
 		Run("wait 0.2");
 		Assert.Null(GameObject.Find("WaterSplashSound(Clone)"));
 	}
+
+	[Fact]
+	public void TheUnlitLampAndTheUnpluggedHairDryerRunTheirHintLoops()
+	{
+		Room();
+		HintSystem hints = Only<HintSystem>();
+		RoomLamp lamp = Only<RoomLamp>();
+		// The lamp goes out as the room starts; pulled on and off again, its hint loop runs.
+		Run("tap LampToggle");
+		Assert.True(lamp.lampPointLight.enabled);
+		Run("wait 1", "tap LampToggle");
+		float off = Time.time;
+		Assert.False(lamp.lampPointLight.enabled);
+		Assert.True(hints.lampIsHinting);
+
+		// Held, the hair dryer looks for its socket, which hints every 2-3 seconds until it is let go.
+		Run("tap ShelfToggle", "wait 3", "touch HairDryerHead", "move 0 0.8 -1.5");
+		Assert.True(hints.socketIsHinting);
+		int sounds = Count("Effects plays Hint");
+		Run("wait 10");
+		Assert.InRange(Count("Effects plays Hint") - sounds, 4, 5);
+		Run("release");
+		Assert.False(hints.socketIsHinting);
+		sounds = Count("Effects plays Hint");
+		Run("wait 5");
+		Assert.Equal(sounds, Count("Effects plays Hint"));
+
+		// The lamp hints 30-40 seconds after it went out; lit again, its loop stops.
+		var lampHints = WaitNoting(() => Time.time > off + 40.5f, 30f).Where(h => h.hint.StartsWith("Lamp")).Select(h => h.time - off);
+		Assert.Contains(lampHints, t => t >= 30f && t <= 40.5f);
+		Run("tap LampToggle");
+		Assert.True(lamp.lampPointLight.enabled);
+		Assert.False(hints.lampIsHinting);
+	}
 }
