@@ -295,4 +295,88 @@ public class CameraSoundTests : PlayerTest
 		Assert.True(lamp.lampPointLight.enabled);
 		Assert.False(hints.lampIsHinting);
 	}
+
+	[Fact]
+	public void DebugOverlaysShowTheFirstPanelSwitchedOnAndTheFrameRate()
+	{
+		Room();
+		// No scene holds TempUI or FPS: on an overlay object, as a scene would have them.
+		GameObject overlay = new GameObject("DebugOverlay");
+		TempUI ui = overlay.AddComponent<TempUI>();
+		ui.text = overlay.AddComponent<UnityEngine.UI.Text>();
+		ui.shelfSystem = Only<ShelfSystem>();
+		ui.emotions = ui.shelf = true;
+		Run("wait 0.1");
+		Assert.StartsWith("\nCurrentEmotion excited\nhappyMeter 1", ui.text.text);
+		ui.emotions = false;
+		Run("wait 0.1");
+		Assert.Contains("\nshelfUp True", ui.text.text);
+		Run("tap ShelfToggle", "wait 2");
+		Assert.Contains("\nshelfUp False", ui.text.text);
+		ui.shelf = false;
+		ui.animator = true;
+		Run("wait 0.1");
+		Assert.StartsWith("faceEyesWeight ", ui.text.text);
+		ui.animator = false;
+		ui.build = true;
+		Run("wait 0.1");
+		Assert.StartsWith("faceEyesWeight ", ui.text.text);
+		ui.build = false;
+		Run("wait 0.1");
+		Assert.Equal("", ui.text.text);
+
+		// FPS: the current rate each frame, the average of the last whole second's frames.
+		overlay.AddComponent<FPS>();
+		string now = "FPS " + 1f / Engine.FrameStep;
+		Run("wait 0.5");
+		Assert.Equal(new[] { "AvgFPS 0", now }, GUI.labels.Skip(GUI.labels.Count - 2));
+		Run("wait 1");
+		Assert.Equal(new[] { "AvgFPS " + (int)(1f / Engine.FrameStep), now }, GUI.labels.Skip(GUI.labels.Count - 2));
+	}
+
+	[Fact]
+	public void VirtualTouchHandsItsTouchesToTheHandlersAddedUntilRemoved()
+	{
+		Start("intro");
+		var tests = new List<string>();
+		var touches = new List<string>();
+		VirtualTouch.VirtualTouchInput test = t => tests.Add(t.TouchIndex + " " + t.Phase);
+		VirtualTouch.VirtualTouchInput callback = t => touches.Add(t.TouchIndex + " " + t.Phase + " " + t.Position.x + " " + t.DeltaPosition.x);
+		VirtualTouch.AddDelegates(test, callback);
+		try
+		{
+			// From the device's touches on Android.
+			Application.platform = RuntimePlatform.Android;
+			Run("touch 300 100", "move 340 100", "release");
+			Assert.Equal("0 Began 300 0", touches.First());
+			Assert.Equal("0 Ended 340 0", touches.Last());
+			Assert.All(touches.Skip(1).Take(touches.Count - 2), t => Assert.StartsWith("0 Moved ", t));
+			Assert.StartsWith("0 Moved 340 1.", touches[touches.Count - 2]);
+			Run("wait 0.1");
+			Application.platform = RuntimePlatform.LinuxPlayer;
+
+			// From the mouse: the left button is touch 0, the right one touch 1 at the same point; test handlers see a frame's touches first.
+			tests.Clear();
+			touches.Clear();
+			Run("touch 100 100");
+			Assert.Equal(new[] { "0 Began", "1 Moved" }, tests);
+			Assert.Equal(new[] { "0 Began 100 100", "1 Moved 100 100" }, touches);
+			tests.Clear();
+			touches.Clear();
+			Run("move 200 100", "release");
+			Assert.Contains("0 Moved 200 4", touches);
+			Assert.Equal(new[] { "0 Ended 200 0", "1 Stationary 200 0" }, touches.Skip(touches.Count - 2));
+			Assert.Equal(tests.Count, touches.Count);
+
+			VirtualTouch.RemoveDelegates(test, callback);
+			touches.Clear();
+			Run("tap 300 100");
+			Assert.Empty(touches);
+		}
+		finally
+		{
+			Application.platform = RuntimePlatform.LinuxPlayer;
+			VirtualTouch.ClearDelegates();
+		}
+	}
 }
