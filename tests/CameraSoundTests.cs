@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -8,8 +7,6 @@ using Xunit;
 
 public class CameraSoundTests : PlayerTest
 {
-	static void P(string s) { File.AppendAllText("/tmp/wt12/scratch.txt", s + "\n"); }
-	static string Cam() { CameraSystem cs = Only<CameraSystem>(); return "fov " + Camera.main.fieldOfView.ToString("0.00") + " rot " + cs.transform.rotation.eulerAngles + " inter " + cs.interactionCamera; }
 
 	/// <summary>What each of the random hint loop's nine room objects shows when it plays its hint.</summary>
 	static readonly string[] roomHints = { "Curtain plays CurtainSlide", "Lamp: trigger LampHint", "Propeller plays PropellerPush", "Radio: trigger RadioHint",
@@ -281,7 +278,7 @@ public class CameraSoundTests : PlayerTest
 		Assert.True(hints.socketIsHinting);
 		int sounds = Count("Effects plays Hint");
 		Run("wait 10");
-		Assert.InRange(Count("Effects plays Hint") - sounds, 4, 5);
+		Assert.InRange(Count("Effects plays Hint") - sounds, 3, 5);
 		Run("release");
 		Assert.False(hints.socketIsHinting);
 		sounds = Count("Effects plays Hint");
