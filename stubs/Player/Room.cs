@@ -458,6 +458,7 @@ public static partial class Scenes
 		item.funnelScaleSpeed = 0.02f;
 		item.hintColor = new Color(1f, 0.9f, 0.5f);
 		item.activateColor = Color.white;
+		item.itemTrail = true;
 		item.itemTrailSize = 0.1f;
 		item.impactOriginalPitch = 1f;
 		item.impactRP = true;
@@ -561,10 +562,13 @@ public static partial class Scenes
 			w.waterDropsRate = 10f;
 			w.waterDropsLifetime = 1f;
 			w.shelfForce = new Vector3(0.7f, 0.2f, -0.1f);
-			w.waterSplashPrefab = Engine.NewPrefab("WaterSplash").transform;
-			w.waterSplashPrefab.gameObject.AddComponent<ParticleSystem>();
-			w.soundEffectPrefab = Engine.NewPrefab("SoundEffect");
-			w.soundEffectPrefab.AddComponent<SoundEffectScript>().soundEffectSource = w.soundEffectPrefab.AddComponent<AudioSource>();
+			GameObject splash = Engine.NewPrefab("WaterSplash");
+			splash.AddComponent<ParticleSystem>();
+			splash.AddComponent<DestroyParticleScript>();
+			w.waterSplashPrefab = splash.transform;
+			SoundEffectScript splashSound = Engine.NewPrefab("SoundEffect").AddComponent<SoundEffectScript>();
+			splashSound.soundEffectSource = splashSound.gameObject.AddComponent<AudioSource>();
+			w.soundEffectPrefab = splashSound.gameObject;
 		});
 		s.squeakyToyPrefab = Prefab<ItemSqueakyToy>("SqueakyToy", 15, true, q =>
 		{
