@@ -481,6 +481,7 @@ public static partial class Scenes
 	{
 		s.bandaidPrefab = Prefab<ItemBandaid>("Bandaid", 1, true, b =>
 		{
+			b.interactionItem = true;
 			GameObject art = Local("BandaidArt", b.transform, 0f, 0f, 0f, true);
 			art.AddComponent<BandaidOnScript>();
 			States(art.AddComponent<Animator>()).AddState("bandaidOn", "bandaidOn").events.Add(new AnimationEvent { functionName = "BandaidOn", time = 0.5f });
