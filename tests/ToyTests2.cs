@@ -74,4 +74,50 @@ public class ToyTests2 : PlayerTest
 		Assert.False(bandaid.GetComponent<Rigidbody>().isKinematic);
 		Assert.True(bandaid.transform.position.y < 0.3f);
 	}
+
+	[Fact]
+	public void HairDryerPluggedInScaresTheDogUntilItUnplugsItselfDriesAWetDogWhenHeldAndUnplugsWhenPulledAway()
+	{
+		GameSystem game = RoomIn(1f);
+		Run("tap ShelfToggle", "wait 2", "tap Waterballoon(Clone)", "wait 3");
+		Assert.True(move.isWet);
+		Run("tap ShelfToggle", "wait 2", "touch HairDryerHead", "move 1 1 -1.5 0.5", "release", "wait 2");
+		ItemHairDryerHead head = Find<ItemHairDryerHead>("HairDryerHead");
+		Animator dryer = head.GetComponent<Animator>();
+		Vector3 socket = GameObject.Find("Socket").transform.position;
+
+		// The plug dragged just above the socket snaps in; left alone, the head scares the dog away.
+		Run("touch HairDryerPlug", "move 0.4 0.6 2.2 1");
+		Assert.True(game.hairDryerPluggedIn);
+		Assert.Equal(socket, GameObject.Find("HairDryerPlug").transform.position);
+		Assert.True(dryer.GetBool("HairdryerOn"));
+		Run("release", "wait 2.5");
+		Assert.True(Logged("hairDryerMainAudio plays audioLoop"));
+		Assert.True(move.isScared);
+		Assert.True(animator.GetBool("IsScared"));
+		Assert.True(Vector3.Distance(GameObject.Find("ScaredPosition").transform.position, dog.transform.position) < 0.3f);
+		Run("wait 3.5");
+		Assert.False(head.pluggedIn);
+		Assert.False(game.hairDryerPluggedIn);
+		Assert.False(dryer.GetBool("HairdryerOn"));
+		Assert.True(Logged("hairDryerMainAudio plays audioEnd"));
+		Assert.False(move.isScared);
+
+		// Plugged in again and held over the wet dog, it dries it.
+		Run("touch HairDryerPlug", "move 0.4 0.6 2.2 1", "release", "wait 0.5", "touch HairDryerHead", "wait 1");
+		Assert.True(head.pluggedIn);
+		Run("move Dog 0.5", "wait 3", "move Dog 0.3", "rub 4");
+		Assert.True(Triggered("InteractHairdryer"));
+		Assert.True(Logged("Dog: enter HairdryerThanks"));
+		Assert.False(move.isWet);
+		Assert.True(head.pluggedIn);
+
+		// Pulled away to the left, it unplugs and the drying stops.
+		Run("move -2 1 -1.5 0.5");
+		Assert.False(head.pluggedIn);
+		Assert.False(game.hairDryerPluggedIn);
+		Assert.False(Only<InputSystem>().holdItemInteraction);
+		Assert.False(Only<InputSystem>().isInteracting);
+		Run("release");
+	}
 }

@@ -567,6 +567,9 @@ public static partial class Scenes
 			h.happyTeeth = Local("HappyTeeth", h.transform, 0f, 0f, 0.05f, true);
 			h.angryTeeth = Local("AngryTeeth", h.transform, 0f, 0f, 0.05f, true);
 			h.hairDryerPlug = plugObj;
+			// Heavy enough that its plugged-in lift (15-30 up) about cancels gravity, damped so that it hovers.
+			h.GetComponent<Rigidbody>().mass = 2.3f;
+			h.GetComponent<Rigidbody>().drag = 2f;
 			h.crazyTime = 5f;
 			h.scaryRadius = 1.5f;
 			h.crazyForce = 2f;
