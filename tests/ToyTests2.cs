@@ -120,4 +120,68 @@ public class ToyTests2 : PlayerTest
 		Assert.False(Only<InputSystem>().isInteracting);
 		Run("release");
 	}
+
+	/// <summary>Takes the item off the shelf, holds it over the dog and lets go there.</summary>
+	static GameObject DropOnDog(string name)
+	{
+		GameObject item = Take(name);
+		Run("move Dog 0.5", "wait 1", "release", "wait 3");
+		return item;
+	}
+
+	[Fact]
+	public void HelmetAndPirateHatGoOnAWillingDogsHeadTheHelmetShieldsAndSpinsAndOtherMoodsRefuse()
+	{
+		RoomIn(1f);
+		ItemHelmet helmet = DropOnDog("Helmet").GetComponent<ItemHelmet>();
+		Assert.True(Triggered("PlayHelmet"));
+		Assert.True(move.hasHelmet);
+		Assert.Equal(1f, animator.GetLayerWeight(6));
+		Assert.Same(GameObject.FindWithTag("HelmetPosition").transform, helmet.transform.parent);
+
+		// Its propeller spins up as the dog walks.
+		Quaternion still = helmet.propeller.transform.localRotation;
+		Run("tap 1.5 0 -2", "wait 0.5");
+		Assert.True(helmet.helmetPropeller);
+		Assert.NotEqual(still, helmet.propeller.transform.localRotation);
+		Run("wait 2");
+		Assert.False(helmet.helmetPropeller);
+
+		// A ball thrown at the head bounces off without hurting.
+		Run("touch Football(Clone)", "wait 0.3", "move 1 0.8 -2 0.4", "wait 1.3", "release", "wait 0.1");
+		Rigidbody ball = Find<Rigidbody>("Football(Clone)");
+		Vector3 head = GameObject.FindWithTag("PlayerHead").transform.position;
+		ball.position = head + new Vector3(0.9f, 0f, 0f);
+		ball.velocity = new Vector3(-8f, 0f, 0f);
+		Run("wait 0.3");
+		Assert.True(ball.velocity.x > 0f);
+		Assert.DoesNotContain(animator.triggerLog, t => t.StartsWith("ReactionHit"));
+		Assert.True(move.hasHelmet);
+
+		// Picked up (on its top, above the dog's own box) once the dog is free, it comes off.
+		for (int k = 0; k < 30 && (move.isMoving || !Only<InputSystem>().dogInputReady); k++) Run("wait 0.5");
+		Vector3 top = helmet.transform.position + new Vector3(0f, 0.1f, 0f);
+		Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "touch {0} {1} {2}", top.x, top.y, top.z), "wait 0.3", "move 0 1.2 -1.8 0.3");
+		Assert.False(helmet.pluggedIn);
+		Assert.False(move.hasHelmet);
+		Assert.Equal(0f, animator.GetLayerWeight(6));
+		Run("release");
+
+		RoomIn(0.2f);
+		Assert.Equal(EmotionClass.emotion.indifferent, EmotionClass.currentEmotionType);
+		GameObject hat = DropOnDog("PirateHat");
+		Assert.True(Triggered("PlayHelmet"));
+		Assert.True(move.hasHat);
+		Assert.Equal(1f, animator.GetLayerWeight(8));
+		Assert.Same(GameObject.FindWithTag("PirateHatPosition").transform, hat.transform.parent);
+
+		foreach (var (item, sad, tired) in new[] { ("Helmet", 1.2f, 0f), ("PirateHat", 1.9f, 0f), ("Helmet", 0f, 1.9f) })
+		{
+			RoomIn(0.5f, tired, sad);
+			DropOnDog(item);
+			Assert.Contains(animator.triggerLog, t => t.StartsWith("ReactionRefuse"));
+			Assert.False(move.hasHelmet || move.hasHat);
+			Assert.DoesNotContain("PlayHelmet", animator.triggerLog);
+		}
+	}
 }

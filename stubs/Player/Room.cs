@@ -517,6 +517,7 @@ public static partial class Scenes
 		s.helmetPrefab = Prefab<ItemHelmet>("Helmet", 10, true, h =>
 		{
 			h.helmetTrigger = (SphereCollider)h.trigger;
+			h.interactionItem = true;
 			h.helmetCollision = (SphereCollider)h.collision;
 			h.triggerDefaultRadius = 0.09f;
 			h.triggerOnHeadRadius = 0.15f;
@@ -529,6 +530,7 @@ public static partial class Scenes
 		s.piratehatPrefab = Prefab<ItemPirateHat>("PirateHat", 12, false, h =>
 		{
 			h.pirateHatTrigger = (SphereCollider)h.trigger;
+			h.interactionItem = true;
 			h.triggerDefaultRadius = 0.09f;
 			h.triggerOnHeadRadius = 0.15f;
 		});
