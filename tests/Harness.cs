@@ -32,6 +32,16 @@ public abstract class PlayerTest : IDisposable
 		return Only<GameSystem>();
 	}
 
+	/// <summary>Sets the meters as the game's reactions do and lets the emotion system pick the mood.</summary>
+	protected static bool Meters(float happy, float tired, float sad, float angry)
+	{
+		EmotionSystem.happyMeter = happy;
+		EmotionSystem.tiredMeter = tired;
+		EmotionSystem.sadMeter = sad;
+		EmotionSystem.angryMeter = angry;
+		return Only<EmotionSystem>().CheckForEmotionChange();
+	}
+
 	protected static void Run(params string[] commands) { foreach (string c in commands) Player.Execute(c); }
 
 	protected static bool Logged(string text) { return Engine.Lines.Any(l => l.Contains(text)); }

@@ -19,16 +19,6 @@ public class MoodTests : PlayerTest
 		Room();
 	}
 
-	/// <summary>Sets the meters as the game's reactions do and lets the emotion system pick the mood.</summary>
-	static bool Meters(float happy, float tired, float sad, float angry)
-	{
-		EmotionSystem.happyMeter = happy;
-		EmotionSystem.tiredMeter = tired;
-		EmotionSystem.sadMeter = sad;
-		EmotionSystem.angryMeter = angry;
-		return Only<EmotionSystem>().CheckForEmotionChange();
-	}
-
 	[Fact]
 	public void MetersPickTheMoodInOrderAndEachChangeSetsFaceBlinkJawAndPlaysItsGetState()
 	{

@@ -19,11 +19,7 @@ public class TouchTests : PlayerTest
 		dog = Find<Animator>("Dog");
 		move = Find<DogMovement>("Dog");
 		input = Only<InputSystem>();
-		EmotionSystem.happyMeter = happy;
-		EmotionSystem.sadMeter = sad;
-		EmotionSystem.angryMeter = angry;
-		EmotionSystem.tiredMeter = tired;
-		Only<EmotionSystem>().CheckForEmotionChange();
+		Meters(happy, tired, sad, angry);
 		Run("wait 3");
 		Engine.Lines.Clear();
 		return game;

@@ -20,11 +20,7 @@ public class ToyTests : PlayerTest
 	/// <summary>Sets the meters and lets the dog change to the mood they give.</summary>
 	static void Mood(float happy, float tired, float sad, float angry)
 	{
-		EmotionSystem.happyMeter = happy;
-		EmotionSystem.tiredMeter = tired;
-		EmotionSystem.sadMeter = sad;
-		EmotionSystem.angryMeter = angry;
-		Only<EmotionSystem>().CheckForEmotionChange();
+		Meters(happy, tired, sad, angry);
 		Run("wait 3");
 	}
 
