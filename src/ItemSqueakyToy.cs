@@ -267,8 +267,8 @@ public class ItemSqueakyToy : ItemClass
             ActivateFlash();
         }
 
-        // The window pane check does not return early. After ResetItem, the dog readiness checks
-        // below still run in the same call.
+        // A toy on the window pane is only reset; the dog readiness checks below run otherwise, as
+        // in the football.
         if (WindowPaneCheck() == true) //Check if item is resting on a window pane
         {
             if (EmotionClass.currentEmotionType == EmotionClass.emotion.excited || EmotionClass.currentEmotionType == EmotionClass.emotion.veryHappy) //Dog might be interested 
@@ -288,7 +288,7 @@ public class ItemSqueakyToy : ItemClass
                 // This guard leaves out isVerySad and isScared, unlike the other callbacks. Those
                 // two states are caught by the inner check, which makes the dog refuse instead of
                 // silently resetting.
-                if (inputSystem.dogInputReady && !dogMovement.hasEmotionChange && !dogMovement.isHurt && !dogMovement.isGoingToBed && !dogMovement.isJumpingOutWindow && !dogMovement.hasStick) //Only do this if dog is ready to accept input
+                else if (inputSystem.dogInputReady && !dogMovement.hasEmotionChange && !dogMovement.isHurt && !dogMovement.isGoingToBed && !dogMovement.isJumpingOutWindow && !dogMovement.hasStick) //Only do this if dog is ready to accept input
         {
             if (!dogMovement.isVerySad && !dogMovement.isScared && !dogMovement.isHurt) //Dog is not upset or hurt
                     {

@@ -207,6 +207,7 @@ public static partial class Scenes
 	static void ShelfController(Animator shelf)
 	{
 		StateLayer(shelf, 0, shelfStates, new Dictionary<char, StateMachineBehaviour> { ['B'] = new ShelfBehaviour() }, null);
+		shelf.SetFloat("ShelfPosition", 1f); // the parameter's default: the shelf starts up
 	}
 
 	/// <summary>Adds a layer's rows (see dogBase): each state gets its behaviours, then a Flow, then its events.</summary>

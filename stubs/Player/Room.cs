@@ -505,7 +505,20 @@ public static partial class Scenes
 			p.pillowInsides = Local("PillowInsides", p.transform, 0f, 0f, 0f, true);
 			p.pillowInsides.SetActive(false);
 		});
-		s.stickPrefab = Prefab<ItemStick>("Stick", 6, false);
+		s.stickPrefab = Prefab<ItemStick>("Stick", 6, false, k =>
+		{
+			// The stick's body: two thin boxes along it, off on the shelf.
+			BoxCollider a = k.gameObject.AddComponent<BoxCollider>(), b = k.gameObject.AddComponent<BoxCollider>();
+			a.size = b.size = new Vector3(0.04f, 0.04f, 0.2f);
+			a.center = new Vector3(0f, 0f, 0.1f);
+			b.center = new Vector3(0f, 0f, -0.1f);
+			a.enabled = b.enabled = false;
+			k.stickColliderA = a;
+			k.stickColliderB = b;
+			k.happyValue = 0.3f;
+			k.tiredValue = 0.1f;
+			k.shelfForce = new Vector3(0.6f, 1.2f, -0.4f); // an impulse for the stick
+		});
 		s.towelPrefab = Prefab<ItemTowel>("Towel", 7, true, t =>
 		{
 			t.towelCloth = t.gameObject.AddComponent<Cloth>();
@@ -528,7 +541,7 @@ public static partial class Scenes
 			h.propeller = Local("Propeller", h.transform, 0f, 0.1f, 0f, true);
 			h.propellerDamping = 2f;
 		});
-		s.footballPrefab = Prefab<ItemFootball>("Football", 11, true);
+		s.footballPrefab = Prefab<ItemFootball>("Football", 11, true, f => { f.happyValue = 0.4f; f.tiredValue = 0.2f; });
 		s.piratehatPrefab = Prefab<ItemPirateHat>("PirateHat", 12, false, h =>
 		{
 			h.pirateHatTrigger = (SphereCollider)h.trigger;
@@ -557,7 +570,17 @@ public static partial class Scenes
 			splashSound.soundEffectSource = splashSound.gameObject.AddComponent<AudioSource>();
 			w.soundEffectPrefab = splashSound.gameObject;
 		});
-		s.squeakyToyPrefab = Prefab<ItemSqueakyToy>("SqueakyToy", 15, true, q => q.squeakyToyTrigger = (CapsuleCollider)q.trigger, typeof(CapsuleCollider));
+		s.squeakyToyPrefab = Prefab<ItemSqueakyToy>("SqueakyToy", 15, true, q =>
+		{
+			q.squeakyToyTrigger = (CapsuleCollider)q.trigger;
+			q.squeakyToyAudioSource = Sound(Local("Squeak", q.transform, 0f, 0f, 0f, true), "Squeak", 0.5f);
+			SphereCollider body = q.gameObject.AddComponent<SphereCollider>();
+			body.radius = 0.07f;
+			body.enabled = false;
+			q.squeakyToyColliderA = body;
+			q.happyValue = 0.3f;
+			q.tiredValue = 0.1f;
+		}, typeof(CapsuleCollider));
 
 		// The hair dryer: head (its ItemClass first) and plug under one parent with two mesh renderers.
 		GameObject dryer = Engine.NewPrefab("HairDryer");
