@@ -481,6 +481,7 @@ public static partial class Scenes
 	{
 		s.bandaidPrefab = Prefab<ItemBandaid>("Bandaid", 1, true, b =>
 		{
+			b.interactionItem = true;
 			GameObject art = Local("BandaidArt", b.transform, 0f, 0f, 0f, true);
 			art.AddComponent<BandaidOnScript>();
 			BoxCollider extra = b.gameObject.AddComponent<BoxCollider>();
@@ -533,6 +534,7 @@ public static partial class Scenes
 		s.helmetPrefab = Prefab<ItemHelmet>("Helmet", 10, true, h =>
 		{
 			h.helmetTrigger = (SphereCollider)h.trigger;
+			h.interactionItem = true;
 			h.helmetCollision = (SphereCollider)h.collision;
 			h.triggerDefaultRadius = 0.09f;
 			h.triggerOnHeadRadius = 0.15f;
@@ -545,6 +547,7 @@ public static partial class Scenes
 		s.piratehatPrefab = Prefab<ItemPirateHat>("PirateHat", 12, false, h =>
 		{
 			h.pirateHatTrigger = (SphereCollider)h.trigger;
+			h.interactionItem = true;
 			h.triggerDefaultRadius = 0.09f;
 			h.triggerOnHeadRadius = 0.15f;
 		});
@@ -596,6 +599,9 @@ public static partial class Scenes
 			h.happyTeeth = Local("HappyTeeth", h.transform, 0f, 0f, 0.05f, true);
 			h.angryTeeth = Local("AngryTeeth", h.transform, 0f, 0f, 0.05f, true);
 			h.hairDryerPlug = plugObj;
+			// Heavy enough that its plugged-in lift (15-30 up) about cancels gravity, damped so that it hovers.
+			h.GetComponent<Rigidbody>().mass = 2.3f;
+			h.GetComponent<Rigidbody>().drag = 2f;
 			h.crazyTime = 5f;
 			h.scaryRadius = 1.5f;
 			h.crazyForce = 2f;
