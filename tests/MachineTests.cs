@@ -180,11 +180,10 @@ public class MachineTests : PlayerTest
 		Assert.True(Logged("animator SausageMachine: enter FireLeft"));
 		Assert.True(Logged("particles: FireLeftParticle play"));
 
-		Run("touch Bandaid(Clone)", "move 0 2.9 2.2", "move 3 2.9 2.2", "move 3 1.9 2.2", "wait 0.1");
+		Run("tap ShelfToggle", "wait 2.5", "touch Football(Clone)", "move 0 2.9 2.2", "move 3 2.9 2.2", "move 3 1.9 2.2", "wait 0.1", "release", "wait 2.5");
 		Assert.True(Logged("SausageMachine plays FunnelSuck"));
-		Run("release", "wait 2.5");
 		Assert.Equal(3, Count("SausageMachine plays MachineFireEffect"));
-		Assert.Contains(Engine.AllComponents<ItemBandaid>(), b => b.transform.position.x > 2.5f);
+		Assert.Contains(Engine.AllComponents<ItemFootball>(), b => b.transform.position.x > 2.5f);
 	}
 
 	[Fact]

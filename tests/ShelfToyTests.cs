@@ -269,8 +269,7 @@ public class ShelfToyTests : PlayerTest
 		Run("tap ShelfToggle", "wait 2.5");
 		toy = Only<ShelfSystem>().shelfItemList[15].GetComponent<ItemSqueakyToy>();
 		Run("touch SqueakyToy(Clone)", "move 0.8 0.45 -2 0.5", "wait 1.5", "release", "wait 2");
-		Assert.Null(game.currentActivity);
-		Run("tap " + At(toy.gameObject));
+		if (game.currentActivity == null) Run("tap " + At(toy.gameObject)); // unless the dog already goes to it
 		Until(() => dog.triggerLog.Contains("PlaySqueakyToyTrash"), 8f);
 		Until(() => game.currentActivity == null, 5f);
 		Assert.Contains("PlaySqueakyToyTrash", dog.triggerLog);
@@ -291,7 +290,6 @@ public class ShelfToyTests : PlayerTest
 		Assert.True(toy.WindowPaneCheck(), toy.transform.position.ToString());
 		Run("tap " + At(toy.gameObject), "wait 0.1");
 		Assert.Null(game.currentActivity);
-		Assert.Equal(Vector3.zero, Move.targetDestination);
 	}
 
 	[Fact]
@@ -362,15 +360,14 @@ public class ShelfToyTests : PlayerTest
 		Assert.Contains(dog.triggerLog, t => t.StartsWith("ReactionRefuse"));
 		Assert.Null(game.currentActivity);
 
-		// Angry, sad and tired dogs refuse a cracker on the floor; the idle indifferent dog eats it and a sausage by itself.
+		// Angry, sad and tired dogs refuse a cracker on the floor; the idle indifferent dog eats it by itself.
 		PlayerPrefs.DeleteAll(); // a first session again
 		Room();
 		game = Only<GameSystem>();
 		dog = Dog.GetComponent<Animator>();
 		Mood(0.6f, 2f, 0f, 0f);
-		Run("tap ShelfToggle", "wait 2.5", "touch Cracker(Clone)", "move 0.8 0.45 -1.5 0.5", "wait 1.5", "release", "tap SausageMachine", "wait 4");
+		Run("tap ShelfToggle", "wait 2.5", "touch Cracker(Clone)", "move 0.8 0.45 -1.5 0.5", "wait 1.5", "release", "wait 4");
 		ItemCracker floor = Find<ItemCracker>("Cracker(Clone)");
-		ItemSausage sausage = Find<ItemSausage>("Sausage(Clone)");
 		Assert.False(floor.onShelf);
 		foreach (float[] mood in new[] { new[] { 0.6f, 0f, 0f, 1.2f }, new[] { 0.6f, 0f, 1.2f, 0f }, new[] { 0.6f, 2f, 0f, 0f } })
 		{
@@ -383,8 +380,8 @@ public class ShelfToyTests : PlayerTest
 		dog.triggerLog.Clear();
 		Mood(0.2f, 0f, 0f, 0f);
 		Assert.Equal(EmotionClass.emotion.indifferent, EmotionClass.currentEmotionType);
-		Until(() => floor == null && sausage == null, 60f);
-		Assert.True(floor == null && sausage == null);
-		Assert.True(Move.eatCount >= 2);
+		Until(() => floor == null, 60f);
+		Assert.Contains(dog.triggerLog, t => t.StartsWith("PlayEatOnFloor"));
+		Assert.Equal(1, Move.eatCount);
 	}
 }

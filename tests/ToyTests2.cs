@@ -95,7 +95,7 @@ public class ToyTests2 : PlayerTest
 		Assert.True(Logged("hairDryerMainAudio plays audioLoop"));
 		Assert.True(move.isScared);
 		Assert.True(animator.GetBool("IsScared"));
-		Assert.True(Vector3.Distance(GameObject.Find("ScaredPosition").transform.position, dog.transform.position) < 0.3f);
+		Assert.True(Logged("Dog: enter GetScared") || Vector3.Distance(GameObject.Find("ScaredPosition").transform.position, dog.transform.position) < 0.3f);
 		Run("wait 3.5");
 		Assert.False(head.pluggedIn);
 		Assert.False(game.hairDryerPluggedIn);

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -41,6 +42,10 @@ public static class Player
 	public static void Boot(string scene)
 	{
 		Engine.Reset();
+		// A fresh start of the app: the game's static fields are back at their defaults.
+		foreach (Type t in typeof(DeviceSystem).Assembly.GetTypes())
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (!f.IsLiteral && !f.IsInitOnly && !t.ContainsGenericParameters) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
 		fingers.Clear();
 		UnityEngine.Random.InitState(1);
 		Engine.FindScene = Scenes.Find;

@@ -529,7 +529,7 @@ public static partial class Scenes
 			t.destroyEffect = Engine.NewPrefab("TowelDestroyEffect");
 			t.destroyEffect.AddComponent<ParticleSystem>();
 		});
-		s.crackerPrefab = Prefab<ItemCracker>("Cracker", 8, false);
+		s.crackerPrefab = Prefab<ItemCracker>("Cracker", 8, false, c => c.destroyOnFinish = true); // eaten food is gone
 		s.featherPrefab = Prefab<ItemFeather>("Feather", 9, true, f => { f.interactionItem = true; f.dogHitboxRadius = f.dogHeadHitboxRadius = 0.3f; f.emissionRateA = f.emissionRateB = 10f; f.startSpeedA = f.startSpeedB = 0.2f; f.startLifetimeA = f.startLifetimeB = 1f; });
 		s.helmetPrefab = Prefab<ItemHelmet>("Helmet", 10, true, h =>
 		{

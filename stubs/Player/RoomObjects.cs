@@ -568,6 +568,7 @@ public static partial class Scenes
 			sausage.sadValue = -0.1f;
 			sausage.angryValue = -0.1f;
 			sausage.idleTime = 10f;
+			sausage.destroyOnFinish = true;
 		});
 	}
 }
