@@ -192,8 +192,12 @@ public class ShelfToyTests : PlayerTest
 		Run("wait 5");
 		Animator dog = Dog.GetComponent<Animator>();
 		Assert.Contains("PlayWindowJumpOut", dog.triggerLog);
+		CameraSystem view = Only<CameraSystem>();
+		Assert.True(view.specialCamera); // the window camera
+		Assert.Equal(view.zoomWindowFov, Camera.main.fieldOfView, 1);
 		Run("wait 6");
 		Assert.False(Move.isJumpingOutWindow);
+		Assert.False(view.specialCamera);
 		Assert.True(ball != null && ball.transform.position.z < 2.4f);
 	}
 

@@ -208,12 +208,12 @@ public class TouchTests : PlayerTest
 		Assert.Contains(dog.triggerLog, t => t.StartsWith("ReactionBark"));
 		Assert.Equal(0f, EmotionSystem.angryMeter);
 
-		// A very angry dog plays its own hit.
+		// A very angry dog plays its own hit, with the angry hit sound for a soft item.
 		RoomIn(0f, 0f, 1.9f);
-		Throw("Stick");
+		Throw("Cushion");
 		Assert.True(Triggered("ReactionHitVeryAngry"));
 		Assert.False(Triggered("ReactionHitIndifferent"));
-		Assert.True(Logged("plays dogHit01"));
+		Assert.True(Logged("plays dogHit03"));
 	}
 
 	[Fact]
@@ -272,5 +272,7 @@ public class TouchTests : PlayerTest
 		Assert.False(dog.GetBool("IsHurt"));
 		Assert.False(effects.dogBumpA.activeSelf || effects.dogBumpB.activeSelf || effects.dogBumpC.activeSelf);
 		Assert.True(input.dogInputReady);
+		Run("wait 2");
+		Assert.Equal(new[] { 1f, 0f, 0f }, new[] { EmotionSystem.happyMeter, EmotionSystem.sadMeter, EmotionSystem.angryMeter });
 	}
 }

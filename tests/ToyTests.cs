@@ -52,6 +52,13 @@ public class ToyTests : PlayerTest
 		Run("release", "wait 2");
 		Assert.True(Logged("Dog: trigger ReactionHitExcited"));
 		Assert.Equal(1.2f, EmotionSystem.happyMeter, 3);
+
+		// A sad dog wetted by it gets sadder.
+		ShelfDown();
+		Mood(0.6f, 0f, 1.2f, 0f);
+		Run("tap Waterballoon(Clone)", "wait 2");
+		Assert.True(dog.GetComponent<DogMovement>().isWet);
+		Assert.Equal(1.7f, EmotionSystem.sadMeter, 3);
 	}
 
 	/// <summary>Takes an item from the shelf (down) to the side of the shelf, held.</summary>

@@ -86,18 +86,23 @@ public class ToyTests2 : PlayerTest
 		Animator dryer = head.GetComponent<Animator>();
 		Vector3 socket = GameObject.Find("Socket").transform.position;
 
-		// The plug dragged just above the socket snaps in; left alone, the head scares the dog away.
+		// The plug dragged just above the socket snaps in; left alone, the head scares the dog near it away.
+		dog.transform.position = new Vector3(0.8f, 0f, -1.2f);
 		Run("touch HairDryerPlug", "move 0.4 0.6 2.2 1");
 		Assert.True(game.hairDryerPluggedIn);
 		Assert.Equal(socket, GameObject.Find("HairDryerPlug").transform.position);
 		Assert.True(dryer.GetBool("HairdryerOn"));
 		Run("release", "wait 2.5");
 		Assert.True(Logged("hairDryerMainAudio plays audioLoop"));
+		Assert.True(Logged("dogAudio plays dogSurprised03"));
 		Assert.True(move.isScared);
 		Assert.True(animator.GetBool("IsScared"));
-		Assert.True(Logged("Dog: enter GetScared") || Vector3.Distance(GameObject.Find("ScaredPosition").transform.position, dog.transform.position) < 0.3f);
-		Run("wait 3.5");
+		Assert.True(Vector3.Distance(GameObject.Find("ScaredPosition").transform.position, dog.transform.position) < 0.3f);
+		Run("wait 1.5");
+		Assert.True(Only<HintSystem>().hairdryerIsHinting);
+		Run("wait 2");
 		Assert.False(head.pluggedIn);
+		Assert.False(Only<HintSystem>().hairdryerIsHinting);
 		Assert.False(game.hairDryerPluggedIn);
 		Assert.False(dryer.GetBool("HairdryerOn"));
 		Assert.True(Logged("hairDryerMainAudio plays audioEnd"));

@@ -72,7 +72,7 @@ public static partial class Scenes
 		"InjuredLoop|InjuredIdle|1|loop over:IsHurt||V|",
 		"InjuredEnd|EndInjured|1.5|||V|",
 		"InteractComfortInjured|Comfort|0||InjuredComfort||",
-		"InjuredComfort|Comfort|3||~|V|PlaySound:RandomSatisfied@0.5",
+		"InjuredComfort|Comfort|3||InjuredEnd|V|PlaySound:RandomSatisfied@0.5",
 		"InteractBandaid|EndInjured|0||InjuredBandaid||",
 		"InjuredBandaid|EndInjured|2|||V|PlaySound:RandomSatisfied@0.5",
 		"ReactionPokeInjured|Poke|1.5||~|V|PlaySound:RandomWhine@0.2",
