@@ -175,7 +175,8 @@ public class ToyTests : PlayerTest
 	public void CushionTappedFartsAndTheDogLaughsAnExcitedDogPlaysWithItAndTheFunnelShrinksItGradually()
 	{
 		ShelfDown();
-		Run("drag Cushion(Clone) 0.8 0.4 -1.8", "wait 2", "tap 0 0 -2.6", "wait 3", "tap Cushion(Clone)", "wait 0.5");
+		// Set down in front of the dog, so that playing with it the dog faces the camera.
+		Run("touch Cushion(Clone)", "move 0.6 0.4 -2.3 1", "move 0.6 0.4 -2.3 0.5", "release", "wait 2", "tap Cushion(Clone)", "wait 0.5");
 		Assert.True(Logged("CushionArt: trigger Deflate"));
 		Assert.True(Logged("cushionAudioSource plays cushionFart"));
 		Assert.True(Logged("Dog: trigger ReactionLaugh"));
@@ -183,6 +184,7 @@ public class ToyTests : PlayerTest
 		Run("wait 15");
 		Assert.True(Logged("Dog: enter PlayCushion"));
 		Assert.True(Count("cushionAudioSource plays cushionFart") >= 2);
+		Assert.True(Logged("Dog: trigger ReactionGiggle"));
 
 		// Into the sausage machine's funnel: the cushion eases from its size down to the funnel's.
 		ItemClass cushion = Item("Cushion");
@@ -192,5 +194,50 @@ public class ToyTests : PlayerTest
 		Assert.True(cushion == null);
 		Assert.Contains(scales, x => x > 0.5f && x < 1f);
 		Assert.True(scales.Zip(scales.Skip(1), (a, b) => b <= a).All(d => d));
+	}
+
+	[Fact]
+	public void AirplaneFlungFliesItsLoopWithTheDogFollowingATapSpinsItAndRestartsItsTimeAHardHitStopsIt()
+	{
+		ShelfDown();
+		ItemAirplane plane = (ItemAirplane)Item("Airplane");
+		Vector3 dogAt = dog.transform.position;
+		Run("touch Airplane(Clone)", "move 0 1.5 2.2 1", "move 1 1.5 2.2 0.2", "release");
+		Assert.True(plane.airplaneAnimator.GetBool("IsFlying"));
+		// The waypoints it heads for, in turn.
+		var next = new System.Collections.Generic.List<int>();
+		void Fly(float s) { for (int i = 0; i < s * 10; i++) { Run("wait 0.1"); if (next.LastOrDefault() != plane.nextWaypointNumber) next.Add(plane.nextWaypointNumber); } }
+		Fly(2);
+		Assert.True(plane.isFlying);
+		Assert.True(Logged("airplaneAudioSource plays airplaneLoopClip"));
+		DogMovement move = dog.GetComponent<DogMovement>();
+		Assert.True(move.isFollowing && move.followTransform == plane.transform);
+		Assert.True(Vector3.Distance(dogAt, dog.transform.position) > 0.5f);
+
+		// A tap in flight spins it (the spin sound at a random pitch) and restarts its air time.
+		Run("tap Airplane(Clone)");
+		Assert.True(Logged("airplaneAnimator: trigger Spin"));
+		Assert.True(Logged("Spin plays AirplaneSpin"));
+		Assert.NotEqual(1f, plane.airplaneSpinAudioSource.pitch);
+		Assert.InRange(plane.airplaneSpinAudioSource.pitch, 0.9f, 1.1f);
+		Fly(4.5f);
+		Assert.True(plane.isFlying);
+		Fly(1);
+		Assert.Equal(new[] { 1, 2, 3 }, next.Take(3));
+		Assert.False(plane.isFlying);
+		Assert.False(plane.airplaneAnimator.GetBool("IsFlying"));
+		Assert.True(Logged("airplaneAudioSource plays airplaneEndClip"));
+		Assert.False(move.isFollowing);
+		Run("wait 3");
+		Assert.True(plane.transform.position.y < 0.3f);
+
+		// Flung hard, it stops on hitting the wall.
+		ShelfDown();
+		plane = (ItemAirplane)Item("Airplane");
+		Run("drag Airplane(Clone) 0 1.2 -1.8 0.3", "wait 0.5");
+		Assert.True(Logged("airplaneAudioSource plays airplaneStartClip"));
+		Assert.True(Logged("Impact plays AirplaneImpact"));
+		Assert.True(plane != null);
+		Assert.False(plane.isFlying);
 	}
 }

@@ -493,6 +493,15 @@ public static partial class Scenes
 		s.airplanePrefab = Prefab<ItemAirplane>("Airplane", 2, true, a =>
 		{
 			a.airplaneTrigger = (SphereCollider)a.trigger;
+			// Its body and wings, off on the shelf; damped so that its thrust (speed) gives a steady flight.
+			BoxCollider body = a.gameObject.AddComponent<BoxCollider>(), wings = a.gameObject.AddComponent<BoxCollider>();
+			body.size = new Vector3(0.04f, 0.04f, 0.24f);
+			wings.size = new Vector3(0.24f, 0.02f, 0.1f);
+			body.enabled = wings.enabled = false;
+			a.airplaneColliderA = body;
+			a.airplaneColliderB = wings;
+			a.GetComponent<Rigidbody>().drag = 3f;
+			a.airplaneSpinAudioSource = Sound(Local("Spin", a.transform, 0f, 0f, 0f, true), "AirplaneSpin", 0.5f);
 			a.airTime = 5f;
 			a.targetSpeed = 2f;
 			a.speedDamping = 1f;
@@ -557,6 +566,11 @@ public static partial class Scenes
 			art.AddState("Inflated", "Inflated").loop = true;
 			art.AddState("FromShelf", "Inflated");
 			art.AddState("Deflate", "Deflate");
+			// Its flat body, off on the shelf.
+			BoxCollider pad = c.gameObject.AddComponent<BoxCollider>();
+			pad.size = new Vector3(0.24f, 0.06f, 0.24f);
+			pad.enabled = false;
+			c.cushionColliderA = pad;
 		});
 		s.waterballoonPrefab = Prefab<ItemWaterballoon>("Waterballoon", 14, true, w =>
 		{
