@@ -11,11 +11,7 @@ public class ShelfToyTests : PlayerTest
 	/// <summary>Sets the meters and lets the game change the dog's emotion by them.</summary>
 	static void Mood(float happy, float tired, float sad, float angry)
 	{
-		EmotionSystem.happyMeter = happy;
-		EmotionSystem.tiredMeter = tired;
-		EmotionSystem.sadMeter = sad;
-		EmotionSystem.angryMeter = angry;
-		Only<EmotionSystem>().CheckForEmotionChange();
+		Meters(happy, tired, sad, angry);
 		Run("wait 3");
 		Until(() => !Move.hasEmotionChange, 3f);
 	}

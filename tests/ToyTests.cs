@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-/// <summary>The toys from the shelf: airplane, bandaid, cushion, feather, hair dryer, helmet, pirate hat, pillow, towel, water balloon.</summary>
+/// <summary>The toys from the shelf: airplane, cushion, feather, pillow, towel, water balloon (those used on the dog: ToysOnTheDogTests).</summary>
 public class ToyTests : PlayerTest
 {
 	static GameObject dog { get { return GameObject.FindWithTag("Player"); } }

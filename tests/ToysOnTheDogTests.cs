@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-/// <summary>More toys from the shelf: bandaid, hair dryer, helmet and pirate hat, airplane.</summary>
-public class ToyTests2 : PlayerTest
+/// <summary>The toys used on the dog: bandaid, hair dryer, helmet and pirate hat.</summary>
+public class ToysOnTheDogTests : PlayerTest
 {
 	static GameObject dog { get { return GameObject.FindWithTag("Player"); } }
 
@@ -19,11 +19,7 @@ public class ToyTests2 : PlayerTest
 	{
 		PlayerPrefs.DeleteAll();
 		GameSystem game = Room();
-		EmotionSystem.happyMeter = happy;
-		EmotionSystem.tiredMeter = tired;
-		EmotionSystem.sadMeter = sad;
-		EmotionSystem.angryMeter = angry;
-		Only<EmotionSystem>().CheckForEmotionChange();
+		Meters(happy, tired, sad, angry);
 		Run("wait 3");
 		return game;
 	}
