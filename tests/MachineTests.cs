@@ -246,5 +246,18 @@ public class MachineTests : PlayerTest
 		Assert.Contains("PlayDrinkWater", DogAnimator().triggerLog);
 		Assert.Equal(4, basin.waterLevel);
 		Assert.Equal(0, dog.thirstyCount);
+
+		// Fed again, a sad, tired, angry or very sad dog refuses the drink.
+		dog.EatCount();
+		foreach (var (tired, sad, angry, refusal) in new[] { (0f, 1.2f, 0f, "Sad"), (2f, 0f, 0f, "Indifferent"), (0f, 0f, 1.2f, "Angry"), (0f, 2f, 0f, "VerySad") })
+		{
+			Meters(1f, tired, sad, angry);
+			Run("wait 4");
+			for (int i = 0; i < 40 && !Only<InputSystem>().dogInputReady; i++) Run("wait 0.5");
+			TapWhereVisible(basin.roomCollider);
+			Run("wait 0.1");
+			Assert.Contains("ReactionRefuse" + refusal, DogAnimator().triggerLog);
+			Assert.Equal(4, basin.waterLevel);
+		}
 	}
 }

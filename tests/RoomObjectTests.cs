@@ -304,6 +304,15 @@ public class RoomObjectTests : PlayerTest
 		Assert.Null(Only<InputSystem>().grabbedRoomRigidbody);
 		Assert.True(DogAnimator.triggerLog.Count(t => t.StartsWith("ReactionRefuse")) > refusals);
 		Assert.Contains("WheelHint", wheel.wheelAnimator.triggerLog);
+
+		// So does a sad dog that is sleepy too.
+		Meters(1f, 1.8f, 1.2f, 0f);
+		Run("wait 6");
+		Assert.Equal(EmotionClass.emotion.sad, EmotionClass.currentEmotionType);
+		TurnWheel(up => false, 2);
+		Run("release");
+		Assert.Null(Only<InputSystem>().grabbedRoomRigidbody);
+		Assert.Contains("ReactionRefuseSad", DogAnimator.triggerLog);
 	}
 
 	[Fact]
@@ -320,9 +329,15 @@ public class RoomObjectTests : PlayerTest
 		OpenWindow();
 		Assert.True(game.thunderstormIdle);
 
-		// The countdown runs out and the idle dog starts the storm.
-		for (int i = 0; i < 400 && !game.thunderstorm; i++) Run("wait 0.5");
+		// The countdown runs out; the radio goes on as the dog walks off (it turns round instead of dancing),
+		// and the idle dog starts the storm, which switches the radio off.
+		for (int i = 0; i < 400 && !game.startThunderstorm; i++) Run("wait 0.5");
+		Run("tap 0 0 1.5", "wait 0.5", "tap Radio");
+		Assert.True(game.radioIsOn);
+		for (int i = 0; i < 20 && !game.thunderstorm; i++) Run("wait 0.5");
 		Assert.True(game.thunderstorm);
+		Assert.False(game.radioIsOn);
+		Assert.False(radio.GetComponent<Animator>().GetBool("RadioOn"));
 		Assert.Same(sound.thunderstormClip, sound.ambienceATrack.clip);
 		Assert.Same(sound.windClip, sound.ambienceBTrack.clip);
 		Assert.True(camera.specialCamera);
@@ -389,19 +404,24 @@ public class RoomObjectTests : PlayerTest
 		Run("wait 1", "tap Bed");
 		Assert.Equal(0.2f, EmotionSystem.tiredMeter, 3);
 
-		// At night an angry dog refuses.
+		// At night an angry, a very angry and a very sad dog refuse.
 		Run("wait 2");
 		TurnWheel(up => up < -0.6f);
 		Run("wait 1", "release", "wait 1");
 		Assert.False(game.dayTime);
-		EmotionSystem.angryMeter = 1.2f;
-		Only<EmotionSystem>().CheckForEmotionChange();
-		Run("wait 3", "tap Bed");
-		Assert.False(dog.isGoingToBed);
-		Assert.Contains("ReactionRefuseAngry", DogAnimator.triggerLog);
-		EmotionSystem.angryMeter = 0f;
+		foreach (var (sad, angry, refusal) in new[] { (0f, 1.2f, "Angry"), (0f, 2f, "VeryAngry"), (2f, 0f, "VerySad") })
+		{
+			Meters(EmotionSystem.happyMeter, 0.2f, sad, angry);
+			Run("wait 4");
+			for (int i = 0; i < 40 && !input.dogInputReady; i++) Run("wait 0.5");
+			Run("tap Bed");
+			Assert.False(dog.isGoingToBed);
+			Assert.Contains("ReactionRefuse" + refusal, DogAnimator.triggerLog);
+		}
+		Run("wait 2", "touch Dog", "rub 3", "release", "wait 1");
+		Assert.False(dog.isVerySad);
 		dog.eatCount = 2;
-		Only<EmotionSystem>().CheckForEmotionChange();
+		Meters(EmotionSystem.happyMeter, 0.2f, 0f, 0f);
 		Run("wait 6");
 
 		Run("tap Bed");
