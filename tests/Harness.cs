@@ -42,6 +42,13 @@ public abstract class PlayerTest : IDisposable
 		return Only<EmotionSystem>().CheckForEmotionChange();
 	}
 
+	/// <summary>Sets the meters and waits for the mood's own animation to play.</summary>
+	protected static void Mood(float happy, float tired, float sad, float angry)
+	{
+		Meters(happy, tired, sad, angry);
+		Run("wait 3");
+	}
+
 	protected static void Run(params string[] commands) { foreach (string c in commands) Player.Execute(c); }
 
 	protected static bool Logged(string text) { return Engine.Lines.Any(l => l.Contains(text)); }

@@ -80,8 +80,7 @@ public class MoodTests : PlayerTest
 		FreshRoom();
 		DogLookAt look = Only<DogLookAt>();
 		LookAtSystem scene = Only<LookAtSystem>();
-		Meters(0.3f, 0f, 0f, 0f);
-		Run("wait 3");
+		Mood(0.3f, 0f, 0f, 0f);
 		// Items that landed in the room announce themselves to the LookAtSystem (ItemClass.FromShelf).
 		Transform[] items = new[] { "Football(Clone)", "Cushion(Clone)", "Stick(Clone)" }.Select(n => GameObject.Find(n).transform).ToArray();
 		items[0].position = new Vector3(-1f, 0.1f, -2.5f);
@@ -279,8 +278,7 @@ public class MoodTests : PlayerTest
 		Assert.Equal(0.5f, EmotionSystem.happyMeter);
 		// Indifferent: dances while the radio is on.
 		Run("tap Radio");
-		Meters(0.3f, 0f, 0f, 0f);
-		Run("wait 3");
+		Mood(0.3f, 0f, 0f, 0f);
 		dog.triggerLog.Clear();
 		Run("wait 5");
 		Assert.Contains(dog.triggerLog, t => t.StartsWith("ReactionRadio"));
@@ -293,8 +291,7 @@ public class MoodTests : PlayerTest
 		// Angry and very angry calm down to indifferent after angryIdleTime.
 		foreach (float angry in new[] { 1.2f, 1.8f })
 		{
-			Meters(0f, 0f, 0f, angry);
-			Run("wait 3");
+			Mood(0f, 0f, 0f, angry);
 			Assert.NotEqual(EmotionClass.emotion.indifferent, EmotionClass.currentEmotionType);
 			for (int i = 0; i < 40 && EmotionClass.currentEmotionType != EmotionClass.emotion.indifferent; i++) Run("wait 0.5");
 			Assert.Equal(EmotionClass.emotion.indifferent, EmotionClass.currentEmotionType);

@@ -8,11 +8,10 @@ public class ShelfToyTests : PlayerTest
 	static Transform Dog => GameObject.FindWithTag("Player").transform;
 	static DogMovement Move => Only<DogMovement>();
 
-	/// <summary>Sets the meters and lets the game change the dog's emotion by them.</summary>
-	static void Mood(float happy, float tired, float sad, float angry)
+	/// <summary>Sets the mood and waits until its change has ended.</summary>
+	static new void Mood(float happy, float tired, float sad, float angry)
 	{
-		Meters(happy, tired, sad, angry);
-		Run("wait 3");
+		PlayerTest.Mood(happy, tired, sad, angry);
 		Until(() => !Move.hasEmotionChange, 3f);
 	}
 

@@ -19,8 +19,7 @@ public class TouchTests : PlayerTest
 		dog = Find<Animator>("Dog");
 		move = Find<DogMovement>("Dog");
 		input = Only<InputSystem>();
-		Meters(happy, tired, sad, angry);
-		Run("wait 3");
+		Mood(happy, tired, sad, angry);
 		Engine.Lines.Clear();
 		return game;
 	}
@@ -273,6 +272,6 @@ public class TouchTests : PlayerTest
 		Assert.False(effects.dogBumpA.activeSelf || effects.dogBumpB.activeSelf || effects.dogBumpC.activeSelf);
 		Assert.True(input.dogInputReady);
 		Run("wait 2");
-		Assert.Equal(new[] { 1f, 0f, 0f }, new[] { EmotionSystem.happyMeter, EmotionSystem.sadMeter, EmotionSystem.angryMeter });
+		Meters(1f, 0f, 0f);
 	}
 }

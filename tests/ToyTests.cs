@@ -17,13 +17,6 @@ public class ToyTests : PlayerTest
 		return game;
 	}
 
-	/// <summary>Sets the meters and lets the dog change to the mood they give.</summary>
-	static void Mood(float happy, float tired, float sad, float angry)
-	{
-		Meters(happy, tired, sad, angry);
-		Run("wait 3");
-	}
-
 	static ItemClass Item(string name) { return Find<ItemClass>(name + "(Clone)"); }
 
 	[Fact]

@@ -19,8 +19,7 @@ public class ToysOnTheDogTests : PlayerTest
 	{
 		PlayerPrefs.DeleteAll();
 		GameSystem game = Room();
-		Meters(happy, tired, sad, angry);
-		Run("wait 3");
+		Mood(happy, tired, sad, angry);
 		return game;
 	}
 
