@@ -57,6 +57,13 @@ public abstract class PlayerTest : IDisposable
 
 	protected static T Find<T>(string name) { return GameObject.Find(name).GetComponent<T>(); }
 
+	/// <summary>A touch target at an object's collider (for one of two items of the same name).</summary>
+	protected static string At(GameObject go)
+	{
+		Vector2 p = Player.ToScreen(go.GetComponent<Collider>().bounds.center);
+		return p.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + p.y.ToString(System.Globalization.CultureInfo.InvariantCulture);
+	}
+
 	protected static T Only<T>() { return Engine.AllComponents<T>().Single(); }
 
 	public void Dispose()

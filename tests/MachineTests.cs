@@ -21,7 +21,7 @@ public class MachineTests : PlayerTest
 	static void RoomWithBandaidOut()
 	{
 		Room();
-		Run("tap Bandaid(Clone)", "wait 2");
+		Run("tap ShelfToggle", "wait 2.5", "tap Bandaid(Clone)", "wait 2");
 	}
 
 	/// <summary>Sends the bandaid from a point at a velocity, as a throw would.</summary>
@@ -131,6 +131,8 @@ public class MachineTests : PlayerTest
 		Run("wait 1.5");
 		Assert.False(body.isKinematic);
 		Assert.True(Vector3.Distance(pot.spawnPosition, pot.transform.position) < 0.3f);
+		Run("wait 10");
+		Assert.True(Vector3.Distance(pot.spawnPosition, pot.transform.position) < 0.3f);
 	}
 
 	[Fact]
@@ -180,10 +182,15 @@ public class MachineTests : PlayerTest
 		Assert.True(Logged("animator SausageMachine: enter FireLeft"));
 		Assert.True(Logged("particles: FireLeftParticle play"));
 
-		Run("tap ShelfToggle", "wait 2.5", "touch Football(Clone)", "move 0 2.9 2.2", "move 3 2.9 2.2", "move 3 1.9 2.2", "wait 0.1", "release", "wait 2.5");
+		// A squeaky toy held over the funnel stays in the hand; released, it drops in and is fired once into the room.
+		Run("tap ShelfToggle", "wait 2.5", "touch SqueakyToy(Clone)", "move 0 2.9 2.2", "move 3 2.9 2.2", "move 3 2.6 2.2", "wait 1");
+		Assert.False(Logged("SausageMachine plays FunnelSuck"));
+		Run("release", "wait 3");
 		Assert.True(Logged("SausageMachine plays FunnelSuck"));
 		Assert.Equal(3, Count("SausageMachine plays MachineFireEffect"));
-		Assert.Contains(Engine.AllComponents<ItemFootball>(), b => b.transform.position.x > 2.5f);
+		Assert.Contains(Engine.AllComponents<ItemSqueakyToy>(), t => !t.onShelf && t.transform.position.x > 2.5f && t.transform.position.z < 1f);
+		Run("wait 2");
+		Assert.Equal(1, Count("SausageMachine plays FunnelSuck"));
 	}
 
 	[Fact]

@@ -23,13 +23,6 @@ public class ShelfToyTests : PlayerTest
 		for (float t = 0f; t < seconds && !done(); t += 0.1f) Run("wait 0.1");
 	}
 
-	/// <summary>A touch target at an object's collider (for one of two items of the same name).</summary>
-	static string At(GameObject go)
-	{
-		Vector2 p = Screen(go.GetComponent<Collider>().bounds.center);
-		return p.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + p.y.ToString(System.Globalization.CultureInfo.InvariantCulture);
-	}
-
 	/// <summary>The angle between the dog's facing and a point, on the floor plane.</summary>
 	static float Facing(Vector3 point)
 	{
@@ -81,8 +74,13 @@ public class ShelfToyTests : PlayerTest
 		Assert.False(shelf.shelfUp);
 		Assert.True(input.shelfInputReady);
 		Assert.True(cover.GetBool("CoverUp"));
+		string stickSpot = At(shelf.shelfItemList[6]);
 		Run("tap ShelfToggle", "wait 2.5");
 		Assert.True(shelf.shelfUp);
+		// Raised, its items are out of reach: a tap where the stick was takes nothing.
+		Run("tap " + stickSpot, "wait 0.1");
+		Assert.True(shelf.shelfUp);
+		Assert.True(shelf.shelfItemList[6].GetComponent<ItemClass>().onShelf);
 		Run("tap ShelfToggle", "wait 2.5");
 
 		// Swiping a plane shakes the planes.
@@ -194,6 +192,9 @@ public class ShelfToyTests : PlayerTest
 		Assert.False(Move.isJumpingOutWindow);
 		Assert.False(view.specialCamera);
 		Assert.True(ball != null && ball.transform.position.z < 2.4f);
+		// Thrown back in from the room's right side, it comes to rest in the room.
+		Run("wait 4");
+		Assert.True(ball != null && ball.transform.position.y > -0.1f && ball.transform.position.y < 1f);
 	}
 
 	[Fact]
@@ -283,7 +284,7 @@ public class ShelfToyTests : PlayerTest
 		Mood(1f, 0f, 0f, 0f);
 		Assert.Equal(EmotionClass.emotion.excited, EmotionClass.currentEmotionType);
 		toy.transform.rotation = Quaternion.identity;
-		toy.transform.position = new Vector3(-1.6f, 2.1f, 2.45f);
+		toy.transform.position = new Vector3(-1.6f, 1.1f, 2.34f); // on the sill, against the closed sash
 		Run("wait 1");
 		Assert.True(toy != null);
 		Assert.True(toy.WindowPaneCheck(), toy.transform.position.ToString());

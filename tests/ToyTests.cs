@@ -148,14 +148,16 @@ public class ToyTests : PlayerTest
 	public void PillowTappedIsPlayedWithOrTornAndInTheBedSendsATiredDogToSleep()
 	{
 		ShelfDown();
+		ItemClass played = Item("Pillow");
 		Run("drag Pillow(Clone) 0.8 0.4 -1.8", "wait 2", "tap Pillow(Clone)", "wait 5");
 		Assert.True(Logged("Dog: enter PlayPillow"));
-		Assert.False(Item("Pillow").isTorn);
+		Assert.False(played.isTorn);
+		Assert.InRange(played.transform.position.y, 0f, 0.3f); // played with, it lies on the floor
 
 		ShelfDown();
 		Mood(1f, 0f, 0f, 1.2f);
 		Assert.Equal(EmotionClass.emotion.angry, EmotionClass.currentEmotionType);
-		Run("drag Pillow(Clone) 0.8 0.4 -1.8", "wait 2", "tap Pillow(Clone)", "wait 6");
+		Run("drag Pillow(Clone) 0.8 0.4 -1.8", "wait 2", "tap Pillow(Clone)", "wait 7");
 		Assert.True(Logged("Dog: enter PlayPillowTrash"));
 		Assert.True(Item("Pillow").isTorn);
 		Assert.Equal(new[] { 0f, 0f, 0f, 0f }, new[] { EmotionSystem.happyMeter, EmotionSystem.tiredMeter, EmotionSystem.sadMeter, EmotionSystem.angryMeter });

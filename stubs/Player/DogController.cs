@@ -207,7 +207,29 @@ public static partial class Scenes
 	static void ShelfController(Animator shelf)
 	{
 		StateLayer(shelf, 0, shelfStates, new Dictionary<char, StateMachineBehaviour> { ['B'] = new ShelfBehaviour() }, null);
+		shelf.AddBehaviour(new ShelfLift { down = shelf.transform.position, planes = shelf.GetComponent<ShelfSystem>().shelfPlanesGroup.GetComponent<SpringJoint>() });
 		shelf.SetFloat("ShelfPosition", 1f); // the parameter's default: the shelf starts up
+	}
+
+	/// <summary>The shelf's clips: the shelf hangs raised by ShelfPosition (1: up, its items above the ceiling, out of reach);
+	/// ShelfGoDown and ShelfGoUp carry it down and up by the time ShelfBehaviour sets the float. The planes' spring anchor goes along.</summary>
+	sealed class ShelfLift : StateMachineBehaviour
+	{
+		public Vector3 down;
+		public SpringJoint planes;
+		float from;
+		const float Rise = 3f;
+
+		public override void OnStateEnter(Animator a, AnimatorStateInfo info, int layer) { from = (a.transform.position.y - down.y) / Rise; }
+
+		public override void OnStateUpdate(Animator a, AnimatorStateInfo info, int layer)
+		{
+			float p = a.GetFloat("ShelfPosition");
+			if (info.IsTag("ShelfMoving")) p = Mathf.Lerp(from, info.IsName("ShelfGoUp") ? 1f : 0f, info.normalizedTime / 0.7f);
+			Vector3 at = down + Vector3.up * (p * Rise);
+			planes.connectedAnchor += at - a.transform.position;
+			a.transform.position = at;
+		}
 	}
 
 	/// <summary>Adds a layer's rows (see dogBase): each state gets its behaviours, then a Flow, then its events.</summary>

@@ -59,6 +59,7 @@ public static partial class Scenes
 				Collider c = (Collider)script.gameObject.AddComponent(t == typeof(Collider) ? typeof(BoxCollider) : t);
 				c.enabled = false;
 				c.isTrigger = f.Name.EndsWith("Trigger");
+				if (c is BoxCollider box) box.size = Vector3.one * 0.16f; // item-sized
 				value = c;
 			}
 			if (value != null) f.SetValue(script, value);
@@ -116,17 +117,22 @@ public static partial class Scenes
 		InputEffects(input);
 		game.shelfSystem = Shelf();
 
-		// The room (x -3.7..3.7, rear wall at z 2.5 with the window opening at x -2.35..-0.85, y 0.93..3.1): a Clickable
-		// floor and walls (tag Wall: a tap on them does nothing) under every touch, a backdrop far behind the window.
-		Box("Floor", new Vector3(0f, -0.05f, -2.75f), new Vector3(40f, 0.1f, 10.5f), "Floor", 8);
+		// The room (x -3.7..4.2, holding the spot (4, 1.2, 0) the dog throws items back in from; rear wall at z 2.5 with the
+		// window opening at x -2.35..-0.85, y 0.93..3.1; ceiling at 3.4, on the front walls): a Clickable floor, walls and ceiling (tag Wall: a tap
+		// on them does nothing) under every touch, a backdrop behind the window within the touches' 20 m reach, and a
+		// Recycle trigger below the floor for items that leave the room.
+		Box("Floor", new Vector3(0f, -0.5f, -2.75f), new Vector3(40f, 1f, 10.5f), "Floor", 8);
+		Box("Ceiling", new Vector3(0f, 3.5f, -2.75f), new Vector3(40f, 0.2f, 10.7f), "Wall", 8);
+		Box("Recycle", new Vector3(0f, -5f, 0f), new Vector3(200f, 2f, 200f), "Recycle", 2).isTrigger = true;
 		Box("WallRearLeftBed", new Vector3(-11.175f, 5f, 2.6f), new Vector3(17.65f, 10f, 0.2f), "Wall", 8);
 		Box("WallRearCenterLower", new Vector3(-1.6f, 0.465f, 2.6f), new Vector3(1.5f, 0.93f, 0.2f), "Wall", 8);
 		Box("WallRearWindowTop", new Vector3(-1.6f, 6.55f, 2.6f), new Vector3(1.5f, 6.9f, 0.2f), "Wall", 8);
 		Box("WallRearRight", new Vector3(9.575f, 5f, 2.6f), new Vector3(20.85f, 10f, 0.2f), "Wall", 8);
 		Box("WallLeft", new Vector3(-3.8f, 5f, -2.75f), new Vector3(0.2f, 10f, 10.5f), "Wall", 8);
-		Box("WallRight", new Vector3(3.8f, 5f, -2.75f), new Vector3(0.2f, 10f, 10.5f), "Wall", 8);
-		Box("Outside", new Vector3(0f, 0f, 30f), new Vector3(200f, 200f, 0.2f), "Wall", 8);
-		Box("WindowPane", new Vector3(-1.6f, 1.5f, 2.55f), new Vector3(1.4f, 1.1f, 0.1f), "WindowPane", 2).isTrigger = true;
+		Box("WallRight", new Vector3(4.3f, 5f, -2.75f), new Vector3(0.2f, 10f, 10.5f), "Wall", 8);
+		Box("Outside", new Vector3(0f, 0f, 9f), new Vector3(200f, 200f, 0.2f), "Wall", 8);
+		// The pane in front of the closed sash (z 2.42..2.48), where an item resting on the window is.
+		Box("WindowPane", new Vector3(-1.6f, 1.5f, 2.36f), new Vector3(1.4f, 1.1f, 0.1f), "WindowPane", 2).isTrigger = true;
 		Tagged(Obj("Effects"), "EffectsFolder");
 		input.inputPlaneWaterB = Box("InputPlaneWaterB", new Vector3(0f, 1.6f, 1.9f), new Vector3(8f, 3.2f, 0.02f), "Untagged", 9);
 		input.inputPlaneWaterB.enabled = false;
@@ -151,9 +157,10 @@ public static partial class Scenes
 		// The funnel sits on the sausage machine (RoomObjects.cs places it).
 		GameObject machine = Engine.Objects.FirstOrDefault(o => o.name == "SausageMachine");
 		Vector3 top = (machine != null ? machine.transform.position : new Vector3(3f, 0f, 1.6f)) + new Vector3(0f, 1.85f, 0f);
-		// Its mouth reaches back to the rear drag plane (z 2.2), so that an item held over it drops in.
-		BoxCollider funnel = Box("Funnel", top, new Vector3(0.5f, 0.3f, 0.9f), "Funnel", 2);
-		funnel.center = new Vector3(0f, 0f, 0.25f);
+		// Its mouth, a thin box on the machine's top (y 1.6..1.7), reaches back to the rear drag plane (z 2.2): an item held
+		// over it stays out of it, released it drops in.
+		BoxCollider funnel = Box("Funnel", top, new Vector3(0.5f, 0.1f, 0.95f), "Funnel", 2);
+		funnel.center = new Vector3(0f, -0.2f, 0.25f);
 		funnel.isTrigger = true;
 		Tagged(Place("FunnelTop", top.x, top.y + 0.3f, top.z), "FunnelTop");
 
@@ -406,7 +413,8 @@ public static partial class Scenes
 
 		GameObject cover = Local("Cover", shelf.transform, 0f, 1.5f, -0.3f);
 		States(cover.AddComponent<Animator>()).AddState("CoverUp", "CoverUp").loop = true;
-		BoxCollider toggle = Tagged(Local("ShelfToggle", shelf.transform, 0f, 2.75f, -0.1f), "ShelfToggle", 8).AddComponent<BoxCollider>();
+		// The toggle hangs where the user reaches it, above the lowered shelf and below the raised one; the shelf moves without it.
+		BoxCollider toggle = Tagged(Place("ShelfToggle", -2.7f, 2.75f, -1.7f), "ShelfToggle", 8).AddComponent<BoxCollider>();
 		s.shelfToggleUpCenter = s.shelfToggleDownCenter = Vector3.zero;
 		toggle.size = s.shelfToggleUpSize = new Vector3(0.9f, 0.3f, 0.2f);
 		s.shelfToggleDownSize = new Vector3(0.9f, 0.5f, 0.3f);
@@ -443,6 +451,9 @@ public static partial class Scenes
 		item.impactAudioSource = Local("Impact", go.transform, 0f, 0f, 0f, true).AddComponent<AudioSource>();
 		item.impactClip = AudioClip.Create(go.name + "Impact", 0.5f);
 		item.shelfForce = new Vector3(60f, 120f, -40f);
+		// The items that leave the shelf with an impulse (ForceMode.Impulse) get the force's push over one step.
+		if (new[] { typeof(ItemPillow), typeof(ItemTowel), typeof(ItemHelmet), typeof(ItemPirateHat), typeof(ItemCushion), typeof(ItemHairDryerHead), typeof(ItemHairDryerPlug) }.Contains(typeof(T)))
+			item.shelfForce *= Engine.FrameStep;
 		item.releaseForce = new Vector3(0f, 50f, -20f);
 		item.releaseTorque = new Vector3(1f, 0f, 1f);
 		item.idleTime = 30f;

@@ -114,6 +114,7 @@ public static partial class Scenes
 		float windowX = -1.6f;
 		GameObject sill = Part("WindowSill", new Vector3(windowX, 0.93f, 2.45f));
 		sill.tag = "WallWindow";
+		sill.layer = 8;
 		BoxOn(sill, new Vector3(1.6f, 0.1f, 0.3f));
 		GameObject frameLeft = Part("WindowFrameLeft", new Vector3(windowX - 0.75f, 2f, 2.45f));
 		frameLeft.tag = "WallWindow";
@@ -328,8 +329,9 @@ public static partial class Scenes
 		machine.funnelReloadClip = machine.funnelReloadAudioSource.clip;
 		machine.funnelSuckAudioSource = Sound(machine.gameObject, "FunnelSuck", 0.5f);
 		machine.funnelSuckClip = machine.funnelSuckAudioSource.clip;
-		machine.leftArmFirePosition = Part("LeftArmFirePosition", new Vector3(2.7f, 1.3f, 0.95f), machine.transform).transform;
-		machine.rightArmFirePosition = Part("RightArmFirePosition", new Vector3(3.3f, 1.3f, 0.95f), machine.transform).transform;
+		// The arms fire from in front of the machine, low enough that a fired item (a squeaky toy's 0.5 m trigger) misses the funnel.
+		machine.leftArmFirePosition = Part("LeftArmFirePosition", new Vector3(2.7f, 1f, 0.95f), machine.transform).transform;
+		machine.rightArmFirePosition = Part("RightArmFirePosition", new Vector3(3.3f, 1f, 0.95f), machine.transform).transform;
 		machine.fireLeftParticle = Particles("FireLeftParticle", machine.leftArmFirePosition.position, machine.transform);
 		machine.fireRightParticle = Particles("FireRightParticle", machine.rightArmFirePosition.position, machine.transform);
 		machine.sausagePrefab = SausagePrefab();

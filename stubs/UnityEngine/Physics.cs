@@ -253,7 +253,8 @@ namespace UnityEngine
 		const int StepsToSleep = 10;
 
 		public Vector3 velocity { get { return linear; } set { linear = value; if (value != Vector3.zero) WakeUp(); } }
-		public bool isKinematic { get { return kinematic; } set { if (kinematic && !value) WakeUp(); kinematic = value; } }
+		// As in Unity, a body made kinematic is at rest, and so it is when made dynamic again.
+		public bool isKinematic { get { return kinematic; } set { if (value) linear = angularVelocity = Vector3.zero; else if (kinematic) WakeUp(); kinematic = value; } }
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
