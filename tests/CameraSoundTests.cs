@@ -166,12 +166,12 @@ public class CameraSoundTests : PlayerTest
 		Assert.Equal(90f * 750f / 1334f, Camera.main.fieldOfView, 3);
 		Screen.width = 1024;
 		Screen.height = 768;
+		Settings.debug = "emotions";
 		Start("intro");
 		Assert.Equal(67.5f, Camera.main.fieldOfView, 3);
 
-		// No scene holds CameraZoom: on the intro camera, fingers 200 px apart pinched to 100 widen the view by 50 * 0.5,
+		// --debug puts CameraZoom on the intro camera: fingers 200 px apart pinched to 100 widen the view by 50 * 0.5,
 		// spread to 250 narrow it by 75; three fingers don't zoom; it stops at 179.9.
-		Camera.main.gameObject.AddComponent<CameraZoom>();
 		Run("touch 412 384", "touch 612 384", "move 512 384");
 		Assert.Equal(67.5f + 50f, Camera.main.fieldOfView, 3);
 		Run("move 362 384", "release");
@@ -296,15 +296,18 @@ public class CameraSoundTests : PlayerTest
 	[Fact]
 	public void DebugOverlaysShowTheFirstPanelSwitchedOnAndTheFrameRate()
 	{
-		Room();
-		// No scene holds TempUI or FPS: on an overlay object, as a scene would have them.
-		GameObject overlay = new GameObject("DebugOverlay");
-		TempUI ui = overlay.AddComponent<TempUI>();
-		ui.text = overlay.AddComponent<UnityEngine.UI.Text>();
-		ui.shelfSystem = Only<ShelfSystem>();
-		ui.emotions = ui.shelf = true;
-		Run("wait 0.1");
+		// --debug puts TempUI (showing the panel it names) and FPS on an overlay over the room; `show` prints what they draw.
+		Settings.debug = "emotions";
+		Start("play");
+		TempUI ui = Only<TempUI>();
+		ui.shelf = true;
+		string now = "FPS " + 1f / Engine.FrameStep;
+		Run("show", "wait 1.1", "show");
 		Assert.StartsWith("\nCurrentEmotion excited\nhappyMeter 1", ui.text.text);
+		Assert.True(Logged("texts: DebugOverlay \"CurrentEmotion excited; happyMeter 1; "));
+		// FPS: the current rate each frame, the average of the last whole second's frames.
+		Assert.Contains("  gui: \"AvgFPS 0\", \"" + now + "\"", Engine.Lines);
+		Assert.Contains("  gui: \"AvgFPS " + (int)(1f / Engine.FrameStep) + "\", \"" + now + "\"", Engine.Lines);
 		ui.emotions = false;
 		Run("wait 0.1");
 		Assert.Contains("\nshelfUp True", ui.text.text);
@@ -321,14 +324,6 @@ public class CameraSoundTests : PlayerTest
 		ui.build = false;
 		Run("wait 0.1");
 		Assert.Equal("", ui.text.text);
-
-		// FPS: the current rate each frame, the average of the last whole second's frames.
-		overlay.AddComponent<FPS>();
-		string now = "FPS " + 1f / Engine.FrameStep;
-		Run("wait 0.5");
-		Assert.Equal(new[] { "AvgFPS 0", now }, GUI.labels.Skip(GUI.labels.Count - 2));
-		Run("wait 1");
-		Assert.Equal(new[] { "AvgFPS " + (int)(1f / Engine.FrameStep), now }, GUI.labels.Skip(GUI.labels.Count - 2));
 	}
 
 	[Fact]

@@ -18,6 +18,7 @@ public abstract class PlayerTest : IDisposable
 		PlayerPrefs.path = prefs;
 		Settings.store = DeviceSystem.storeEnum.appstore;
 		Settings.deletePrefs = Settings.googlePlayDebug = false;
+		Settings.debug = null;
 		Screen.width = 1024;
 		Screen.height = 768;
 	}

@@ -25,10 +25,10 @@ public class ParentsTests : PlayerTest
 	public void GateShowsTheAskedDirectionAndTheRightSwipeOpensTheCredits()
 	{
 		Start();
-		Run("press ParentsButton");
+		Run("press ParentsButton", "show");
 		forParents gate = Gate();
 		Assert.True(gate.swipeObject.activeSelf);
-		Assert.True(gate.texts[gate.index].gameObject.activeSelf);
+		Assert.True(Logged(" \"Swipe " + directions[gate.index] + " with two fingers\""));
 		Assert.False(gate.logoButton.enabled);
 		Run("swipe2 " + directions[gate.index], "wait 0.1");
 		Assert.Equal("CreditsScene", SceneManager.GetActiveScene().name);
@@ -100,8 +100,9 @@ public class ParentsTests : PlayerTest
 	public void MoreAppsToggleIsStoredAndShownOnTheNextVisit()
 	{
 		Credits();
-		Run("press MoreAppsToggle");
+		Run("press MoreAppsToggle", "show");
 		Assert.Equal(1, PlayerPrefs.GetInt("moreAppsOFF"));
+		Assert.True(Logged("  ui: MoreAppsToggle off"));
 		Engine.LoadScene("CreditsScene");
 		Run("wait 0.1");
 		Assert.False(Find<Toggle>("MoreAppsToggle").isOn);
@@ -114,16 +115,19 @@ public class ParentsTests : PlayerTest
 	}
 
 	[Fact]
-	public void IdleScrollHintAfterFifteenSecondsUnlessClicked()
+	public void IdleScrollHintAfterFifteenSecondsUnlessClickedThenSlowsToAStop()
 	{
 		Credits();
 		ScrollRect scroller = Find<ScrollRect>("Scroller");
-		Run("wait 10", "tap 10 10", "wait 10");
+		Run("wait 10", "press Share", "wait 10");
 		Assert.Equal(0f, scroller.velocity.y);
-		Run("wait 5.02");
-		Assert.Equal(-100f, scroller.velocity.y);
+		Run("wait 5.04");
+		Assert.InRange(scroller.velocity.y, -100f, -90f);
+		Assert.True(scroller.verticalNormalizedPosition > 0f);
 		Run("wait 0.2");
-		Assert.Equal(50f, scroller.velocity.y);
+		Assert.InRange(scroller.velocity.y, 45f, 50f);
+		Run("wait 2");
+		Assert.Equal(0f, scroller.velocity.y);
 	}
 
 	[Fact]
@@ -186,8 +190,9 @@ public class ParentsTests : PlayerTest
 		Start("Subscribe");
 		Assert.Equal(1, PlayerPrefs.GetInt("popupdone"));
 		Image fader = Find<Image>("Fader");
-		Run("wait 0.4");
+		Run("wait 0.4", "show");
 		Assert.InRange(fader.color.a, 0.4f, 0.7f);
+		Assert.True(Logged("Fader alpha 0."));
 		Run("wait 0.7");
 		Assert.False(fader.enabled);
 		Run("key A");

@@ -39,6 +39,16 @@ public class StartTests : PlayerTest
 	}
 
 	[Fact]
+	public void SceneOptionStartsAtTheScenesTheGameLoads()
+	{
+		foreach (string[] scene in new[] { new[] { "intro", "ReggyIntro" }, new[] { "play", "ReggysPlaydate" }, new[] { "credits", "CreditsScene" } })
+		{
+			Start(scene[0]);
+			Assert.Equal(scene[1], SceneManager.GetActiveScene().name);
+		}
+	}
+
+	[Fact]
 	public void FirstVisitPlaysIntroMusicAndPlayWorksAfterTenAndAHalfSeconds()
 	{
 		Start();

@@ -14,6 +14,8 @@ public static class Settings
 {
 	public static DeviceSystem.storeEnum store;
 	public static bool deletePrefs, googlePlayDebug;
+	/// <summary>--debug: the TempUI panel to show (a switch's name); null leaves the debug helpers out.</summary>
+	public static string debug;
 }
 
 public static partial class Scenes
@@ -31,6 +33,12 @@ public static partial class Scenes
 		if (has("Subscribe")) return Subscribe;
 		if (has("Play")) return Room;
 		return null;
+	}
+
+	/// <summary>The name the game loads for a scene word of --scene; the starter and the popup, which no code loads, keep theirs.</summary>
+	public static string GameName(string name)
+	{
+		return new[] { "Starter", "ReggyIntro", "CreditsScene", "Subscribe", "ReggysPlaydate" }.FirstOrDefault(n => Find(n) == Find(name)) ?? name;
 	}
 }
 
@@ -50,15 +58,16 @@ public static class Player
 		UnityEngine.Random.InitState(1);
 		Engine.FindScene = Scenes.Find;
 		if (Scenes.Find(scene) == null) throw new ArgumentException("no such scene: " + scene);
-		Engine.SwitchScene(scene);
+		Engine.SwitchScene(Scenes.GameName(scene));
 		Wait(0.1f);
 	}
 
-	public static void Frame()
+	/// <summary>Runs one frame; a click holds the mouse button down in it, as a press on a button does.</summary>
+	public static void Frame(bool click = false)
 	{
 		Input.SetTouches(fingers.Select(f => new Touch { fingerId = f.id, position = f.pos, deltaPosition = f.delta, deltaTime = Time.deltaTime, phase = f.phase, pressure = 1f, tapCount = 1 }).ToArray());
 		Finger first = fingers.FirstOrDefault();
-		Input.SetMouse(first != null ? (Vector3)first.pos : Input.mousePosition, first != null && first.phase != TouchPhase.Ended);
+		Input.SetMouse(first != null ? (Vector3)first.pos : Input.mousePosition, click || first != null && first.phase != TouchPhase.Ended);
 		Engine.Frame();
 		fingers.RemoveAll(f => f.phase == TouchPhase.Ended);
 		foreach (Finger f in fingers) { f.phase = TouchPhase.Stationary; f.delta = Vector2.zero; }
@@ -144,6 +153,21 @@ public static class Player
 
 	static float Num(string s) { return float.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture); }
 
+	static string F(float x) { return x.ToString("0.##", CultureInfo.InvariantCulture); }
+
+	/// <summary>`show`: scene, time and the camera's view, then what the screen shows: the visible texts, toggles, images
+	/// (alpha) and scroll views, and the GUI labels drawn in the last frame.</summary>
+	static void Show()
+	{
+		Camera cam = Camera.main;
+		Engine.Log("show: scene " + Engine.ActiveScene + ", time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + (cam != null ? ", camera fov " + F(cam.fieldOfView) : "") + Scenes.status());
+		IEnumerable<string> Seen<T>(Func<T, string> say) where T : Behaviour { return Engine.AllComponents<T>().Where(c => c.enabled).Select(c => c.name + " " + say(c)); }
+		void Line(string what, IEnumerable<string> items) { if (items.Any()) Engine.Log("  " + what + ": " + string.Join(", ", items)); }
+		Line("texts", Seen<Text>(t => "\"" + string.Join("; ", t.text.Split('\n', StringSplitOptions.RemoveEmptyEntries)) + "\""));
+		Line("ui", Seen<Toggle>(t => t.isOn ? "on" : "off").Concat(Seen<Image>(i => "alpha " + F(i.color.a))).Concat(Seen<ScrollRect>(s => "at " + F(s.verticalNormalizedPosition))));
+		Line("gui", GUI.labels.Select(l => "\"" + l + "\""));
+	}
+
 	/// <summary>Runs one command line at the current game time.</summary>
 	public static void Execute(string line)
 	{
@@ -183,7 +207,7 @@ public static class Player
 				Toggle toggle = go.GetComponent<Toggle>();
 				if (toggle != null) toggle.isOn = !toggle.isOn;
 				else go.GetComponent<Button>().Press();
-				Frame();
+				Frame(true);
 				break;
 			}
 			case "type": Named(w[1]).GetComponent<Text>().text = string.Join(" ", w.Skip(2)); Frame(); break;
@@ -191,7 +215,7 @@ public static class Player
 			case "pause": Engine.Pause(true); Frame(); break;
 			case "resume": Engine.Pause(false); Frame(); break;
 			case "screen": Screen.width = (int)Num(w[1]); Screen.height = (int)Num(w[2]); break;
-			case "show": Engine.Log("show: scene " + Engine.ActiveScene + ", time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + Scenes.status()); break;
+			case "show": Show(); break;
 			default: throw new ArgumentException("unknown command: " + w[0]);
 		}
 	}
@@ -209,7 +233,8 @@ public static class Player
 				case "--delete-prefs": Settings.deletePrefs = true; break;
 				case "--google-play-debug": Settings.googlePlayDebug = true; break;
 				case "--screen": Screen.width = int.Parse(args[++i]); Screen.height = int.Parse(args[++i]); break;
-				default: Console.Error.WriteLine("usage: Player [--scene NAME] [--prefs FILE] [--store appstore|amazon|google] [--delete-prefs] [--google-play-debug] [--screen W H]"); return 2;
+				case "--debug": Settings.debug = i + 1 < args.Length && !args[i + 1].StartsWith("--") ? args[++i] : "emotions"; break;
+				default: Console.Error.WriteLine("usage: Player [--scene NAME] [--prefs FILE] [--store appstore|amazon|google] [--delete-prefs] [--google-play-debug] [--screen W H] [--debug [PANEL]]"); return 2;
 			}
 		}
 		Boot(scene);

@@ -1,5 +1,5 @@
 // Stand-in for the Unity editor's play scene (the room): builds the GameController, the dog, the emotions, the camera and its
-// back button, the shelf with the item prefabs, the floor, walls and named positions in code, as /work/shared/scene-map.md
+// back button, the shelf with the item prefabs, the floor, walls and named positions in code, as ../shared/scene-map.md
 // describes. RoomObjects.cs adds the room objects, DogController.cs the dog's and the shelf's animator states.
 using System;
 using System.Linq;
@@ -159,6 +159,7 @@ public static partial class Scenes
 
 		DogController(dog.GetComponent<Animator>());
 		ShelfController(game.shelfSystem.GetComponent<Animator>());
+		DebugOverlay(game.shelfSystem);
 		Activate();
 	}
 

@@ -1,5 +1,5 @@
 // Stand-in for the Unity editor's scene files: builds the starter, intro, credits and subscribe scenes in code
-// (objects, tags, components and the Inspector's field values), as /work/shared/scene-map.md describes.
+// (objects, tags, components and the Inspector's field values), as ../shared/scene-map.md describes.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
@@ -133,15 +133,23 @@ public static partial class Scenes
 		button.onClick.AddListener(open.clickedButton);
 	}
 
-	/// <summary>The newsletter form: the Email text field, the SignUp button, feedback objects and images.</summary>
+	/// <summary>A text object of a screen, showing its text.</summary>
+	static GameObject Words(string name, string text, Transform parent, bool active = true)
+	{
+		Text words = Add<Text>(name, parent, active);
+		words.text = text;
+		return words.gameObject;
+	}
+
+	/// <summary>The newsletter form: the Email text field, the SignUp button, feedback texts and images.</summary>
 	static void Newsletter(Transform parent)
 	{
 		MailChimp mail = Add<MailChimp>("Newsletter", parent);
 		mail.emailInputText = Add<Text>("Email", parent);
-		mail.removeText = Obj("EmailHint", parent);
-		mail.SUCCESSobj = new[] { Obj("Success", parent, false) };
-		mail.ERRORobj = new[] { Obj("Error", parent, false) };
-		mail.WRONGMAILobj = new[] { Obj("WrongMail", parent, false) };
+		mail.removeText = Words("EmailHint", "Your e-mail address", parent);
+		mail.SUCCESSobj = new[] { Words("Success", "Thank you for signing up", parent, false) };
+		mail.ERRORobj = new[] { Words("Error", "Something went wrong, try again", parent, false) };
+		mail.WRONGMAILobj = new[] { Words("WrongMail", "That is not an e-mail address", parent, false) };
 		mail.bubble = Add<Image>("Bubble", parent);
 		mail.bubblesnip = Add<Image>("BubbleSnip", parent);
 		mail.inpuBorder = Add<Image>("InputBorder", parent);
@@ -149,6 +157,17 @@ public static partial class Scenes
 		mail.successcol2 = new Color(0.5f, 0.9f, 0.5f);
 		mail.failcolor = new Color(0.9f, 0.3f, 0.3f);
 		ButtonObj("SignUp", mail.onClick, parent);
+	}
+
+	/// <summary>--debug: TempUI showing the panel Settings.debug names and FPS, on an overlay over the room.</summary>
+	static void DebugOverlay(ShelfSystem shelf)
+	{
+		if (Settings.debug == null) return;
+		TempUI ui = Add<TempUI>("DebugOverlay");
+		ui.text = ui.gameObject.AddComponent<Text>();
+		ui.shelfSystem = shelf;
+		typeof(TempUI).GetField(Settings.debug)?.SetValue(ui, true);
+		ui.gameObject.AddComponent<FPS>();
 	}
 
 	/// <summary>The first scene: the DeviceController and the app starter, which loads the intro.</summary>
@@ -165,6 +184,7 @@ public static partial class Scenes
 		Camera camera = Add<Camera>("Camera");
 		camera.tag = "MainCamera";
 		camera.gameObject.AddComponent<CameraIntroScript>().myDesiredHorizontalFov = 90f;
+		if (Settings.debug != null) camera.gameObject.AddComponent<CameraZoom>();
 
 		ForParentsSettings settings = ParentsSettings();
 		forParents gate = Gate(false);
@@ -207,6 +227,8 @@ public static partial class Scenes
 	/// <summary>The parents' credits screen: store and social links, the more-apps toggle, Back, newsletter and share.</summary>
 	public static void Credits()
 	{
+		// Started by --scene: the DeviceController the starter would have left.
+		if (DeviceSystem.DS == null) DeviceController(Obj("DeviceController"));
 		ForParentsSettings settings = ParentsSettings();
 		settings.scroller = Add<ScrollRect>("Scroller");
 		settings.moreAppsToggle = Add<Toggle>("MoreAppsToggle");

@@ -131,6 +131,7 @@ namespace UnityEngine.StandIn
 				foreach (Coroutine co in mb.coroutines.ToArray()) if (!mb.destroyed && mb.gameObject.activeInHierarchy) co.Step();
 			foreach (Component c in AllComponents<Component>().ToList()) if (LiveComponent(c)) Guard(c.EngineFrame);
 			ForEachLive(behaviours, mb => Invoke(mb, "LateUpdate", null, false));
+			GUI.labels.Clear();
 			ForEachLive(behaviours, mb => Invoke(mb, "OnGUI", null, false));
 			EndOfFrame();
 			Input.EndFrame();

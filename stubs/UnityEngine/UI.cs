@@ -97,9 +97,13 @@ namespace UnityEngine.UI
 		public Vector2 velocity;
 		public float verticalNormalizedPosition;
 
+		// Inertia as Unity's: the velocity falls by decelerationRate (0.135) per second and stops below 1; content moving up
+		// lowers verticalNormalizedPosition.
 		internal override void EngineFrame()
 		{
-			verticalNormalizedPosition = Math.Clamp(verticalNormalizedPosition + velocity.y * Time.deltaTime * 0.001f, 0f, 1f);
+			Vector2 v = velocity * (float)Math.Pow(0.135, Time.deltaTime);
+			velocity = new Vector2(Math.Abs(v.x) < 1f ? 0f : v.x, Math.Abs(v.y) < 1f ? 0f : v.y);
+			verticalNormalizedPosition = Math.Clamp(verticalNormalizedPosition - velocity.y * Time.deltaTime * 0.001f, 0f, 1f);
 		}
 	}
 }
