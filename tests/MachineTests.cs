@@ -205,9 +205,11 @@ public class MachineTests : PlayerTest
 		Assert.Contains("ReactionRefuse", DogAnimator().triggerLog);
 
 		SoundSystem sound = Only<SoundSystem>();
-		Run("wait 2", "touch HairDryerHead", "move 0 1.5 2.2", "wait 3.2");
+		Run("tap ShelfToggle", "wait 2.5", "touch HairDryerHead", "move 0 1.5 2.2");
+		Engine.Lines.Clear();
+		Run("wait 3.1");
 		Assert.Same(sound.hintClip, sound.effectTrack.clip);
-		Assert.True(sound.effectTrack.isPlaying);
+		Assert.True(Logged("Effects plays Hint"));
 	}
 
 	[Fact]

@@ -217,6 +217,9 @@ public class RoomObjectTests : PlayerTest
 		RoomWindow window = Only<RoomWindow>();
 		SoundSystem sound = Only<SoundSystem>();
 
+		// Taps and drags over the window's opening and its sill reach the backdrop and the sill.
+		Run("tap -1.6 2.5 2.6", "tap -1.6 0.955 2.3", "drag -2.2 2.5 2.6 -1 2.5 2.6 0.5", "wait 0.5");
+
 		// Lifted only a little it falls back shut.
 		Run("touch Window", "wait 0.3", "move -1.6 1.2 2.45 0.3", "release", "wait 2");
 		Assert.False(game.windowIsOpen);

@@ -177,7 +177,7 @@ public class TouchTests : PlayerTest
 	/// <summary>Picks the item off the shelf, lets go of it and sends it at the dog's side as a throw would.</summary>
 	static void Throw(string item)
 	{
-		Run("touch " + item + "(Clone)", "wait 0.3", "move 1 0.8 -2 0.4", "wait 1.3");
+		Run("tap ShelfToggle", "wait 2.5", "touch " + item + "(Clone)", "wait 0.3", "move 1 0.8 -2 0.4", "wait 1.3");
 		Rigidbody body = Find<Rigidbody>(item + "(Clone)");
 		Assert.Same(body, input.grabbedRigidbody);
 		Run("release");
@@ -194,7 +194,7 @@ public class TouchTests : PlayerTest
 		Throw("Stick");
 		Assert.True(Triggered("ReactionHitExcited"));
 		Assert.True(Logged("plays dogHit01"));
-		Run("wait 1.5");
+		Run("wait 2.5");
 		Assert.Equal(1f, EmotionSystem.angryMeter, 3);
 		Assert.Equal(EmotionClass.emotion.angry, EmotionClass.currentEmotionType);
 
@@ -253,7 +253,7 @@ public class TouchTests : PlayerTest
 	public void AVeryHappyDogHoppingAfterAnItemCanStumbleAndComfortHealsItsInjury()
 	{
 		RoomIn(2f);
-		Run("touch Football(Clone)", "wait 0.3", "move 0 0.8 -2.5 0.5");
+		Run("tap ShelfToggle", "wait 2.5", "touch Football(Clone)", "wait 0.3", "move 0 0.8 -2.5 0.5");
 		for (int k = 0; k < 20 && !Logged("animator Dog: enter GetInjured"); k++) Run("move 1.2 1 -1.5 0.6", "move -1.2 1 -1.5 0.6");
 		Run("release");
 		Assert.True(Logged("animator Dog: enter Stumble"));

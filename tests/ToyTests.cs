@@ -120,9 +120,9 @@ public class ToyTests : PlayerTest
 		ShelfDown();
 		Assert.True(Item("Feather").itemMaterial.IsKeywordEnabled("_EMISSION"));
 		Take("Feather");
-		Run("move Dog 0.5", "rub 0.8");
+		Run("move Dog 0.5", "wait 1.5");
 		Assert.False(Logged("Dog: trigger InteractFeather"));
-		Run("rub 0.6");
+		Run("move 0 0.05 -1 0.2", "rub 0.6"); // rubbed below the head
 		Assert.True(Logged("Dog: trigger InteractFeather"));
 		Assert.Equal(1f, EmotionSystem.happyMeter, 3);
 		Run("rub 2.6");

@@ -27,7 +27,7 @@ public class ToysOnTheDogTests : PlayerTest
 	static void Injure()
 	{
 		RoomIn(2f);
-		Run("touch Football(Clone)", "wait 0.3", "move 0 0.8 -2.5 0.5");
+		Run("tap ShelfToggle", "wait 2.5", "touch Football(Clone)", "wait 0.3", "move 0 0.8 -2.5 0.5");
 		for (int k = 0; k < 20 && !Logged("animator Dog: enter GetInjured"); k++) Run("move 1.2 1 -1.5 0.6", "move -1.2 1 -1.5 0.6");
 		Run("release");
 		for (int k = 0; k < 20 && !Logged("animator Dog: enter InjuredLoop"); k++) Run("wait 0.25");
@@ -148,7 +148,7 @@ public class ToysOnTheDogTests : PlayerTest
 		Assert.False(helmet.helmetPropeller);
 
 		// A ball thrown at the head bounces off without hurting.
-		Run("touch Football(Clone)", "wait 0.3", "move 1 0.8 -2 0.4", "wait 1.3", "release", "wait 0.1");
+		Run("tap ShelfToggle", "wait 2.5", "touch Football(Clone)", "wait 0.3", "move 1 0.8 -2 0.4", "wait 1.3", "release", "wait 0.1");
 		Rigidbody ball = Find<Rigidbody>("Football(Clone)");
 		Vector3 head = GameObject.FindWithTag("PlayerHead").transform.position;
 		ball.position = head + new Vector3(0.9f, 0f, 0f);
