@@ -74,11 +74,17 @@ public class RoomObjectTests : PlayerTest
 		Assert.False(DogIn("Radio"));
 		Assert.True(dog.isIdling);
 
-		// The next song is the first one; it switches itself off when it ends.
-		Run("wait 0.6", "tap Radio");
+		// The next song is the first one. A dance cut short by the shelf, which the dog turns to, still ends its reaction.
+		Run("wait 0.6", "tap Radio", "wait 1");
 		Assert.Same(radio.radioClip01, song.clip);
+		Assert.True(DogIn("Radio"));
+		Run("tap ShelfToggle", "wait 0.6", "tap Radio", "wait 3");
+		Assert.False(dog.isReacting);
+
+		// A song switches itself off when it ends.
+		Run("tap Radio");
 		Assert.True(game.radioIsOn);
-		Run("wait " + (radio.radioClip01.length + 0.5f));
+		Run("wait " + (song.clip.length + 0.5f));
 		Assert.False(game.radioIsOn);
 		Assert.False(radio.radioOn);
 		Assert.True(sound.musicTrack.isPlaying);
@@ -117,10 +123,13 @@ public class RoomObjectTests : PlayerTest
 		Run("release", "wait 2");
 		Assert.True(lamp.isLit);
 
-		// Dragging the lamp sideways spins it.
+		// Dragging the lamp sideways spins it, still a second after the release.
+		Rigidbody body = lamp.GetComponent<Rigidbody>();
 		Run("touch Lamp", "wait 0.3", "move 1 2.6 0.5 0.3");
-		Assert.True(lamp.GetComponent<Rigidbody>().angularVelocity.y < -0.05f);
-		Run("release", "wait 3");
+		Assert.True(body.angularVelocity.y < -1f);
+		Run("release", "wait 1");
+		Assert.True(body.angularVelocity.y < -0.5f);
+		Run("wait 2");
 
 		// An item hitting the lit lamp makes it flicker.
 		Throw(lamp.roomCollider.bounds.center, new Vector3(0f, 5f, 0f));
@@ -424,7 +433,8 @@ public class RoomObjectTests : PlayerTest
 		Meters(EmotionSystem.happyMeter, 0.2f, 0f, 0f);
 		Run("wait 6");
 
-		Run("tap Bed");
+		// Tapped while the dog reacts to a poke, the bed still takes it there.
+		Run("tap Dog", "wait 0.3", "tap Bed");
 		Assert.True(dog.isGoingToBed);
 		Assert.False(input.inputReady);
 		bool bedCamera = false, hugged = false, snored = false, sleepy = false;

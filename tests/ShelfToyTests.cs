@@ -239,6 +239,18 @@ public class ShelfToyTests : PlayerTest
 		Run("tap " + At(ball.gameObject), "wait 6");
 		Assert.Contains("PlayFootballTrash", dog.triggerLog);
 		Assert.Equal(new[] { 0f, 0f, 0f, 0f }, new[] { EmotionSystem.happyMeter, EmotionSystem.tiredMeter, EmotionSystem.sadMeter, EmotionSystem.angryMeter });
+
+		// Held and swept along the rear wall, a ball is chased by the hopping dog, which stays on the floor (z up to 2.2).
+		Mood(1f, 0f, 0f, 0f);
+		Run("touch " + At(second.gameObject), "wait 0.3", "move 0 0.8 -2 0.5");
+		float rear = -9f;
+		for (int k = 0; k < 40; k++)
+		{
+			Run(k % 10 > 0 ? "wait 0.1" : k % 20 == 0 ? "move 2.5 1 1.8 0.6" : "move -2.5 1 1.8 0.6");
+			rear = Mathf.Max(rear, Dog.position.z);
+		}
+		Run("release");
+		Assert.InRange(rear, 1.5f, 2.2f);
 	}
 
 	[Fact]

@@ -269,14 +269,9 @@ public static partial class Scenes
 			finally { foreach (AnimatorState s in hidden) s.name = name; }
 		}
 
-		/// <summary>Leaves a state as the plain controller does at a state's end: to the default state, with the
-		/// state's behaviours told of the state machine's exit.</summary>
-		public void Leave(Animator a, AnimatorState from, int layer)
-		{
-			Go(a, first.name, layer);
-			foreach (StateMachineBehaviour b in from.behaviours.ToArray())
-				if (!(b is Flow)) b.OnStateMachineExit(a, Animator.StringToHash(from.name));
-		}
+		/// <summary>Leaves a state as the plain controller does at a state's end: to the default state (the animator
+		/// tells the state's behaviours of the state machine's exit).</summary>
+		public void Leave(Animator a, int layer) => Go(a, first.name, layer);
 	}
 
 	/// <summary>Host: a state's transitions that the plain controller has no rule for, played with Animator.Play: the
@@ -305,7 +300,7 @@ public static partial class Scenes
 			if (m.cancel != null && a.GetBool(m.cancel))
 			{
 				a.ResetTrigger(m.cancel);
-				if (cancellable) { m.Leave(a, state, layer); return; }
+				if (cancellable) { m.Leave(a, layer); return; }
 			}
 			if (whileBool != null ? !a.GetBool(whileBool) : !state.loop && next.Length > 0 && info.normalizedTime >= 1f) Next(a, layer);
 		}
@@ -320,7 +315,7 @@ public static partial class Scenes
 				m.Go(a, target == "~" ? m.Home(a) : target, layer);
 				return;
 			}
-			m.Leave(a, state, layer);
+			m.Leave(a, layer);
 		}
 	}
 }

@@ -68,9 +68,12 @@ namespace UnityEngine.AI
 		static Vector3 Flat(Vector3 v) { return new Vector3(v.x, 0f, v.z); }
 
 		// Walks toward the destination on the floor plane: the velocity accelerates toward speed (so a velocity the game
-		// zeroes each frame restarts from zero, as in Unity) and is cleared on arrival.
+		// zeroes each frame restarts from zero, as in Unity) and is cleared on arrival. As on a NavMesh, the agent stays on
+		// the floor: a transform moved off it (Translate, root motion) is put back on its edge.
 		internal override void EngineFrame()
 		{
+			Vector3 p = transform.position, on = NavMesh.Project(p);
+			if (on.x != p.x || on.z != p.z) transform.position = new Vector3(on.x, p.y, on.z);
 			float dt = Time.deltaTime;
 			Vector3 to = Flat(target - transform.position);
 			float dist = to.magnitude;

@@ -202,7 +202,7 @@ namespace UnityEngine
 		{
 			Layer l = GetLayer(layer);
 			foreach (AnimatorState s in l.All)
-				if (s.name == stateName) { Enter(layer, s, false, false); return; }
+				if (s.name == stateName) { Enter(layer, s, false); return; }
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -227,16 +227,18 @@ namespace UnityEngine
 			return list;
 		}
 
-		void Enter(int index, AnimatorState next, bool byBool, bool exitMachine)
+		void Enter(int index, AnimatorState next, bool byBool)
 		{
 			Layer l = layers[index];
 			AnimatorState prev = l.current;
 			if (prev != null)
 			{
+				// A state's behaviours stand for its state machine: those the next state lacks hear the machine's exit, as
+				// Unity calls it when the exit transition is taken, before the state's exit at the transition's end.
+				foreach (StateMachineBehaviour b in prev.behaviours)
+					if (!next.behaviours.Contains(b)) Call(() => b.OnStateMachineExit(this, StringToHash(prev.name)));
 				AnimatorStateInfo prevInfo = Info(l);
 				foreach (StateMachineBehaviour b in Behaviours(l, prev)) Call(() => b.OnStateExit(this, prevInfo, index));
-				if (exitMachine)
-					foreach (StateMachineBehaviour b in prev.behaviours) Call(() => b.OnStateMachineExit(this, StringToHash(prev.name)));
 				StandIn.Engine.Log("animator " + gameObject.name + ": enter " + next.name);
 			}
 			l.current = next;
@@ -255,7 +257,7 @@ namespace UnityEngine
 			for (int i = 0; i < layers.Count; i++)
 			{
 				Layer l = layers[i];
-				if (l.current == null) { Enter(i, l.Default, false, false); continue; }
+				if (l.current == null) { Enter(i, l.Default, false); continue; }
 				if (Transition(i, l, rose)) continue;
 
 				AnimatorState s = l.current;
@@ -274,7 +276,7 @@ namespace UnityEngine
 				List<StateMachineBehaviour> bs = Behaviours(l, s);
 				foreach (StateMachineBehaviour b in bs) Call(() => b.OnStateUpdate(this, info, i));
 				foreach (StateMachineBehaviour b in bs) Call(() => b.OnStateMove(this, info, i));
-				if (!s.loop && now >= 1f && l.current == s) Enter(i, l.Default, false, true);
+				if (!s.loop && now >= 1f && l.current == s) Enter(i, l.Default, false);
 			}
 		}
 
@@ -288,7 +290,7 @@ namespace UnityEngine
 				if (p != null && p.trigger && p.b)
 				{
 					p.b = false;
-					Enter(i, s, false, false);
+					Enter(i, s, false);
 					return true;
 				}
 			}
@@ -297,13 +299,13 @@ namespace UnityEngine
 				int id = StringToHash(s.name);
 				if (s != l.current && rose.Contains(id) && GetBool(id))
 				{
-					Enter(i, s, true, false);
+					Enter(i, s, true);
 					return true;
 				}
 			}
 			if (l.byBool && !GetBool(l.current.name))
 			{
-				Enter(i, l.Default, false, true);
+				Enter(i, l.Default, false);
 				return true;
 			}
 			return false;

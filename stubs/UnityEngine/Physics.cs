@@ -283,11 +283,28 @@ namespace UnityEngine
 		}
 
 		public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
-		public void AddTorque(Vector3 torque, ForceMode mode) { Add(torque, mode, mass, ref angAccel, ref deltaW); WakeUp(); }
+		public void AddTorque(Vector3 torque, ForceMode mode) { Add(mode == ForceMode.Force || mode == ForceMode.Impulse ? PerInertia(torque) : torque, mode, 1f, ref angAccel, ref deltaW); WakeUp(); }
 		public void AddTorque(float x, float y, float z) { AddTorque(new Vector3(x, y, z), ForceMode.Force); }
 		public void AddRelativeTorque(Vector3 torque) { AddTorque(transform.rotation * torque, ForceMode.Force); }
 		public void AddRelativeTorque(Vector3 torque, ForceMode mode) { AddTorque(transform.rotation * torque, mode); }
 		public void AddRelativeTorque(float x, float y, float z) { AddTorque(transform.rotation * new Vector3(x, y, z), ForceMode.Force); }
+
+		// As in Unity, a torque turns a body by its inertia, not its mass: here that of a solid box the size of its solid
+		// colliders, about the body's axes (a body without any keeps its mass).
+		Vector3 PerInertia(Vector3 torque)
+		{
+			Vector3 s = Vector3.zero;
+			foreach (Collider c in GetComponentsInChildren<Collider>())
+			{
+				if (c.isTrigger || c.attachedRigidbody != this) continue;
+				c.LocalBox(out _, out Vector3 b, out _);
+				b = Vector3.Scale(b, c.transform.lossyScale);
+				s = new Vector3(Mathf.Max(s.x, Mathf.Abs(b.x)), Mathf.Max(s.y, Mathf.Abs(b.y)), Mathf.Max(s.z, Mathf.Abs(b.z)));
+			}
+			if (s == Vector3.zero) return torque * (1f / mass);
+			Vector3 t = Quaternion.Inverse(rotation) * torque * (12f / mass);
+			return rotation * new Vector3(t.x / (s.y * s.y + s.z * s.z), t.y / (s.x * s.x + s.z * s.z), t.z / (s.x * s.x + s.y * s.y));
+		}
 
 		internal override void EngineFixed()
 		{
