@@ -243,6 +243,7 @@ public class ShelfToyTests : PlayerTest
 
 		// Held and swept along the rear wall, a ball is chased by the hopping dog, which stays on the floor (z up to 2.2).
 		Mood(1f, 0f, 0f, 0f);
+		Move.canStumble = false; // left on since the dog was very happy; a stumble would end the chase
 		Run("touch " + At(second.gameObject), "wait 0.3", "move 0 0.8 -2 0.5");
 		float rear = -9f;
 		for (int k = 0; k < 40; k++)
