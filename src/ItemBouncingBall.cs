@@ -528,6 +528,7 @@ public class ItemBouncingBall : ItemClass {
 		// While in the funnel the coroutine keeps control, so physics and sleep checking are not
 		// turned back on.
 		if (!enterFunnel) {
+			gameObject.layer = 8;
 			StopItemIdle ();
 			ActivatePhysics ();
 			checkSleeping = true;

@@ -48,6 +48,11 @@ public class RoomTests : PlayerTest
 		Assert.Equal(2, PlayerPrefs.GetInt("Sessions"));
 		Run("wait 11", "press Play", "wait 3.2");
 		Assert.Equal(3, PlayerPrefs.GetInt("Sessions"));
+
+		// So does the room started on its own the second time, with the DeviceController the starter leaves.
+		PlayerPrefs.SetInt("Sessions", 1);
+		Room();
+		Assert.Equal(3, PlayerPrefs.GetInt("Sessions"));
 	}
 
 	[Fact]

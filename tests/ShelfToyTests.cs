@@ -192,9 +192,13 @@ public class ShelfToyTests : PlayerTest
 		Assert.False(Move.isJumpingOutWindow);
 		Assert.False(view.specialCamera);
 		Assert.True(ball != null && ball.transform.position.z < 2.4f);
-		// Thrown back in from the room's right side, it comes to rest in the room.
+		// Thrown back in from the room's right side, it comes to rest in the room, where a tap sends the dog after it.
 		Run("wait 4");
 		Assert.True(ball != null && ball.transform.position.y > -0.1f && ball.transform.position.y < 1f);
+		// It lies behind the radio, so it is rolled into view first.
+		ball.transform.position = new Vector3(1.5f, ball.transform.position.y, -1f);
+		Run("tap " + At(ball.gameObject), "wait 0.5");
+		Assert.Same(ball.transform, Move.followTransform);
 	}
 
 	[Fact]

@@ -199,6 +199,20 @@ public class ToyTests : PlayerTest
 	}
 
 	[Fact]
+	public void CushionFlungAtTheRearWallAndThrownByTheDogStaysInTheRoom()
+	{
+		ShelfDown();
+		Run("touch Cushion(Clone)", "wait 0.3", "move -1.5 1.6 -1 0.3", "move -1 1.8 0 0.3", "move 0.3 2.8 0.5 0.05", "release", "wait 2");
+		Transform cushion = Item("Cushion").transform;
+		bool InRoom() { Vector3 p = cushion.position; return p.x > -3.7f && p.x < 4.2f && p.y > -0.1f && p.y < 3.4f && p.z < 2.5f; }
+		Assert.True(InRoom());
+		Run("tap Cushion(Clone)", "wait 20");
+		Assert.True(Logged("Dog: enter PlayCushion"));
+		Assert.False(dog.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("PlayCushion"));
+		Assert.True(cushion != null && InRoom());
+	}
+
+	[Fact]
 	public void AirplaneFlungFliesItsLoopWithTheDogFollowingATapSpinsItAndRestartsItsTimeAHardHitStopsIt()
 	{
 		ShelfDown();

@@ -81,6 +81,8 @@ public static partial class Scenes
 		LayerMask.names[10] = "ShelfReturn";
 		NavMesh.floor = new Bounds(new Vector3(0f, 0f, -0.4f), new Vector3(6.6f, 0f, 5.2f));
 		status = RoomStatus;
+		// Started by --scene: the DeviceController the starter would have left.
+		if (DeviceSystem.DS == null) DeviceController(Obj("DeviceController"));
 
 		GameObject soundPrefab = SoundControllerPrefab();
 		if (GameObject.FindGameObjectWithTag("SoundController") == null) UnityEngine.Object.Instantiate(soundPrefab);

@@ -251,6 +251,7 @@ namespace UnityEngine
 		bool kinematic, sleeping;
 		int calmSteps;
 		const int StepsToSleep = 10;
+		const float MaxMove = 0.05f;
 
 		public Vector3 velocity { get { return linear; } set { linear = value; if (value != Vector3.zero) WakeUp(); } }
 		// As in Unity, a body made kinematic is at rest, and so it is when made dynamic again.
@@ -321,10 +322,15 @@ namespace UnityEngine
 			linear = (linear + accel * dt + deltaV) * (1f / (1f + drag * dt));
 			angularVelocity = Vector3.ClampMagnitude((angularVelocity + angAccel * dt + deltaW) * (1f / (1f + angularDrag * dt)), maxAngularVelocity);
 			accel = deltaV = angAccel = deltaW = Vector3.zero;
-			transform.position += linear * dt;
 			float w = angularVelocity.magnitude;
 			if (w > 0f) transform.rotation = Quaternion.AngleAxis(w * dt * Mathf.Rad2Deg, angularVelocity * (1f / w)) * transform.rotation;
-			Physics.Contacts(this, true);
+			// A fast body moves in parts of at most MaxMove, so that it meets a wall rather than passing it in one step.
+			int parts = Mathf.Max(1, (int)System.MathF.Ceiling(linear.magnitude * dt / MaxMove));
+			for (int i = 0; i < parts; i++)
+			{
+				transform.position += linear * (dt / parts);
+				Physics.Contacts(this, true);
+			}
 
 			// A body whose kinetic energy per mass stays below sleepThreshold for a few steps goes to sleep.
 			if (0.5f * (linear.sqrMagnitude + angularVelocity.sqrMagnitude) < sleepThreshold) calmSteps++; else calmSteps = 0;
