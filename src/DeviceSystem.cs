@@ -24,16 +24,15 @@ public class DeviceSystem : MonoBehaviour
 
 	void Awake()
 	{
-		// Counted before the duplicate check, so every instance that wakes adds a session, even
-		// one destroyed straight after.
-		PlayerPrefs.SetInt ("Sessions", PlayerPrefs.GetInt ("Sessions") + 1);
-
 		// Only the first instance survives scene loads; later copies destroy themselves.
 		if (thisDS != null) 
 		{
 			GameObject.DestroyImmediate (this.gameObject);
 			return;
 		}
+
+		// Counted after the duplicate check, so only the instance that stays adds a session.
+		PlayerPrefs.SetInt ("Sessions", PlayerPrefs.GetInt ("Sessions") + 1);
 
 		thisDS = this;
 		DontDestroyOnLoad (this.gameObject);

@@ -124,7 +124,8 @@ public class IntroScene : MonoBehaviour
 
 	private void Update()
 	{
-		if (!DeviceSystem.DS.introPlayed)
+		// The timer runs on a first visit and, once started, keeps running after the intro counts as seen.
+		if (!DeviceSystem.DS.introPlayed || loadingTimer > 0f)
 		{
 			loadingTimer += Time.deltaTime;
 			// After 10.5 s the play button works and the intro counts as seen; at 14 s the next

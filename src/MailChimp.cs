@@ -60,7 +60,7 @@ public class MailChimp : MonoBehaviour
 			form.AddField("EMAIL", email);
 			// This field is posted empty on purpose alongside the email.
 			form.AddField("b_YOUR_MAILCHIMP_USER_ID_YOUR_MAILCHIMP_FORM_ID", string.Empty);
-			WWW www = new WWW("http://welrivia.us7.list-manage.com/subscribe/post?u=YOUR_MAILCHIMP_USER_ID&id=YOUR_MAILCHIMP_LIST_ID", form);
+			WWW www = new WWW("https://welrivia.us7.list-manage.com/subscribe/post?u=YOUR_MAILCHIMP_USER_ID&id=YOUR_MAILCHIMP_LIST_ID", form);
 			yield return www;
 			// Any request error shows the generic error state; only an empty error counts as
 			// success.
@@ -76,6 +76,7 @@ public class MailChimp : MonoBehaviour
 				fu_WRONGMAIL(false);
 				fu_SUCCESS(true);
 			}
+			www.Dispose();
 		}
 		else
 		{

@@ -25,11 +25,13 @@ public class SkipSubScript : MonoBehaviour
 	{
 		// Recorded on first show, so the popup counts as done even if skipped.
 		PlayerPrefs.SetInt("popupdone", 1);
-		StartCoroutine(fadeIn());
+		StartCoroutine("fadeIn");
 	}
 
 	public void skip()
 	{
+		// A fade-in still running would lower the alpha and turn the fader off.
+		StopCoroutine("fadeIn");
 		fader.enabled = true;
 		EnableDisableSubscriber(false);
 		fixcoloronthis.color = newColor;

@@ -177,6 +177,7 @@ public class ParentsTests : PlayerTest
 		Assert.False(Logged("web request"));
 		Run("type Email dog@example.org", "press SignUp", "wait 0.1");
 		Assert.NotNull(GameObject.Find("Success"));
+		Assert.True(Logged("web request: POST https://"));
 		Assert.Equal("dog@example.org\n", Subscribers());
 		Run("type Email a@b", "press SignUp", "wait 0.1");
 		Assert.NotNull(GameObject.Find("Error"));
@@ -208,13 +209,15 @@ public class ParentsTests : PlayerTest
 
 	static int port;
 
-	/// <summary>Starts the list server stand-in on a free port and points the standard proxy setting at it.</summary>
+	/// <summary>Starts the list server stand-in on a free port, points the standard proxy settings at it and trusts its certificate.</summary>
 	static IDisposable ListServer()
 	{
 		var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "ListServer.dll") + " 0") { RedirectStandardOutput = true };
 		Process server = Process.Start(start);
 		port = int.Parse(server.StandardOutput.ReadLine().Split(':')[1]);
+		Environment.SetEnvironmentVariable("SSL_CERT_FILE", server.StandardOutput.ReadLine().Substring("certificate in ".Length));
 		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
+		Environment.SetEnvironmentVariable("https_proxy", "http://127.0.0.1:" + port);
 		return new Stopper(server);
 	}
 
@@ -222,7 +225,7 @@ public class ParentsTests : PlayerTest
 	{
 		readonly Process process;
 		public Stopper(Process process) { this.process = process; }
-		public void Dispose() { process.Kill(); process.Dispose(); }
+		public void Dispose() { process.Kill(); process.Dispose(); File.Delete(Environment.GetEnvironmentVariable("SSL_CERT_FILE")); }
 	}
 
 	static string Subscribers()

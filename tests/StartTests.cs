@@ -70,6 +70,18 @@ public class StartTests : PlayerTest
 	}
 
 	[Fact]
+	public void FirstVisitStartsLoadingThePlaySceneAtFourteenSecondsAndPlayEntersIt()
+	{
+		Start();
+		Run("wait 13.7");
+		Assert.False(Logged("LoadNextLvl"));
+		Run("wait 0.4");
+		Assert.True(Logged("LoadNextLvl"));
+		Run("press Play", "wait 3.2");
+		Assert.Equal("ReggysPlaydate", SceneManager.GetActiveScene().name);
+	}
+
+	[Fact]
 	public void RepeatVisitSkipsToTheEndPoseAndMakesNoSecondControllers()
 	{
 		Start();

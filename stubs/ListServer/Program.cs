@@ -1,10 +1,15 @@
 // Stand-in for the newsletter list server: keeps the addresses posted to .../subscribe/post and lists them at /subscribers.
+// Reached as a proxy: plain http, or https through CONNECT, served over TLS with a certificate for the asked host issued
+// by a CA made at start, whose certificate is written to the printed file (name it in SSL_CERT_FILE to trust it).
 // Usage: ListServer [port (default 8089, 0 = any free port)] [file to append kept addresses to]
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -12,6 +17,7 @@ static class Program
 {
 	static readonly List<string> subscribers = new List<string>();
 	static string storeFile;
+	static X509Certificate2 ca;
 
 	static async Task Main(string[] args)
 	{
@@ -19,7 +25,14 @@ static class Program
 		storeFile = args.Length > 1 ? args[1] : null;
 		var listener = new TcpListener(IPAddress.Loopback, port);
 		listener.Start();
-		Console.WriteLine("listening on 127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
+		port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		var caRequest = new CertificateRequest("CN=List server stand-in CA", ECDsa.Create(), HashAlgorithmName.SHA256);
+		caRequest.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
+		ca = caRequest.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddYears(1));
+		string certFile = Path.Combine(Path.GetTempPath(), "listserver-" + port + ".pem");
+		File.WriteAllText(certFile, ca.ExportCertificatePem());
+		Console.WriteLine("listening on 127.0.0.1:" + port);
+		Console.WriteLine("certificate in " + certFile);
 		Console.Out.Flush();
 		while (true)
 		{
@@ -34,9 +47,21 @@ static class Program
 		{
 			try
 			{
-				NetworkStream stream = client.GetStream();
+				Stream stream = client.GetStream();
 				var reader = new StreamReader(stream, Encoding.ASCII); // url-encoded bodies are ASCII, so chars = bytes
 				string requestLine = await reader.ReadLineAsync();
+				if (requestLine != null && requestLine.StartsWith("CONNECT "))
+				{
+					// https: the tunnel is granted, then the request inside it is read over TLS.
+					while (!string.IsNullOrEmpty(await reader.ReadLineAsync())) {}
+					await stream.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection Established\r\n\r\n"));
+					var tls = new SslStream(stream);
+					await tls.AuthenticateAsServerAsync(Certificate(requestLine.Split(' ')[1].Split(':')[0]));
+					Console.WriteLine(requestLine);
+					stream = tls;
+					reader = new StreamReader(stream, Encoding.ASCII);
+					requestLine = await reader.ReadLineAsync();
+				}
 				int length = 0;
 				string line;
 				while (!string.IsNullOrEmpty(line = await reader.ReadLineAsync()))
@@ -61,13 +86,24 @@ static class Program
 		}
 	}
 
+	/// <summary>A certificate for the host, issued by the CA made at start.</summary>
+	static X509Certificate2 Certificate(string host)
+	{
+		ECDsa key = ECDsa.Create();
+		var request = new CertificateRequest("CN=" + host, key, HashAlgorithmName.SHA256);
+		var names = new SubjectAlternativeNameBuilder();
+		names.AddDnsName(host);
+		request.CertificateExtensions.Add(names.Build());
+		return request.Create(ca, DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1), Guid.NewGuid().ToByteArray()).CopyWithPrivateKey(key);
+	}
+
 	static (int, string) Answer(string requestLine, string body)
 	{
 		string[] parts = requestLine.Split(' ');
 		if (parts.Length < 2)
 			return (400, "bad request\n");
 		string target = parts[1];
-		if (Uri.TryCreate(target, UriKind.Absolute, out Uri uri))
+		if (!target.StartsWith("/") && Uri.TryCreate(target, UriKind.Absolute, out Uri uri))
 			target = uri.AbsolutePath; // proxy form: POST http://host/path?query HTTP/1.1
 		else if (target.Contains('?'))
 			target = target.Substring(0, target.IndexOf('?'));

@@ -1,7 +1,10 @@
-// Stand-in for Unity's WWW and WWWForm: posts the form for real over HTTP (honouring http_proxy) without blocking the game thread.
+// Stand-in for Unity's WWW and WWWForm: posts the form for real over HTTP or HTTPS (honouring http_proxy and https_proxy)
+// without blocking the game thread. As on a device that was given a certificate to trust, SSL_CERT_FILE (OpenSSL's setting)
+// names the certificates trusted instead of the system's; it is read here too, so a setting made in this process counts.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
+using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using UnityEngine.StandIn;
 
@@ -35,7 +38,7 @@ namespace UnityEngine
 		public WWW(string url, WWWForm form)
 		{
 			lock (clientLock)
-				client ??= new HttpClient(); // created on first use, so http_proxy set beforehand is honoured
+				client ??= new HttpClient(Handler()); // created on first use, so the settings made beforehand are honoured
 			Engine.Log("web request: POST " + url);
 			HttpClient c = client;
 			var content = new FormUrlEncodedContent(form.fields);
@@ -58,6 +61,19 @@ namespace UnityEngine
 				}
 				finished = true;
 			});
+		}
+
+		static SocketsHttpHandler Handler()
+		{
+			var handler = new SocketsHttpHandler();
+			string certs = Environment.GetEnvironmentVariable("SSL_CERT_FILE");
+			if (certs != null)
+			{
+				var policy = new X509ChainPolicy { TrustMode = X509ChainTrustMode.CustomRootTrust, RevocationMode = X509RevocationMode.NoCheck };
+				policy.CustomTrustStore.ImportFromPemFile(certs);
+				handler.SslOptions.CertificateChainPolicy = policy;
+			}
+			return handler;
 		}
 
 		// The response is logged when the game thread first sees the request finished (the coroutine runner polls it each frame).
