@@ -201,10 +201,9 @@ public class DogMovement : MonoBehaviour {
 				}
 			}
 		}
-		// moveTurn is produced in degrees by Turning and converted here just before it goes to the
-		// animation layer, so DogAnimation.Move receives radians.
-		moveTurn *= Mathf.Deg2Rad;
-		dogAnimation.Move(moveSpeed, moveTurn);
+		// moveTurn is produced in degrees by Turning and converted here just as it goes to the
+		// animation layer, so DogAnimation.Move receives radians and moveTurn stays in degrees.
+		dogAnimation.Move(moveSpeed, moveTurn * Mathf.Deg2Rad);
 	}
 
 	public void ResetDog() {
@@ -779,6 +778,7 @@ public class DogMovement : MonoBehaviour {
 		if (!inputSystem.isHoldingFringe){
 			// The collider is enlarged while the fringe is held and restored to 0.11 in
 			// ReleaseFringe, so a drag keeps its grip.
+			StopCoroutine("ChangeFringeWeight");
 			fringeCollider.radius = 0.4f;
 			inputSystem.isHoldingFringe = true;
 			fringeIK.solver.IKPositionWeight = 1f;
@@ -794,6 +794,7 @@ public class DogMovement : MonoBehaviour {
 	public void ReleaseFringe() {
 		print("ReleaseFringe");
 		fringeCollider.radius = 0.11f;
+		inputSystem.isHoldingFringe = false;
 		StartCoroutine("ChangeFringeWeight");
 	}
 

@@ -349,6 +349,8 @@ public class HashIDs : MonoBehaviour
 		reactionRefuseInjuredTrigger=Animator.StringToHash("ReactionRefuseInjured");
 		reactionRefuseScaredTrigger=Animator.StringToHash("ReactionRefuseScared");
 
+		reactionScaredTrigger=Animator.StringToHash("ReactionScared");
+
 		reactionShakeOffWaterTrigger=Animator.StringToHash("ReactionShakeOffWater");
 
 		reactionSneezeTrigger=Animator.StringToHash("ReactionSneeze");

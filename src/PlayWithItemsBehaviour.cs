@@ -776,6 +776,7 @@ public class PlayWithItemsBehaviour : StateMachineBehaviour
 
         if (stateInfo.IsName("PlayFootballHeadEnd") || stateInfo.IsName("PlayFootballTrash"))
         {
+            itemAnimation = false;
             gameSystem.FinishedCurrentActivity(activatedGameObject);
             activatedGameObject = null;
             itemClass = null;

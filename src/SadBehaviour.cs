@@ -147,9 +147,9 @@ public class SadBehaviour : StateMachineBehaviour
                 emotionSystem.CheckForEmotionChange();
             }
 
-            // Layers 1 and 2 are muted on exit whether or not the comfort finished.
-            animator.SetLayerWeight(1, 0);
-            animator.SetLayerWeight(2, 0);
+            // Layers 1 and 2 are restored to full weight on exit whether or not the comfort finished.
+            animator.SetLayerWeight(1, 1);
+            animator.SetLayerWeight(2, 1);
         }
     }
 

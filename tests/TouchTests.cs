@@ -122,6 +122,24 @@ public class TouchTests : PlayerTest
 	}
 
 	[Fact]
+	public void ASadDogHitDuringItsComfortStaysSadWithItsSadLayers()
+	{
+		// A cushion dropped on the floor, then thrown at the sad dog early in its comfort.
+		RoomIn(0f, 1.2f);
+		Run("tap ShelfToggle", "wait 2.5", "touch Cushion(Clone)", "wait 0.3", "move 1 0.8 -2 0.4", "wait 1.3", "release", "wait 2", "tap Dog", "wait 2", "touch Dog");
+		for (int k = 0; k < 40 && !dog.GetCurrentAnimatorStateInfo(0).IsName("ComfortSad"); k++) Run("rub 0.2");
+		Assert.InRange(dog.GetCurrentAnimatorStateInfo(0).normalizedTime, 0f, 0.5f);
+		Rigidbody body = Find<Rigidbody>("Cushion(Clone)");
+		body.position = move.transform.position + new Vector3(0.9f, 0.4f, 0f);
+		body.velocity = new Vector3(-8f, 0f, 0f);
+		Run("wait 0.2", "release", "wait 2");
+		Assert.True(Triggered("ReactionHitSad"));
+		Assert.Equal(EmotionClass.emotion.sad, EmotionClass.currentEmotionType);
+		Assert.Equal(1f, dog.GetLayerWeight(1));
+		Assert.Equal(1f, dog.GetLayerWeight(2));
+	}
+
+	[Fact]
 	public void FloorTapSendsAWillingDogThereAndTheOthersRefuse()
 	{
 		RoomIn(1f);
@@ -247,6 +265,9 @@ public class TouchTests : PlayerTest
 		Assert.Equal(EmotionClass.emotion.excited, EmotionClass.currentEmotionType);
 		Run("wait 1.6");
 		Assert.True(input.dogMoveReady);
+		// A script firing the scared reaction through HashIDs sets its trigger.
+		dog.SetTrigger(Only<HashIDs>().reactionScaredTrigger);
+		Assert.True(Triggered("ReactionScared"));
 	}
 
 	[Fact]
