@@ -72,8 +72,8 @@ public class ItemCracker : ItemClass
 					if (itemRigidbody.velocity.magnitude < 0.1f) {
 						if (transform.position.y < 0.3f) {
 							dogMovement.ClearFollowSomething();
-							ActivateItem(false);
 							checkSleeping = false;
+							ActivateItem(false);
 						}
 					}
 				}
@@ -91,8 +91,8 @@ public class ItemCracker : ItemClass
 					// and idling is skipped.
 					if (transform.position.y < 0.3f) {
 						dogMovement.ClearFollowSomething();
-						ActivateItem(false);
 						checkSleeping = false;
+						ActivateItem(false);
 						return;
 					}
 				}

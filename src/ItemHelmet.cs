@@ -540,6 +540,8 @@ public class ItemHelmet : ItemClass
         helmetAnimator.SetFloat("Velocity", 0);
 
         itemManagementSystem.AddToSingleItemList(gameObject, itemSlot);
+        lookAtSystem.AddToLookAtList(gameObject.transform);
+        dogLookAt.AddToLookAtList(gameObject.transform);
 
         transform.parent = null;
 
@@ -766,6 +768,7 @@ public class ItemHelmet : ItemClass
         RemoveFromLookAtList();
         dogAnimator.SetLayerWeight(6, 0);
         itemManagementSystem.RemoveFromSingleItemList(gameObject, itemSlot);
+        Destroy(itemMaterial);
         Destroy(gameObject);
     }
 

@@ -398,6 +398,8 @@ public class ItemPirateHat : ItemClass
     {
         dogMovement.StopMoving();
         itemManagementSystem.AddToSingleItemList(gameObject, itemSlot);
+        lookAtSystem.AddToLookAtList(gameObject.transform);
+        dogLookAt.AddToLookAtList(gameObject.transform);
         transform.parent = null;
         ActivatePhysics();
 		pirateHatTrigger.radius = triggerDefaultRadius;

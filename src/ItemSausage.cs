@@ -81,8 +81,8 @@ public class ItemSausage : ItemClass
                             if (!dogMovement.isFull)
                             {
                                 dogMovement.ClearFollowSomething();
-                                ActivateItem(false);
                                 checkSleeping = false;
+                                ActivateItem(false);
                             }
                         }
                     }
@@ -107,8 +107,8 @@ public class ItemSausage : ItemClass
                 if (gameSystem.currentActivity == gameObject && transform.position.y < 0.3f)
                 {
                     dogMovement.ClearFollowSomething();
-                    ActivateItem(false);
                     checkSleeping = false;
+                    ActivateItem(false);
                     checkFlopping = false;
                     sausageAnimator.SetBool("Flopping", false);
                     isFlopping = false;

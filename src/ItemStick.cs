@@ -71,8 +71,8 @@ public class ItemStick : ItemClass
                         {
 
                             dogMovement.ClearFollowSomething();
-                            ActivateItem(false);
                             checkSleeping = false;
+                            ActivateItem(false);
 
                         }
                     }
@@ -102,8 +102,8 @@ public class ItemStick : ItemClass
                     {
 
                         dogMovement.ClearFollowSomething();
-                        ActivateItem(false);
                         checkSleeping = false;
+                        ActivateItem(false);
                         return;
                     }
 
@@ -532,6 +532,9 @@ public class ItemStick : ItemClass
 
                     else
                     {
+                        ResetItem();
+                        dogMovement.ResetDog();
+                        dogMovement.StopMoving();
                         dogAnimation.ReactionRefuse();
                     }
                 }

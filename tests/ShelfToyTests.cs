@@ -292,21 +292,26 @@ public class ShelfToyTests : PlayerTest
 		Assert.Contains("PlaySqueakyToyTrash", dog.triggerLog);
 		Assert.Equal(new[] { 0f, 0f, 0f, 0f }, new[] { EmotionSystem.happyMeter, EmotionSystem.tiredMeter, EmotionSystem.sadMeter, EmotionSystem.angryMeter });
 
-		// Resting on the closed window, in its pane, a tapped toy is only reset: the dog is not sent to it.
-		Mood(0.6f, 2f, 0f, 0f);
-		Run("tap ShelfToggle", "wait 2.5");
-		toy = Only<ShelfSystem>().shelfItemList[15].GetComponent<ItemSqueakyToy>();
-		Run("touch " + At(toy.gameObject), "move 0.8 0.45 -2 0.5", "wait 1.5", "release", "wait 2");
-		Assert.False(toy.onShelf);
-		Mood(1f, 0f, 0f, 0f);
-		Assert.Equal(EmotionClass.emotion.excited, EmotionClass.currentEmotionType);
-		toy.transform.rotation = Quaternion.identity;
-		toy.transform.position = new Vector3(-1.6f, 1.1f, 2.34f); // on the sill, against the closed sash
-		Run("wait 1");
-		Assert.True(toy != null);
-		Assert.True(toy.WindowPaneCheck(), toy.transform.position.ToString());
-		Run("tap " + At(toy.gameObject), "wait 0.1");
-		Assert.Null(game.currentActivity);
+		// Resting on the closed window, in its pane, a tapped toy is only reset: the excited, happy or angry dog is not
+		// sent to it.
+		foreach (var (happy, angry, mood) in new[] { (1f, 0f, EmotionClass.emotion.excited), (0.2f, 0f, EmotionClass.emotion.happy),
+			(0.6f, 1.2f, EmotionClass.emotion.angry) })
+		{
+			Mood(0.6f, 2f, 0f, 0f);
+			Run("tap ShelfToggle", "wait 2.5");
+			toy = Only<ShelfSystem>().shelfItemList[15].GetComponent<ItemSqueakyToy>();
+			Run("touch " + At(toy.gameObject), "move 0.8 0.45 -2 0.5", "wait 1.5", "release", "wait 2");
+			Assert.False(toy.onShelf);
+			Mood(happy, 0f, 0f, angry);
+			Assert.Equal(mood, EmotionClass.currentEmotionType);
+			toy.transform.rotation = Quaternion.identity;
+			toy.transform.position = new Vector3(-1.6f, 1.1f, 2.34f); // on the sill, against the closed sash
+			Run("wait 1");
+			Assert.True(toy != null);
+			Assert.True(toy.WindowPaneCheck(), toy.transform.position.ToString());
+			Run("tap " + At(toy.gameObject), "wait 0.1");
+			Assert.Null(game.currentActivity);
+		}
 	}
 
 	[Fact]
