@@ -11,6 +11,7 @@ public class CloudScript : MonoBehaviour
     public float stormScale;
     public float stormSpeed;
     public bool storming;
+    private Coroutine cloudChange;
 
     void Start()
     {
@@ -46,14 +47,17 @@ public class CloudScript : MonoBehaviour
     {
         storming = true;
         // Scales from the current size, so calling it twice grows the cloud by stormScale twice.
-        StartCoroutine(ChangeCloud(transform.localScale * stormScale, 1));
+        // A resize still running is stopped first, so that only one pulls the scale.
+        if (cloudChange != null) StopCoroutine(cloudChange);
+        cloudChange = StartCoroutine(ChangeCloud(transform.localScale * stormScale, 1));
         speed = stormSpeed;
     }
 
     public void NormalCloud()
     {
         storming = false;
-        StartCoroutine(ChangeCloud(originalScale, 1));
+        if (cloudChange != null) StopCoroutine(cloudChange);
+        cloudChange = StartCoroutine(ChangeCloud(originalScale, 1));
         NewRandomSpeed();
     }
 

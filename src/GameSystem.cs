@@ -412,7 +412,7 @@ public class GameSystem : MonoBehaviour {
 			hasReaction = false;
 		}
 		// This runs after the item branch. If that branch ran, currentActivity is already null
-		// here.
+		// here, and ResetRoomActivity then only clears the room activity.
 		if(dogMovement.hasRoomActivity){
 			ResetRoomActivity(currentActivity);
 		}
@@ -429,9 +429,11 @@ public class GameSystem : MonoBehaviour {
 	public void ResetRoomActivity(GameObject activity){
 		if(activity == currentActivity){
 			dogMovement.hasRoomActivity = false;
-			//Get room class
-			roomClass = currentActivity.GetComponent<RoomClass>();
-			roomClass.ResetRoomObject();
+			//Get room class (none left when an item set over the room activity was reset just before)
+			if(currentActivity != null){
+				roomClass = currentActivity.GetComponent<RoomClass>();
+				roomClass.ResetRoomObject();
+			}
 			currentActivity = null;
 			currentRoomActivityType = ActivityClass.roomActivityType.none;
 			roomClass = null;
@@ -690,9 +692,12 @@ public class GameSystem : MonoBehaviour {
 		}else{
 			NightTime();
 		}
-		// A minimum 30 second calm follows each storm before the next random countdown begins.
+		// A minimum 30 second calm follows each storm before the next random countdown begins,
+		// unless the window was closed or the dog went to bed meanwhile.
 		yield return new WaitForSeconds(30f);
-		StartThunderStormIdle();
+		if(windowIsOpen && !dogMovement.isGoingToBed){
+			StartThunderStormIdle();
+		}
 	}
 	
 	IEnumerator ChangeSunIntensity(float targetIntensity) {

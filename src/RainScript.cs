@@ -10,6 +10,7 @@ public class RainScript : MonoBehaviour
     public float stopRainRate;
     public float startRainDamping;
     public float stopRainDamping;
+    private Coroutine rateChange;
 
     private void Awake()
     {
@@ -21,14 +22,16 @@ public class RainScript : MonoBehaviour
     public void StartRaining()
     {
         rainParticleSystem.Play();
-        StartCoroutine(ChangeRainRate(startRainRate, startRainDamping, true));
+        if (rateChange != null) StopCoroutine(rateChange);
+        rateChange = StartCoroutine(ChangeRainRate(startRainRate, startRainDamping, true));
     }
 
     public void StopRaining()
     {
-        // Stopping does not cancel a running start fade. Both coroutines would lerp the same rate
-        // until each gets within 2 of its own target.
-        StartCoroutine(ChangeRainRate(stopRainRate, stopRainDamping, false));
+        // Stopping cancels a running start fade (as starting cancels a running stop fade), so that
+        // only one coroutine lerps the rate.
+        if (rateChange != null) StopCoroutine(rateChange);
+        rateChange = StartCoroutine(ChangeRainRate(stopRainRate, stopRainDamping, false));
     }
 
     IEnumerator ChangeRainRate(float targetRainRate, float fadeTime, bool start)

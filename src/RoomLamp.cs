@@ -303,7 +303,8 @@ public class RoomLamp : RoomClass
     }
 
     /// <summary>
-    /// Off 0.1s, on 0.2s, off 0.1s, on, then a 1s lockout before another flicker.
+    /// Off 0.1s, on 0.2s, off 0.1s, on, then a 1s lockout before another flicker. A lamp switched
+    /// off meanwhile is not lit again.
     /// </summary>
     private IEnumerator LightFlickering()
     {
@@ -312,7 +313,7 @@ public class RoomLamp : RoomClass
 
         yield return new WaitForSeconds(0.1f);
 
-        lampPointLight.enabled = true;
+        lampPointLight.enabled = isLit;
 
         yield return new WaitForSeconds(0.2f);
 
@@ -320,7 +321,7 @@ public class RoomLamp : RoomClass
 
         yield return new WaitForSeconds(0.1f);
 
-        lampPointLight.enabled = true;
+        lampPointLight.enabled = isLit;
 
         yield return new WaitForSeconds(1f);
 

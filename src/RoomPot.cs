@@ -40,9 +40,9 @@ public class RoomPot : RoomClass
                 checkSleeping = false;
                 float up = Vector3.Dot(transform.up, Vector3.up);
                 
-                // Any tilt at all, even slight, counts as not upright and schedules a respawn in 5
-                // seconds.
-                if (up < 1f)
+                // A tilt of more than about 2.5 degrees counts as not upright and schedules a respawn
+                // in 5 seconds.
+                if (up < 0.999f)
                 {
                     StopCoroutine("Respawn");
                     StartCoroutine("Respawn", 5f);

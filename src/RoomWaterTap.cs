@@ -134,12 +134,13 @@ public class RoomWaterTap : RoomClass
 	{
 		roomMaterial.SetColor ("_EmissionColor", Color.black);
 		StopCoroutine("HintFlash");
+		isHinting = false;
 	}
 
 	private IEnumerator HintFlash ()
 	{
-        // isHinting blocks overlapping flashes. StopHint stops the coroutine without clearing
-        // isHinting, so after that no further hint plays.
+        // isHinting blocks overlapping flashes. StopHint stops the coroutine and clears isHinting,
+        // so the next hint can play.
         isHinting = true;
         hintTimer = 0;
 

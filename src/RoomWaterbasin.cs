@@ -14,6 +14,7 @@ public class RoomWaterbasin : RoomClass
 
 	public AudioSource waterSplashAudioSource;
 	public ParticleSystem waterSplashParticle;
+	private Coroutine waterLevelMove;
 
 
 	// Use this for initialization
@@ -256,37 +257,39 @@ public class RoomWaterbasin : RoomClass
 	/// </summary>
 	public void ChangeWaterLevel ()
 	{
+		// A level move still running is stopped first, so that only one moves the water.
+		if (waterLevelMove != null) StopCoroutine(waterLevelMove);
 		switch (waterLevel)
 		{
 			case 0:
-			StartCoroutine(MoveWaterLevel(new Vector3 (0, -0.021f, 0)));
+			waterLevelMove = StartCoroutine(MoveWaterLevel(new Vector3 (0, -0.021f, 0)));
 			break;
 
 			case 1:
-			StartCoroutine(MoveWaterLevel(new Vector3 (0,0,0)));
+			waterLevelMove = StartCoroutine(MoveWaterLevel(new Vector3 (0,0,0)));
 			break;
 
 			case 2:
-			StartCoroutine(MoveWaterLevel(new Vector3 (0,0.01f,0)));
+			waterLevelMove = StartCoroutine(MoveWaterLevel(new Vector3 (0,0.01f,0)));
 			break;
 
 			case 3:
-			StartCoroutine(MoveWaterLevel(new Vector3 (0,0.02f,0)));
+			waterLevelMove = StartCoroutine(MoveWaterLevel(new Vector3 (0,0.02f,0)));
 			break;
 
 			case 4:
-			StartCoroutine(MoveWaterLevel(new Vector3 (0,0.03f,0)));
+			waterLevelMove = StartCoroutine(MoveWaterLevel(new Vector3 (0,0.03f,0)));
 			break;
 
 			case 5:
-			StartCoroutine(MoveWaterLevel(new Vector3 (0,0.04f,0)));
+			waterLevelMove = StartCoroutine(MoveWaterLevel(new Vector3 (0,0.04f,0)));
 			break;
 		}
 	}
 
 	/// <summary>
-	/// Several of these coroutines can run at once if the level changes quickly; each lerps toward
-	/// its own target until it is done.
+	/// ChangeWaterLevel stops the one still running before it starts the next, so only one lerps
+	/// the water toward its target.
 	/// </summary>
 	public IEnumerator MoveWaterLevel(Vector3 targetLevel)
 	{

@@ -11,8 +11,8 @@ public class SoundEffectScript : MonoBehaviour
         // lives for one sound only.
         soundEffectSource.pitch += Random.Range(-randomPitch, randomPitch);
         soundEffectSource.Play();
-        // The whole object is destroyed after one clip length. Any pitch shift from the jitter is
-        // not counted in that time.
-        Destroy(gameObject, audioClip.length);
+        // The whole object is destroyed after one clip length at the jittered pitch, so a lower
+        // pitch, which plays longer, keeps its tail.
+        Destroy(gameObject, audioClip.length / soundEffectSource.pitch);
     }
 }

@@ -136,6 +136,19 @@ public class MachineTests : PlayerTest
 	}
 
 	[Fact]
+	public void BasinWaterSettlesAtTheLowerLevelWhenAnItemSplashesWhileItRises()
+	{
+		RoomWithBandaidOut();
+		RoomWaterbasin basin = Find<RoomWaterbasin>("WaterBasin");
+		Run("tap WaterTap");
+		for (int i = 0; i < 150 && basin.waterLevel < 1; i++) Run("wait 0.02");
+		Throw(new Vector3(-0.6f, 0.6f, 2f), new Vector3(0f, -4f, 0f));
+		Run("wait 1");
+		Assert.Equal(0, basin.waterLevel);
+		Assert.Equal(-0.021f, basin.water.localPosition.y);
+	}
+
+	[Fact]
 	public void PropellerSpunPastFifteenRunsFiveSecondsAndCallsTheDogWhichPlaysAndDries()
 	{
 		Room();

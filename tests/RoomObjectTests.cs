@@ -397,6 +397,9 @@ public class RoomObjectTests : PlayerTest
 		Assert.False(game.thunderstorm);
 		Run("wait 5");
 		Assert.False(dog.isScared);
+		// Behind the closed window no new countdown starts when the calm after the storm is over.
+		Run("wait 29");
+		Assert.False(game.thunderstormIdle);
 	}
 
 	[Fact]

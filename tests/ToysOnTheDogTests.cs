@@ -121,6 +121,20 @@ public class ToysOnTheDogTests : PlayerTest
 		Run("release");
 	}
 
+	[Fact]
+	public void HairDryerTakenUpAsItsScareCutsTheWalkToThePropellerEndsBothActivitiesWhenPulledAway()
+	{
+		GameSystem game = Room();
+		Run("tap ShelfToggle", "wait 2", "touch HairDryerHead", "move 1 1 -1.5 0.5", "release", "wait 2");
+		// The dog called by the spinning propeller is scared off by the plugged-in hair dryer, which is taken up meanwhile.
+		Run("drag Propeller 2.4 0.85 1 0.3", "wait 0.1", "tap Propeller", "wait 0.3");
+		Run("touch HairDryerPlug", "move 0.4 0.6 2.2 1", "release", "wait 0.2", "touch HairDryerHead", "wait 0.3");
+		Assert.True(move.hasActivity && move.hasRoomActivity);
+		Run("move -2 1 -1.5 0.5", "release");
+		Assert.False(move.hasRoomActivity);
+		Assert.Equal(ActivityClass.roomActivityType.none, game.currentRoomActivityType);
+	}
+
 	/// <summary>Takes the item off the shelf, holds it over the dog and lets go there.</summary>
 	static GameObject DropOnDog(string name)
 	{
