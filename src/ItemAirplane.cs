@@ -732,7 +732,7 @@ public class ItemAirplane : ItemClass
 	{
 		hintTimer = 0;
 		
-		while(Mathf.Abs(hintTimer - 1) > 0.01f)
+		while(1 - hintTimer > 0.01f)
 		{
 			// PingPong runs 0 to 0.25 and back every 0.5 s, so the roughly one-second loop gives
 			// two pulses. The emission ends on black.

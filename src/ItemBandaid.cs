@@ -383,7 +383,7 @@ public class ItemBandaid : ItemClass {
 		hintTimer = 0f;
 		// The item flashes for about one second. PingPong with a length of 0.25 makes the emission
 		// rise and fall twice during that time.
-		while (Mathf.Abs (hintTimer - 1f) > 0.01f) {
+		while (1f - hintTimer > 0.01f) {
 			float emission = Mathf.PingPong (hintTimer, 0.25f);
 			Color finalColor = hintColor * Mathf.LinearToGammaSpace (emission);
 			itemMaterial.SetColor ("_EmissionColor", finalColor);

@@ -158,7 +158,7 @@ public class ItemManagementSystem : MonoBehaviour
 	{
 		bool foundBool = singleItemList.Contains (item);
 		if (foundBool) {
-			singleItemList [itemSlot] = null;
+			singleItemList [singleItemList.IndexOf (item)] = null;
 		}
 	}
 
@@ -217,7 +217,7 @@ public class ItemManagementSystem : MonoBehaviour
 	{
 		bool foundBool = footballList.Contains (item);
 		if (foundBool) {
-			footballList [itemSlot] = null;
+			footballList [footballList.IndexOf (item)] = null;
 		}
 	}
 
@@ -278,7 +278,7 @@ public class ItemManagementSystem : MonoBehaviour
 	{
 		bool foundBool = bouncingBallList.Contains (item);
 		if (foundBool) {
-			bouncingBallList [itemSlot] = null;
+			bouncingBallList [bouncingBallList.IndexOf (item)] = null;
 		}
 	}
 
@@ -302,7 +302,7 @@ public class ItemManagementSystem : MonoBehaviour
 	{
 		bool foundBool = crackerList.Contains (item);
 		if (foundBool) {
-			crackerList [itemSlot] = null;
+			crackerList [crackerList.IndexOf (item)] = null;
 		}
 	}
 

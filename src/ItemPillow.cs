@@ -795,14 +795,13 @@ public class ItemPillow : ItemClass
 
 	/// <summary>
 	/// Emission ping-pongs between 0 and 0.25 while the timer runs for about one second. The loop
-	/// stops when the timer is within 0.01 of 1. A single frame longer than about 0.02 s can step
-	/// past that window, and the loop would then keep running. The emission colour is set back to
-	/// black at the end.
+	/// stops once the timer is within 0.01 of 1 or past it, so a long frame cannot step over the
+	/// end. The emission colour is set back to black at the end.
 	/// </summary>
 	IEnumerator HintFlash()
 	{
 		hintTimer = 0f;
-		while (Mathf.Abs (hintTimer - 1f) > 0.01f) {
+		while (1f - hintTimer > 0.01f) {
 			float emission = Mathf.PingPong (hintTimer, 0.25f);
 			Color finalColor = hintColor * Mathf.LinearToGammaSpace (emission);
 			itemMaterial.SetColor ("_EmissionColor", finalColor);

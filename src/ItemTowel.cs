@@ -268,9 +268,9 @@ public class ItemTowel : ItemClass
     {
         hintTimer = 0f;
         // Runs for about 1 second. PingPong over 0.25 pulses emission from 0 to 0.25 and back,
-        // about two pulses. The 0.01 tolerance means a large frame step can overshoot 1 and keep
-        // the loop running.
-        while (Mathf.Abs(hintTimer - 1f) > 0.01f)
+        // about two pulses. It ends once the timer is within 0.01 of 1 or past it, so a large
+        // frame step cannot overshoot the end.
+        while (1f - hintTimer > 0.01f)
         {
             float emission = Mathf.PingPong(hintTimer, 0.25f);
             Color finalColor = hintColor * Mathf.LinearToGammaSpace(emission);

@@ -260,6 +260,50 @@ public class ShelfToyTests : PlayerTest
 	}
 
 	[Fact]
+	public void AStickTakenWhileItsTwinIsFetchedKeepsItsSlotWhenTheFetchedOneIsGone()
+	{
+		// The fetched stick is parked in slot 0 and is gone when the fetch ends; the second keeps slot 6.
+		Room();
+		ShelfSystem shelf = Only<ShelfSystem>();
+		ItemManagementSystem items = Only<ItemManagementSystem>();
+		Run("tap ShelfToggle", "wait 2.5");
+		GameObject first = shelf.shelfItemList[6];
+		Run("touch Stick(Clone)", "move 0.8 0.45 0.3 0.5", "wait 1.5", "release", "wait 0.5", "tap ShelfToggle", "wait 2.5");
+		Until(() => Move.hasStick, 10f);
+		Assert.Same(first, Only<GameSystem>().currentActivity);
+		GameObject second = shelf.shelfItemList[6];
+		Run("touch " + At(second), "move -0.8 0.45 -1.5 0.5", "wait 0.5", "release");
+		Assert.Same(first, items.singleItemList[0]);
+		Until(() => first == null, 10f);
+		Assert.Same(second, items.singleItemList[6]);
+		Assert.Null((object)items.singleItemList[0]); // not the gone stick
+	}
+
+	[Fact]
+	public void AFootballTakenWhileItsTwinIsPlayedKeepsItsSlotWhenThePlayedOneIsGone()
+	{
+		// Footballs take slots 1, 2, 3 in turn: the fourth replaces the first while the dog plays with it.
+		Room();
+		ShelfSystem shelf = Only<ShelfSystem>();
+		GameSystem game = Only<GameSystem>();
+		ItemManagementSystem items = Only<ItemManagementSystem>();
+		GameObject[] balls = new GameObject[4];
+		for (int k = 0; k < 4; k++)
+		{
+			Until(() => game.currentActivity == null && !Move.hasEmotionChange && shelf.shelfUp && shelf.shelfItemList[11] != null, 10f);
+			if (k == 3) Run("tap " + At(balls[0]), "wait 0.5"); // the dog goes to play with the first
+			balls[k] = shelf.shelfItemList[11];
+			Run("tap ShelfToggle", "wait 2.5");
+			Run("touch " + At(balls[k]), "move " + (k * 0.5f) + " 0.45 0.3 0.5", "wait 0.5", "release");
+		}
+		Assert.Same(balls[0], game.currentActivity);
+		Assert.Same(balls[0], items.footballList[0]);
+		Until(() => balls[0] == null, 10f);
+		Assert.Same(balls[3], items.footballList[1]);
+		Assert.Null((object)items.footballList[0]);
+	}
+
+	[Fact]
 	public void SqueakyToyIsChewedAndThrownAwayAndOnTheWindowPaneOnlyReset()
 	{
 		Room();

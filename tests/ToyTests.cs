@@ -256,4 +256,21 @@ public class ToyTests : PlayerTest
 		Assert.True(plane != null);
 		Assert.False(plane.isFlying);
 	}
+
+	[Fact]
+	public void HintFlashesEndOnBlackAtThirtyFramesASecond()
+	{
+		// A frame of 1/30 s steps past the 0.02 s around the flash's one-second end.
+		ShelfDown();
+		ItemClass[] toys = new[] { "Airplane", "Bandaid", "Pillow", "Towel" }.Select(Item).ToArray();
+		float step = Engine.FrameStep;
+		Engine.FrameStep = 1f / 30f;
+		try
+		{
+			foreach (ItemClass toy in toys) toy.PlayHint();
+			Run("wait 1.2");
+			for (int i = 0; i < 10; i++) { Run("wait 0.05"); Assert.All(toys, t => Assert.Equal(Color.black, t.itemMaterial.GetColor("_EmissionColor"))); }
+		}
+		finally { Engine.FrameStep = step; }
+	}
 }
