@@ -383,9 +383,15 @@ public class InputSystem : MonoBehaviour
                         if ((grabbedRigidbody == null) && (grabbedRoomRigidbody == null) && (checkForShelfPlanesSwipe == false) && (shelfPlanesSwipe == false))
                         {
                             // holdRayHit comes from InputStart, or from a hold that refreshes it.
-                            // A touch that begins over nothing on the Clickable layer leaves
-                            // collider null, and this line then throws.
-                            if ((holdRayHit.collider.tag == "Item") && (startedInteractionHold == false))
+                            // Over nothing on the Clickable layer collider is null: an air hold.
+                            if (holdRayHit.collider == null)
+                            {
+                                if (shelfSwipe == false)
+                                {
+                                    InputHoldAir();
+                                }
+                            }
+                            else if ((holdRayHit.collider.tag == "Item") && (startedInteractionHold == false))
                             {
                                 // Shelf items do not grab at once. The gesture waits to see
                                 // whether the finger moves sideways (pick up the item) or
@@ -522,10 +528,13 @@ public class InputSystem : MonoBehaviour
                     }
                 }
 
-                // Read after release handling, so the pressure of the ending touch lingers until
-                // the next frame. Pressure is capped at 5, which MyInputPressure treats as its
-                // maximum.
-                primaryInputPressure = Mathf.Clamp(primaryTouch.pressure, 0f, 5f);
+                // Read after release handling, so a release still sees the last frame's pressure,
+                // and not at the end, which keeps the reset to 1. Pressure is capped at 5, which
+                // MyInputPressure treats as its maximum.
+                if (primaryTouch.phase != TouchPhase.Ended)
+                {
+                    primaryInputPressure = Mathf.Clamp(primaryTouch.pressure, 0f, 5f);
+                }
             }
             else
             {
@@ -578,7 +587,7 @@ public class InputSystem : MonoBehaviour
         checkForHold = true;
 
         // Touching the shelf planes skips the hold delay so the planes respond at once.
-        if (startRayHit.collider.tag == "ShelfPlanesCol")
+        if ((startRayHit.collider != null) && (startRayHit.collider.tag == "ShelfPlanesCol"))
         {
             startHold = true;
             checkForHold = false;
@@ -591,6 +600,12 @@ public class InputSystem : MonoBehaviour
     /// </summary>
     private void InputClick()
     {
+        // A tap over nothing on the Clickable layer does nothing.
+        if (startRayHit.collider == null)
+        {
+            return;
+        }
+
         if ((startRayHit.collider.tag == "Player") || (startRayHit.collider.tag == "PlayerHead"))
         {
             InputClickPlayer();
@@ -759,8 +774,8 @@ public class InputSystem : MonoBehaviour
 
             // Dog interaction only begins while the finger is over the dog body or head and dog
             // input is allowed.
-            if (((dogInputReady == true) && (holdItemRayHit.collider.tag == "Player")) ||
-                ((dogInputReady == true) &&
+            if (((dogInputReady == true) && (holdItemRayHit.collider != null) && (holdItemRayHit.collider.tag == "Player")) ||
+                ((dogInputReady == true) && (holdItemRayHit.collider != null) &&
                  (holdItemRayHit.collider.tag == "PlayerHead")))
             {
                 if (isInteracting == false)
@@ -1575,7 +1590,7 @@ public class InputSystem : MonoBehaviour
         // The shelf planes are held still while the gesture is undecided.
         shelfPlanesRigidbody.velocity = new Vector3(0, 0, 0);
 
-        if (holdShelfItemRayHit.collider.tag == "Item")
+        if ((holdShelfItemRayHit.collider != null) && (holdShelfItemRayHit.collider.tag == "Item"))
         {
             if (shelfItemHold == true)
             {
@@ -1875,8 +1890,7 @@ public class InputSystem : MonoBehaviour
             holdItemRay = Camera.main.ScreenPointToRay(primaryInputPos);
             Physics.Raycast(holdItemRay, out holdItemRayHit, 20f, clickableMask);
 
-            // holdItemRay may hit nothing, and then reading collider.name throws.
-            if (holdItemRayHit.collider.name == "Bed")
+            if ((holdItemRayHit.collider != null) && (holdItemRayHit.collider.name == "Bed"))
             {
                 grabbedItemClass.PlacePillowInBed();
             }
@@ -2163,7 +2177,7 @@ public class InputSystem : MonoBehaviour
     /// <summary>
     /// Maps pressure in minPossible..5 onto myPressureMin..myPressureMax. Example: min 1 at
     /// pressure 3 gives total 2, so the result is the halfway point. At or below the minimum it
-    /// returns minPossible itself, not myPressureMin.
+    /// returns myPressureMin.
     /// </summary>
     public float MyInputPressure(float minPossible, float myPressureMin, float myPressureMax)
     {
@@ -2176,7 +2190,7 @@ public class InputSystem : MonoBehaviour
         }
         else
         {
-            return minPossible;
+            return myPressureMin;
         }
     }
 }

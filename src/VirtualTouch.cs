@@ -178,9 +178,9 @@ public class VirtualTouch:MonoBehaviour {
 	private bool hasMouseTouch = false;
 
 	private void ResetMouseTouch() {
-		// Mouse mode ends only on a frame where both buttons report release together.
-		if (hasMouseTouch && Input.GetMouseButtonUp (0) &&
-			Input.GetMouseButtonUp (1)) {
+		// Mouse mode ends on the first frame where neither button is held.
+		if (hasMouseTouch && !Input.GetMouseButton (0) &&
+			!Input.GetMouseButton (1)) {
 			hasMouseTouch = false;
 			VTouches = null;
 		}

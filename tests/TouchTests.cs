@@ -174,6 +174,36 @@ public class TouchTests : PlayerTest
 		Meters(1f, 0f, 0f);
 	}
 
+	/// <summary>Takes the rear wall right of the window and the backdrop off the Clickable layer: a touch there meets nothing clickable.</summary>
+	internal static void NothingClickableBehindTheRearWall() { foreach (string wall in new[] { "WallRearRight", "Outside" }) GameObject.Find(wall).layer = 0; }
+
+	[Fact]
+	public void ATouchOverNothingClickableIsATouchInTheAir()
+	{
+		RoomIn(1f);
+		NothingClickableBehindTheRearWall();
+		Run("tap 1.2 1 2.5", "touch 1.2 1 2.5", "wait 0.6");
+		Assert.True(input.rainbowTrail);
+		// The finger slides off the dog it strokes onto nothing clickable.
+		Run("release", "touch Dog", "wait 0.3", "move 1.2 1 2.5 0.3", "wait 0.3");
+		Assert.False(input.isInteracting);
+		Assert.True(input.rainbowTrail);
+		Run("release");
+	}
+
+	[Fact]
+	public void TheMouseTouchEndsWhenTheLeftButtonAloneIsReleased()
+	{
+		Start("intro");
+		var phases = new System.Collections.Generic.List<TouchPhase>();
+		VirtualTouch.AddDelegates(t => { }, t => phases.Add(t.Phase));
+		Run("tap 500 300");
+		Assert.Contains(TouchPhase.Ended, phases);
+		phases.Clear();
+		Run("wait 0.1");
+		Assert.Empty(phases);
+	}
+
 	/// <summary>Picks the item off the shelf, lets go of it and sends it at the dog's side as a throw would.</summary>
 	static void Throw(string item)
 	{

@@ -174,6 +174,29 @@ public class ToyTests : PlayerTest
 	}
 
 	[Fact]
+	public void ToysFlickedDraggedOrLetGoOverNothingClickableAreTakenFollowTheFingerAndAreLetGo()
+	{
+		// The pillow flicked off the shelf before its gesture is decided, then let go there.
+		ShelfDown();
+		TouchTests.NothingClickableBehindTheRearWall();
+		InputSystem input = Only<InputSystem>();
+		Run("touch Pillow(Clone)", "wait 0.3", "move 1.2 1 2.5 0.02");
+		Assert.Same(Item("Pillow"), input.grabbedItemClass);
+		Run("release");
+		Assert.Null(input.grabbedRigidbody);
+		Assert.Empty(Engine.Exceptions);
+
+		// The feather used on the dog, dragged there.
+		ShelfDown();
+		TouchTests.NothingClickableBehindTheRearWall();
+		GameObject feather = Take("Feather");
+		Run("move 1.2 1 2.5 0.5");
+		Assert.True(feather.transform.position.x > -1f);
+		Run("release");
+		Assert.Null(Only<InputSystem>().grabbedRigidbody);
+	}
+
+	[Fact]
 	public void CushionTappedFartsAndTheDogLaughsAnExcitedDogPlaysWithItAndTheFunnelShrinksItGradually()
 	{
 		ShelfDown();
