@@ -528,9 +528,9 @@ public class InputSystem : MonoBehaviour
                     }
                 }
 
-                // Read after release handling, so a release still sees the last frame's pressure,
-                // and not at the end, which keeps the reset to 1. Pressure is capped at 5, which
-                // MyInputPressure treats as its maximum.
+                // Read after release handling, so a release sees the last frame's pressure, and not
+                // on the end frame, so the reset to 1 above holds until the next touch. Pressure is
+                // capped at 5, which MyInputPressure treats as its maximum.
                 if (primaryTouch.phase != TouchPhase.Ended)
                 {
                     primaryInputPressure = Mathf.Clamp(primaryTouch.pressure, 0f, 5f);
