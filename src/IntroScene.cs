@@ -164,11 +164,12 @@ public class IntroScene : MonoBehaviour
 
 	private void OnGUI()
 	{
-		if (fade)
+		// Stepped on the Repaint event alone, the one GUI call of a frame that draws.
+		if (fade && Event.current.type == EventType.Repaint)
 		{
 			if (alpha < 1f)
 			{
-				// Alpha climbs by deltaTime/fadeTime per GUI call, e.g. fadeTime 1 reaches full
+				// Alpha climbs by deltaTime/fadeTime per frame, e.g. fadeTime 1 reaches full
 				// black after about one second; the level switch waits until then.
 				alpha += Time.deltaTime / fadeTime;
 			}

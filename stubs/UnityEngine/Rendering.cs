@@ -1,4 +1,4 @@
-// Stand-in for Unity's rendering types: renderers, materials, lights, particles, camera projection and GUI, as stored values the game reads back (nothing is drawn).
+// Stand-in for Unity's rendering types: renderers, materials, lights, particles, camera projection, GUI and its Repaint event, as stored values the game reads back (nothing is drawn).
 using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
@@ -205,5 +205,14 @@ namespace UnityEngine
 
 		public static void DrawTexture(Rect position, Texture image) { }
 		public static void Label(Rect position, string text, GUIStyle style) { lastLabel = text; labels.Add(text); }
+	}
+
+	public enum EventType { Repaint }
+
+	// The player calls OnGUI once a frame, as the frame's Repaint event (Unity calls it for Layout too).
+	public class Event
+	{
+		public static readonly Event current = new Event();
+		public EventType type => EventType.Repaint;
 	}
 }
