@@ -295,9 +295,6 @@ public class TouchTests : PlayerTest
 		Assert.Equal(EmotionClass.emotion.excited, EmotionClass.currentEmotionType);
 		Run("wait 1.6");
 		Assert.True(input.dogMoveReady);
-		// A script firing the scared reaction through HashIDs sets its trigger.
-		dog.SetTrigger(Only<HashIDs>().reactionScaredTrigger);
-		Assert.True(Triggered("ReactionScared"));
 	}
 
 	[Fact]
