@@ -236,7 +236,8 @@ public class GameSystem : MonoBehaviour {
 	
 	void OnGUI(){
 		// The fades step on the Repaint event alone, the one GUI call of a frame that draws.
-		if(fadeIn && Event.current.type == EventType.Repaint){
+		if(Event.current.type != EventType.Repaint) return;
+		if(fadeIn){
 			if(fadeAlpha > 0){
 				// Alpha drops by deltaTime / fadeTime. For example, with fadeTime 2 the fade goes
 				// from 1 to 0 in about 2 seconds. Alpha is clamped to 0 once it passes below.
@@ -249,7 +250,7 @@ public class GameSystem : MonoBehaviour {
 			GUI.color = new Color(0,0,0,fadeAlpha);
 			GUI.DrawTexture(new Rect(0,0,Screen.width,Screen.height), fadeBlack);
 		}
-		if(fadeOut && Event.current.type == EventType.Repaint){
+		if(fadeOut){
 			if(fadeAlpha < 1){
 				// Fade-out uses a fixed 1.5 second duration and does not use fadeTime. When alpha
 				// reaches 1, the next scene is loaded.

@@ -65,6 +65,9 @@ public abstract class PlayerTest : IDisposable
 		return p.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + p.y.ToString(System.Globalization.CultureInfo.InvariantCulture);
 	}
 
+	/// <summary>Takes the rear wall right of the window and the backdrop off the Clickable layer: a touch there meets nothing clickable.</summary>
+	protected static void NothingClickableBehindTheRearWall() { foreach (string wall in new[] { "WallRearRight", "Outside" }) GameObject.Find(wall).layer = 0; }
+
 	protected static T Only<T>() { return Engine.AllComponents<T>().Single(); }
 
 	public void Dispose()

@@ -192,9 +192,6 @@ public class TouchTests : PlayerTest
 		Meters(1f, 0f, 0f);
 	}
 
-	/// <summary>Takes the rear wall right of the window and the backdrop off the Clickable layer: a touch there meets nothing clickable.</summary>
-	internal static void NothingClickableBehindTheRearWall() { foreach (string wall in new[] { "WallRearRight", "Outside" }) GameObject.Find(wall).layer = 0; }
-
 	[Fact]
 	public void ATouchOverNothingClickableIsATouchInTheAir()
 	{

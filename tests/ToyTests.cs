@@ -178,7 +178,7 @@ public class ToyTests : PlayerTest
 	{
 		// The pillow flicked off the shelf before its gesture is decided, then let go there.
 		ShelfDown();
-		TouchTests.NothingClickableBehindTheRearWall();
+		NothingClickableBehindTheRearWall();
 		InputSystem input = Only<InputSystem>();
 		Run("touch Pillow(Clone)", "wait 0.3", "move 1.2 1 2.5 0.02");
 		Assert.Same(Item("Pillow"), input.grabbedItemClass);
@@ -188,7 +188,7 @@ public class ToyTests : PlayerTest
 
 		// The feather used on the dog, dragged there.
 		ShelfDown();
-		TouchTests.NothingClickableBehindTheRearWall();
+		NothingClickableBehindTheRearWall();
 		GameObject feather = Take("Feather");
 		Run("move 1.2 1 2.5 0.5");
 		Assert.True(feather.transform.position.x > -1f);
