@@ -71,11 +71,11 @@ public class IntroScene : MonoBehaviour
 		Application.backgroundLoadingPriority = ThreadPriority.Low;
 		// Both controllers are created only when none is tagged in the scene, so returning to this
 		// scene does not make duplicates.
-		if (!(bool)GameObject.FindGameObjectWithTag("DeviceController"))
+		if (!GameObject.FindGameObjectWithTag("DeviceController"))
 		{
 			Object.Instantiate(deviceControllerPrefab, Vector3.zero, Quaternion.identity);
 		}
-		if (!(bool)GameObject.FindGameObjectWithTag("SoundController"))
+		if (!GameObject.FindGameObjectWithTag("SoundController"))
 		{
 			Object.Instantiate(soundControllerPrefab, Vector3.zero, Quaternion.identity);
 		}

@@ -97,7 +97,7 @@ public class OpenURL : MonoBehaviour
 			URLtoOpen = simpleURL;
 		}
 		// The button is off for 0.5 s so repeated taps do not open several links.
-		if ((bool)GetComponent<Button>())
+		if (GetComponent<Button>())
 		{
 			GetComponent<Button>().enabled = false;
 			StartCoroutine(antiSpam());
