@@ -200,8 +200,8 @@ public class RoomPropeller : RoomClass
                         // walks to a point dogOffset short of the propeller.
                         if (dogDistance < dogOffset)
                         {
-                            bool facingItem = dogMovement.CheckAngle(gameObject.transform.position, 30);
-                            if (facingItem == true)
+                            bool rotateTowardsItem = dogMovement.CheckAngle(gameObject.transform.position, 30);
+                            if (rotateTowardsItem == true)
                             {
                                 Vector3 targetPoint = gameObject.transform.position;
                                 targetPoint.y = 0;

@@ -68,15 +68,15 @@ public class RoomSausageMachine : RoomClass
 
     public override void ActivateObject(bool clicked)
     {
-        // The dog only gives a surprised reaction if it is free and not already looking toward
+        // The dog only gives a surprised reaction if it is free and already looking toward
         // thunderStormAim within 100 degrees.
         if (inputSystem.dogInputReady == true && dogMovement.isReacting == false
                 && dogMovement.hasRoomActivity == false && dogMovement.hasEmotionChange == false
                 && dogMovement.isVerySad == false && dogMovement.isScared == false && dogMovement.isHurt == false
                && dogMovement.isGoingToBed == false && dogMovement.isJumpingOutWindow == false)
         {
-            bool lookingAtItem = dogMovement.CheckAngle(gameSystem.thunderStormAim.position, 100);
-            if (lookingAtItem == false)
+            bool lookingAway = dogMovement.CheckAngle(gameSystem.thunderStormAim.position, 100);
+            if (lookingAway == false)
             {
                 dogMovement.ResetDog();
                 dogMovement.StopMoving();

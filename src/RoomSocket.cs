@@ -2,8 +2,8 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Socket: touching it makes a free dog refuse, unless it is already looking toward the camera
-/// within 90 degrees.
+/// Socket: touching it makes a free dog refuse if it is already looking toward the camera within
+/// 90 degrees.
 /// </summary>
 public class RoomSocket : RoomClass
 {
@@ -28,8 +28,8 @@ public class RoomSocket : RoomClass
           && dogMovement.isScared == false && dogMovement.isVerySad == false && dogMovement.isHurt == false
         && dogMovement.isGoingToBed == false && dogMovement.isJumpingOutWindow == false && dogMovement.hasStick == false)
         {
-            bool lookingAtItem = dogMovement.CheckAngle(Camera.main.transform.position, 90);
-            if (lookingAtItem == false)
+            bool lookingAway = dogMovement.CheckAngle(Camera.main.transform.position, 90);
+            if (lookingAway == false)
             {
                 dogMovement.ResetDog();
                 dogMovement.StopMoving();

@@ -114,9 +114,9 @@ public class RoomWaterbasin : RoomClass
 
                                             if (dogDistanceDegrees < dogOffset)
                                             {
-                                                bool isLookingAtObject = dogMovement.CheckAngle(gameObject.transform.position, 45);
+                                                bool rotateTowardsBasin = dogMovement.CheckAngle(gameObject.transform.position, 45);
 
-                                                if (isLookingAtObject == true)
+                                                if (rotateTowardsBasin == true)
                                                 {
                                                     // Y is flattened so the dog turns on the floor
                                                     // plane.
@@ -154,16 +154,16 @@ public class RoomWaterbasin : RoomClass
                                         {
                                             // With an empty basin the dog approaches to within 1
                                             // unit, barks at it, and on a non-click activation
-                                            // nudges the tap with its hint animation. If it is
+                                            // nudges the tap with its hint animation. If it is not
                                             // facing the tap aim point, it turns toward it and its
                                             // idle restarts.
                                             float dogDistanceDegrees = Vector3.Distance(gameObject.transform.position, dog.transform.position);
 
                                             if (dogDistanceDegrees < 1.4f)
                                             {
-                                                bool isLookingAtObject = dogMovement.CheckAngle(waterTapAim.position, 30);
+                                                bool rotateTowardsTap = dogMovement.CheckAngle(waterTapAim.position, 30);
 
-                                                if (isLookingAtObject == true)
+                                                if (rotateTowardsTap == true)
                                                 {
                                                     dogMovement.TurnOnSpot(waterTapAim.position);
                                                     dogEmotionalState.StopIdle();
