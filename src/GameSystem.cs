@@ -352,9 +352,9 @@ public class GameSystem : MonoBehaviour {
 				inputSystem.dogMoveReady = true;
 				
 				//Camera in view, turn dog before playing Reaction
-				bool pos = dogMovement.CheckAngle(Camera.main.transform.position, 100f);
+				bool rotateTowardsCamera = dogMovement.CheckAngle(Camera.main.transform.position, 100f);
 				//Turning Dog
-				if(pos){
+				if(rotateTowardsCamera){
 					dogMovement.TurnTowardsCamera();
 				//Play reaction now
 				}else{
@@ -593,9 +593,9 @@ public class GameSystem : MonoBehaviour {
 			dogMovement.NewDestination(thunderStormScared.position);
 		//Dog not at window
 		}else{
-			bool pos = dogMovement.CheckAngle(thunderStormAim.position, 60f);
+			bool rotateTowardsStorm = dogMovement.CheckAngle(thunderStormAim.position, 60f);
 			//Turning Dog
-			if(pos){
+			if(rotateTowardsStorm){
 				Vector3 lookPos = thunderStormAim.position;
 				// The y value is flattened so the dog turns on the floor plane and does not tilt.
 				lookPos.y = 0;
