@@ -105,14 +105,13 @@ public class RoomWaterbasin : RoomClass
 
                                             dogLookAt.SetNewLookAtTarget(gameObject.transform);
 
-                                            // This is a world-space distance in units, not
-                                            // degrees. Outside dogOffset the dog walks to a point
+                                            // Outside dogOffset the dog walks to a point
                                             // dogOffset short of the basin along the line to it.
                                             // Inside dogOffset it turns, or it plays if it is
                                             // already facing the basin.
-                                            float dogDistanceDegrees = Vector3.Distance(gameObject.transform.position, dog.transform.position);
+                                            float dogDistance = Vector3.Distance(gameObject.transform.position, dog.transform.position);
 
-                                            if (dogDistanceDegrees < dogOffset)
+                                            if (dogDistance < dogOffset)
                                             {
                                                 bool rotateTowardsBasin = dogMovement.CheckAngle(gameObject.transform.position, 45);
 
@@ -157,9 +156,9 @@ public class RoomWaterbasin : RoomClass
                                             // nudges the tap with its hint animation. If it is not
                                             // facing the tap aim point, it turns toward it and its
                                             // idle restarts.
-                                            float dogDistanceDegrees = Vector3.Distance(gameObject.transform.position, dog.transform.position);
+                                            float dogDistance = Vector3.Distance(gameObject.transform.position, dog.transform.position);
 
-                                            if (dogDistanceDegrees < 1.4f)
+                                            if (dogDistance < 1.4f)
                                             {
                                                 bool rotateTowardsTap = dogMovement.CheckAngle(waterTapAim.position, 30);
 
