@@ -333,11 +333,11 @@ public class RoomWheel : RoomClass
 	/// </summary>
 	public override void ChangeToNight ()
 	{
-		float dotVector = Vector3.Angle(sun.transform.up, Vector3.up);
+		float sunAngle = Vector3.Angle(sun.transform.up, Vector3.up);
 		Vector3 crossProduct = Vector3.Cross(sun.transform.up, Vector3.up);
 
 		float sign = Mathf.Sign(crossProduct.z);
-		sign *= dotVector;
+		sign *= sunAngle;
 
 		if (sign < -45)
 		{
