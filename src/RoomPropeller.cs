@@ -218,9 +218,9 @@ public class RoomPropeller : RoomClass
                             // Point on the dog-to-propeller line at most dogOffset from the
                             // propeller, e.g. propeller 5 m away with offset 1 gives a point 1 m
                             // in front of it.
-                            Vector3 randomPoint = gameObject.transform.position - Vector3.ClampMagnitude(newPoint, dogOffset);
-                            randomPoint.y = 0;
-                            dogMovement.NewDestination(randomPoint);
+                            Vector3 approachPoint = gameObject.transform.position - Vector3.ClampMagnitude(newPoint, dogOffset);
+                            approachPoint.y = 0;
+                            dogMovement.NewDestination(approachPoint);
                             dogMovement.activatedItemPosition = gameObject.transform.position;
                             dogMovement.activatedItemPosition.y = 0;
                             dogMovement.activatedItemOffset = dogOffset;
