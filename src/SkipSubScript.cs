@@ -40,14 +40,14 @@ public class SkipSubScript : MonoBehaviour
 
 	private IEnumerator loadMenu()
 	{
-		float t2 = 0f;
+		float t = 0f;
 		float starttime = Time.time;
 		// Alpha follows elapsed seconds, so the fade takes about one second before the intro
 		// loads.
-		while (t2 < 1f)
+		while (t < 1f)
 		{
-			t2 = Time.time - starttime;
-			fader.color = new Color(1f, 1f, 1f, t2);
+			t = Time.time - starttime;
+			fader.color = new Color(1f, 1f, 1f, t);
 			yield return null;
 		}
 		Application.LoadLevel("ReggyIntro");
