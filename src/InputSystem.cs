@@ -2089,10 +2089,9 @@ public class InputSystem : MonoBehaviour
     //positions with offsets
     private Vector3 InputLookAtDynamic(float offset)
     {
-        Vector3 temp = this.primaryInputPos;
-        temp.z = (dogHead.position - Camera.main.transform.position).z + offset;
-        Vector3 temp2 = Camera.main.ScreenToWorldPoint(temp);
-        return temp2;
+        Vector3 screenPos = this.primaryInputPos;
+        screenPos.z = (dogHead.position - Camera.main.transform.position).z + offset;
+        return Camera.main.ScreenToWorldPoint(screenPos);
     }
 
     /// <summary>
@@ -2101,19 +2100,17 @@ public class InputSystem : MonoBehaviour
     /// </summary>
     private Vector3 InputPositionStatic(float offset)
     {
-        Vector3 temp = this.primaryInputPos;
-        temp.z = offset;
-        Vector3 temp2 = Camera.main.ScreenToWorldPoint(temp);
-        Vector3 temp3 = new Vector3(temp2.x, temp2.y, offset * -1);
-        return temp3;
+        Vector3 screenPos = this.primaryInputPos;
+        screenPos.z = offset;
+        Vector3 worldPos = Camera.main.ScreenToWorldPoint(screenPos);
+        return new Vector3(worldPos.x, worldPos.y, offset * -1);
     }
 
     private Vector3 InputPositionDynamic(float offset)
     {
-        Vector3 temp = this.primaryInputPos;
-        temp.z = (dog.transform.position - Camera.main.transform.position).z + offset;
-        Vector3 temp2 = Camera.main.ScreenToWorldPoint(temp);
-        return temp2;
+        Vector3 screenPos = this.primaryInputPos;
+        screenPos.z = (dog.transform.position - Camera.main.transform.position).z + offset;
+        return Camera.main.ScreenToWorldPoint(screenPos);
     }
 
     /// <summary>
@@ -2121,10 +2118,9 @@ public class InputSystem : MonoBehaviour
     /// </summary>
     private Vector3 InputPositionShelf()
     {
-        Vector3 temp = this.primaryInputPos;
-        temp.z = -2.8f;
-        Vector3 temp2 = Camera.main.ScreenToWorldPoint(temp);
-        return temp2;
+        Vector3 screenPos = this.primaryInputPos;
+        screenPos.z = -2.8f;
+        return Camera.main.ScreenToWorldPoint(screenPos);
     }
 
     //effects
