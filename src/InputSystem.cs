@@ -1058,10 +1058,10 @@ public class InputSystem : MonoBehaviour
                 // When the finger is off the drag planes, a ray is cast from the fixed-depth point
                 // with direction (0, -y/2, -z/2), aimed back at the planes. A miss leaves
                 // inputPlaneItemHit from an earlier hit.
-                Vector3 temp = InputPositionStatic(3.75f);
-                Vector3 temp2 = new Vector3(temp.x, temp.y * 0.5f, temp.z * 0.5f) - temp;
-                inputPlaneItemRay = new Ray(temp, temp2);
-                Debug.DrawRay(temp, temp2, Color.red, 1f);         
+                Vector3 rayOrigin = InputPositionStatic(3.75f);
+                Vector3 rayDirection = new Vector3(rayOrigin.x, rayOrigin.y * 0.5f, rayOrigin.z * 0.5f) - rayOrigin;
+                inputPlaneItemRay = new Ray(rayOrigin, rayDirection);
+                Debug.DrawRay(rayOrigin, rayDirection, Color.red, 1f);         
                 Physics.Raycast(inputPlaneItemRay, out inputPlaneItemHit, 20f, inputPlaneMask);
                 Vector3 distance = inputPlaneItemHit.point - grabbedRigidbody.position + mouseOffset;
                 // Fixed speed 3 for this fallback path.
