@@ -1154,11 +1154,11 @@ public class InputSystem : MonoBehaviour
         // an open shelf.
         if (shelfSystem.shelfUp == true)
         {
-            Vector3 temp = InputPositionStatic(3.75f);
+            Vector3 fingerPos = InputPositionStatic(3.75f);
 
             if (shelfInputReady == true)
             {
-                if ((temp.y > 2f) && (temp.x < -0.75f))
+                if ((fingerPos.y > 2f) && (fingerPos.x < -0.75f))
                 {
                     shelfSystem.ToggleShelf();
                 }
@@ -1284,17 +1284,17 @@ public class InputSystem : MonoBehaviour
                 }
                 else
                 {
-                    Vector3 temp = InputPositionStatic(3.75f);
+                    Vector3 fingerPos = InputPositionStatic(3.75f);
 
                     bool lookAhead = dogMovement.CheckAngle(
-                        temp, 80);
+                        fingerPos, 80);
 
                     if (lookAhead)
                     {
                         dogMovement.StopMoving();
-                        Vector3 temp2 = temp;
-                        temp2.y = 0;
-                        dogMovement.TurnTowards(temp2);
+                        Vector3 temp = fingerPos;
+                        temp.y = 0;
+                        dogMovement.TurnTowards(temp);
                     }
                     else
                     {
