@@ -2135,10 +2135,9 @@ public class InputSystem : MonoBehaviour
 
     public void EffectClickActivate()
     {
-        Vector2 temp = this.primaryInputPos;
-        Vector3 temp3 = Camera.main.ScreenToWorldPoint(new Vector3(temp.x, temp.y, 3.75f));
-        Quaternion newQuart = Quaternion.identity;
-        Instantiate(effectClickActivate, temp3, newQuart);
+        Vector2 screenPos = this.primaryInputPos;
+        Vector3 worldPos = Camera.main.ScreenToWorldPoint(new Vector3(screenPos.x, screenPos.y, 3.75f));
+        Instantiate(effectClickActivate, worldPos, Quaternion.identity);
     }
 
     public void EffectStartHold()
@@ -2148,10 +2147,9 @@ public class InputSystem : MonoBehaviour
 
     public void EffectTouchTest(Vector3 position)
     {
-        Vector2 temp = position;
-        Vector3 temp3 = Camera.main.ScreenToWorldPoint(new Vector3(temp.x, temp.y, 3.75f));
-        Quaternion newQuart = Quaternion.identity;
-        Instantiate(effectClickActivate, temp3, newQuart);
+        Vector2 screenPos = position;
+        Vector3 worldPos = Camera.main.ScreenToWorldPoint(new Vector3(screenPos.x, screenPos.y, 3.75f));
+        Instantiate(effectClickActivate, worldPos, Quaternion.identity);
     }
 
     public void HeartsExplosion()
