@@ -275,8 +275,8 @@ public class DogMovement : MonoBehaviour {
 		// A hit within 0.01 means the point already lies on the walkable area and is kept as is.
 		// Otherwise the nearest walkable point within 1.0 is used, and failing that the closest
 		// nav edge to the agent's current position.
-		bool blocked = NavMesh.SamplePosition(destination, out hit, 0.01f, walkableArea);
-		if (blocked) {
+		bool onNavMesh = NavMesh.SamplePosition(destination, out hit, 0.01f, walkableArea);
+		if (onNavMesh) {
 			return destination;
 		} else if (NavMesh.SamplePosition(destination, out hit, 1.0f, walkableArea)) {
 			return hit.position;
