@@ -215,8 +215,8 @@ public class VirtualTouch:MonoBehaviour {
 			}
 		}
 		if (VirtualTouchCallback != null) {
-			var testDelDestroyer = VirtualTouchCallback.GetInvocationList();
-			foreach (var d in testDelDestroyer) {
+			var callbackDelDestroyer = VirtualTouchCallback.GetInvocationList();
+			foreach (var d in callbackDelDestroyer) {
 				VirtualTouchCallback -= (VirtualTouchInput) d;
 			}
 		}
