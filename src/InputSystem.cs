@@ -60,7 +60,7 @@ public class InputSystem : MonoBehaviour
     public float heartsTimer;
     public float rainbowTimer;
     /// <summary>
-    /// This field is not read or written by the code shown here.
+    /// No code reads or writes this field.
     /// </summary>
     public float holdDist;
     /// <summary>
