@@ -547,8 +547,8 @@ public class DogAnimation : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The dog first stops and resets. If the camera is within 90 degrees, it turns toward the
-	/// camera instead of dancing, so the dance only starts on a later call.
+	/// The dog first stops and resets. If the camera is more than 90 degrees off its facing, it
+	/// turns toward the camera instead of dancing, so the dance only starts on a later call.
 	/// </summary>
 	public void ReactionRadio()
 	{
@@ -556,8 +556,8 @@ public class DogAnimation : MonoBehaviour
 			if (EmotionClass.currentEmotionType == EmotionClass.emotion.excited || EmotionClass.currentEmotionType == EmotionClass.emotion.veryHappy || EmotionClass.currentEmotionType == EmotionClass.emotion.indifferent) {
 				dogMovement.ResetDog();
 				dogMovement.StopMoving();
-				bool isFacing = dogMovement.CheckAngle(Camera.main.transform.position, 90);
-				if (isFacing) {
+				bool isLookingAway = dogMovement.CheckAngle(Camera.main.transform.position, 90);
+				if (isLookingAway) {
 					dogMovement.TurnTowardsCamera();
 				} else {
 					dogEmotionalState.StopIdle();
