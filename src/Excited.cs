@@ -66,8 +66,8 @@ public class Excited : EmotionClass
             // CheckAngle against 90 decides whether the dog turns to the camera first. In that
             // case PlayEmotion is not called here, and hasEmotionChange stays true, presumably so
             // the dog can play the emotion once the turn ends.
-            bool targetAngle = dogMovement.CheckAngle(Camera.main.transform.position, 90);
-            if (targetAngle == true)
+            bool isLookingAway = dogMovement.CheckAngle(Camera.main.transform.position, 90);
+            if (isLookingAway == true)
             {
                 dogMovement.hasEmotionChange = true;
                 dogMovement.TurnTowardsCamera();

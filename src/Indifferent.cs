@@ -29,8 +29,8 @@ public class Indifferent : EmotionClass
         // Unlike the other emotions, this method never sets currentEmotionType. That is left to
         // PlayEmotion, which checks whether the previous type was angry and sets indifferent
         // afterwards.
-        bool targetAngle = dogMovement.CheckAngle(Camera.main.transform.position, 90);
-        if (targetAngle == true)
+        bool isLookingAway = dogMovement.CheckAngle(Camera.main.transform.position, 90);
+        if (isLookingAway == true)
         {
             dogMovement.TurnTowardsCamera();
         }

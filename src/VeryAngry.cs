@@ -23,8 +23,8 @@ public class VeryAngry : EmotionClass
         EmotionSystem.sadMeter = 0.0f;
         dogAnimation.SetAnimatorEmotionValues();
 
-        bool targetAngle = dogMovement.CheckAngle(Camera.main.transform.position, 90);
-        if (targetAngle == true)
+        bool isLookingAway = dogMovement.CheckAngle(Camera.main.transform.position, 90);
+        if (isLookingAway == true)
         {
             dogMovement.TurnTowardsCamera();
         }

@@ -29,8 +29,8 @@ public class VeryHappy : EmotionClass
         dogAnimation.SetAnimatorEmotionValues();
         StartChangeBlendshapes();
 
-        bool targetAngle = dogMovement.CheckAngle(Camera.main.transform.position, 90);
-        if (targetAngle == true)
+        bool isLookingAway = dogMovement.CheckAngle(Camera.main.transform.position, 90);
+        if (isLookingAway == true)
         {
             dogMovement.TurnTowardsCamera();
         }
