@@ -192,8 +192,8 @@ public class ItemManagementSystem : MonoBehaviour
 	/// </summary>
 	public void ActivateHairdryer()
 	{
-		if (singleItemList [3] != null) {
-			singleItemList [3].GetComponent<ItemClass> ().PluggedInActivate ();
+		if (singleItemList [(int)ItemScript.ItemTypes.Hairdryer] != null) {
+			singleItemList [(int)ItemScript.ItemTypes.Hairdryer].GetComponent<ItemClass> ().PluggedInActivate ();
 		}
 	}
 
@@ -348,13 +348,13 @@ public class ItemManagementSystem : MonoBehaviour
 	public bool CheckForWetHints()
 	{
 		if (dogMovement.isWet) {
-			if (singleItemList [3] != null && singleItemList [7] != null) {
-				singleItemList [3].GetComponent<ItemClass> ().PlayHint ();
+			if (singleItemList [(int)ItemScript.ItemTypes.Hairdryer] != null && singleItemList [7] != null) {
+				singleItemList [(int)ItemScript.ItemTypes.Hairdryer].GetComponent<ItemClass> ().PlayHint ();
 				singleItemList [7].GetComponent<ItemClass> ().PlayHint ();
 				return true;
 			} 
-			else if (singleItemList [3] != null) {
-				singleItemList [3].GetComponent<ItemClass> ().PlayHint ();
+			else if (singleItemList [(int)ItemScript.ItemTypes.Hairdryer] != null) {
+				singleItemList [(int)ItemScript.ItemTypes.Hairdryer].GetComponent<ItemClass> ().PlayHint ();
 				return true;
 			} 
 			else if (singleItemList [7] != null) {
@@ -368,8 +368,8 @@ public class ItemManagementSystem : MonoBehaviour
 
 	public void HintHairdryer()
 	{
-		if (singleItemList [3] != null) {
-			singleItemList [3].GetComponent<ItemClass> ().PlayHint ();
+		if (singleItemList [(int)ItemScript.ItemTypes.Hairdryer] != null) {
+			singleItemList [(int)ItemScript.ItemTypes.Hairdryer].GetComponent<ItemClass> ().PlayHint ();
 		}
 	}
 }
