@@ -68,8 +68,7 @@ public class ItemManagementSystem : MonoBehaviour
 	{
 		// The clear only happens if the item is somewhere in the list, but it clears the given
 		// slot, not where the item was found.
-		bool foundBool = sausageList.Contains (oldSausage);
-		if (foundBool) {
+		if (sausageList.Contains (oldSausage)) {
 			sausageList [itemSlot] = null;
 		}
 	}
@@ -156,8 +155,7 @@ public class ItemManagementSystem : MonoBehaviour
 
 	public void RemoveFromSingleItemList(GameObject item, int itemSlot)
 	{
-		bool foundBool = singleItemList.Contains (item);
-		if (foundBool) {
+		if (singleItemList.Contains (item)) {
 			singleItemList [singleItemList.IndexOf (item)] = null;
 		}
 	}
@@ -215,8 +213,7 @@ public class ItemManagementSystem : MonoBehaviour
 
 	public void RemoveFromFootballList(GameObject item, int itemSlot)
 	{
-		bool foundBool = footballList.Contains (item);
-		if (foundBool) {
+		if (footballList.Contains (item)) {
 			footballList [footballList.IndexOf (item)] = null;
 		}
 	}
@@ -276,8 +273,7 @@ public class ItemManagementSystem : MonoBehaviour
 
 	public void RemoveFromBouncingBallList(GameObject item, int itemSlot)
 	{
-		bool foundBool = bouncingBallList.Contains (item);
-		if (foundBool) {
+		if (bouncingBallList.Contains (item)) {
 			bouncingBallList [bouncingBallList.IndexOf (item)] = null;
 		}
 	}
@@ -300,8 +296,7 @@ public class ItemManagementSystem : MonoBehaviour
 
 	public void RemoveFromCrackerList(GameObject item, int itemSlot)
 	{
-		bool foundBool = crackerList.Contains (item);
-		if (foundBool) {
+		if (crackerList.Contains (item)) {
 			crackerList [crackerList.IndexOf (item)] = null;
 		}
 	}
