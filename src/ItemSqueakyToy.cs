@@ -200,15 +200,15 @@ public class ItemSqueakyToy : ItemClass
 
                     // CheckAngle returns true when the dog needs to turn. The target height is set
                     // to 0 so the turn stays on the floor plane.
-                    bool resultA = dogMovement.CheckAngle(this.gameObject.transform.position, 90f); //Check angle to the item
-                    if (resultA == true) //Not facing the item, needs to turn
+                    bool isLookingAway = dogMovement.CheckAngle(this.gameObject.transform.position, 90f); //Check angle to the item
+                    if (isLookingAway == true) //Not facing the item, needs to turn
                     {
                         Vector3 lookTargetPosition = this.gameObject.transform.position;
                         lookTargetPosition.y = 0f;
                         dogMovement.TurnTowards(lookTargetPosition);
                     }
 
-                    else if (resultA == false) //Already facing the item
+                    else if (isLookingAway == false) //Already facing the item
                     {
                         dogAnimation.ReactionReadyRandom(); //React with a Ready Emotion!
                     }
@@ -273,8 +273,8 @@ public class ItemSqueakyToy : ItemClass
         {
             if (EmotionClass.currentEmotionType == EmotionClass.emotion.excited || EmotionClass.currentEmotionType == EmotionClass.emotion.veryHappy) //Dog might be interested 
             {
-                bool result = dogMovement.CheckAngle(Camera.main.transform.position, 90f); //Check angle to the camera
-                if (result == false) //Already facing the camera
+                bool isLookingAway = dogMovement.CheckAngle(Camera.main.transform.position, 90f); //Check angle to the camera
+                if (isLookingAway == false) //Already facing the camera
                 {
                     dogMovement.ResetDog();
                     dogMovement.StopMoving();
@@ -336,15 +336,15 @@ public class ItemSqueakyToy : ItemClass
                                 float distance = Vector3.Distance(gameObject.transform.position, dog.transform.position); //Check the distance between dog and object
                     if (distance < dogOffset) //Closer than offset
                     {
-                        bool resultA = dogMovement.CheckAngle(this.gameObject.transform.position, 45f); //Check angle to the item
-                        if (resultA == true) //Turn on the spot to face the item
+                        bool isLookingAway = dogMovement.CheckAngle(this.gameObject.transform.position, 45f); //Check angle to the item
+                        if (isLookingAway == true) //Turn on the spot to face the item
                         {
                             Vector3 lookTargetPosition = this.gameObject.transform.position;
                             lookTargetPosition.y = 0f;
                             dogMovement.TurnOnSpot(lookTargetPosition);
                         }
 
-                        else if (resultA == false) //Facing item, allow a reaction animation
+                        else if (isLookingAway == false) //Facing item, allow a reaction animation
                         {
                             dogAnimation.PlayWithItem();
                         }
@@ -357,10 +357,10 @@ public class ItemSqueakyToy : ItemClass
                                     // dogOffset 1 gives a point 1 unit before the toy.
                                     // ClampMagnitude only shortens, so at exactly dogOffset the
                                     // point is the dog's own position.
-                                    Vector3 result = gameObject.transform.position - dog.transform.position; //Calculate direction
-                        Vector3 result2 = gameObject.transform.position - Vector3.ClampMagnitude(result, dogOffset); //Get vector from target point using direction and offset
-                        result2.y = 0f;
-                        dogMovement.NewDestination(result2);
+                                    Vector3 direction = gameObject.transform.position - dog.transform.position; //Calculate direction
+                        Vector3 desiredLocation = gameObject.transform.position - Vector3.ClampMagnitude(direction, dogOffset); //Get vector from target point using direction and offset
+                        desiredLocation.y = 0f;
+                        dogMovement.NewDestination(desiredLocation);
                         dogMovement.activatedItemPosition = this.gameObject.transform.position;
                         dogMovement.activatedItemPosition.y = 0f;
                         dogMovement.activatedItemOffset = dogOffset;
@@ -405,14 +405,14 @@ public class ItemSqueakyToy : ItemClass
                     float distance = Vector3.Distance(gameObject.transform.position, dog.transform.position); //Check the distance between dog and object
                     if (distance < dogOffset) //Closer than offset
                     {
-                        bool resultA = dogMovement.CheckAngle(this.gameObject.transform.position, 45f); //Check angle to the item
-                        if (resultA == true) //Turn on the spot to face the item
+                        bool isLookingAway = dogMovement.CheckAngle(this.gameObject.transform.position, 45f); //Check angle to the item
+                        if (isLookingAway == true) //Turn on the spot to face the item
                         {
                             Vector3 lookTargetPosition = this.gameObject.transform.position;
                             lookTargetPosition.y = 0f;
                             dogMovement.TurnOnSpot(lookTargetPosition);
                         }
-                        else if (resultA == false) //Facing item, allow a reaction animation
+                        else if (isLookingAway == false) //Facing item, allow a reaction animation
                         {
                             dogAnimation.PlayWithItem();
                         }
@@ -420,10 +420,10 @@ public class ItemSqueakyToy : ItemClass
 
                     else if (distance >= dogOffset) //Too far away
                     {
-                        Vector3 result = gameObject.transform.position - dog.transform.position; //Calculate direction
-                        Vector3 result2 = gameObject.transform.position - Vector3.ClampMagnitude(result, dogOffset); //Get vector from target point using direction and offset
-                        result2.y = 0f;
-                        dogMovement.NewDestination(result2);
+                        Vector3 direction = gameObject.transform.position - dog.transform.position; //Calculate direction
+                        Vector3 desiredLocation = gameObject.transform.position - Vector3.ClampMagnitude(direction, dogOffset); //Get vector from target point using direction and offset
+                        desiredLocation.y = 0f;
+                        dogMovement.NewDestination(desiredLocation);
                         dogMovement.activatedItemPosition = this.gameObject.transform.position;
                         dogMovement.activatedItemPosition.y = 0f;
                         dogMovement.activatedItemOffset = dogOffset;
@@ -823,13 +823,13 @@ public class ItemSqueakyToy : ItemClass
             impactParticle.transform.position = other.contacts[0].point;
             impactParticle.transform.rotation = Quaternion.LookRotation(other.contacts[0].normal);
             impactParticle.Play();
-            float result = Vector3.Dot(Vector3.up, other.contacts[0].normal);
-            if (result > 0.5f)
+            float normalUp = Vector3.Dot(Vector3.up, other.contacts[0].normal);
+            if (normalUp > 0.5f)
             {
                 squeakyToyAnimator.SetTrigger("ImpactDown");
             }
 
-            else if (result < -0.5f)
+            else if (normalUp < -0.5f)
             {
                 squeakyToyAnimator.SetTrigger("ImpactUp");
             }
@@ -838,8 +838,8 @@ public class ItemSqueakyToy : ItemClass
             {
                 // For a wall, the z sign of up crossed with the normal tells left from right in
                 // the x-y plane.
-                float resultB = Vector3.Cross(Vector3.up, other.contacts[0].normal).z;
-                if (resultB > 0f)
+                float normalSide = Vector3.Cross(Vector3.up, other.contacts[0].normal).z;
+                if (normalSide > 0f)
                 {
                     squeakyToyAnimator.SetTrigger("ImpactLeft");
                 }
