@@ -191,10 +191,10 @@ public class ItemFootball : ItemClass
                     //Stop the dog
                     dogMovement.StopMoving();
 
-                    //Checks the dog is facing the player
-                    bool isFacing = dogMovement.CheckAngle(Camera.main.transform.position, 90f);
-                    //If the dog is not facing the player play a reaction (dogs look at the player when they see this item before it's been clicked)
-                    if (!isFacing)
+                    //Checks whether the dog is looking away from the player
+                    bool isLookingAway = dogMovement.CheckAngle(Camera.main.transform.position, 90f);
+                    //If the dog is facing the player play a reaction (dogs look at the player when they see this item before it's been clicked)
+                    if (!isLookingAway)
                     {
                         dogAnimation.ReactionReadyRandom();
                     }
@@ -237,14 +237,14 @@ public class ItemFootball : ItemClass
                 //Stop the dog
                 dogMovement.StopMoving();
 
-                //Checks the dog is facing the ball
-                bool isFacing = dogMovement.CheckAngle(gameObject.transform.position, 90f);
-                //If is facing turn towards the ball
-                if (isFacing)
+                //Checks whether the dog is looking away from the ball
+                bool isLookingAway = dogMovement.CheckAngle(gameObject.transform.position, 90f);
+                //If it is looking away turn towards the ball
+                if (isLookingAway)
                 {
-                    Vector3 bellPosition = gameObject.transform.position;
-                    bellPosition.y = 0;
-                    dogMovement.TurnTowards(bellPosition);
+                    Vector3 ballPosition = gameObject.transform.position;
+                    ballPosition.y = 0;
+                    dogMovement.TurnTowards(ballPosition);
                 }
                 //Otherwise play a reaction
                 else
@@ -338,12 +338,12 @@ public class ItemFootball : ItemClass
             //If the window pane is in the way we reset the item
             if (WindowPaneCheck())
             {
-                // An excited dog facing away from the camera barks at the blocked ball before the
+                // An excited dog facing the camera barks at the blocked ball before the
                 // ball is reset.
                 if (EmotionClass.currentEmotionType == EmotionClass.emotion.excited || EmotionClass.currentEmotionType == EmotionClass.emotion.veryHappy)
                 {
-                    bool isFacing = dogMovement.CheckAngle(Camera.main.transform.position, 90f);
-                    if (!isFacing)
+                    bool isLookingAway = dogMovement.CheckAngle(Camera.main.transform.position, 90f);
+                    if (!isLookingAway)
                     {
                         dogMovement.ResetDog();
                         dogMovement.StopMoving();
@@ -415,8 +415,8 @@ public class ItemFootball : ItemClass
                             // A tighter 45 degree check is used here, so the dog turns only when
                             // the ball is well off to one side; otherwise it plays with the ball
                             // straight away.
-                            bool isFacing = dogMovement.CheckAngle(gameObject.transform.position, 45f);
-                            if (isFacing)
+                            bool isLookingAway = dogMovement.CheckAngle(gameObject.transform.position, 45f);
+                            if (isLookingAway)
                             {
                                 Vector3 ballPosition = gameObject.transform.position;
                                 ballPosition.y = 0;
@@ -495,8 +495,8 @@ public class ItemFootball : ItemClass
                         float ballDistance = Vector3.Distance(gameObject.transform.position, dog.transform.position);
                         if (ballDistance < dogOffset)
                         {
-                            bool isFacing = dogMovement.CheckAngle(gameObject.transform.position, 45f);
-                            if (isFacing)
+                            bool isLookingAway = dogMovement.CheckAngle(gameObject.transform.position, 45f);
+                            if (isLookingAway)
                             {
                                 Vector3 ballPosition = gameObject.transform.position;
                                 ballPosition.y = 0;
@@ -852,10 +852,10 @@ public class ItemFootball : ItemClass
                     //Stop the dog
                     dogMovement.StopMoving();
 
-                    //Checks the dog is facing the player
-                    bool isFacing = dogMovement.CheckAngle(Camera.main.transform.position, 90f);
-                    //If the dog is not facing the player play a reaction (dogs look at the player when they see this item before it's been clicked)
-                    if (!isFacing)
+                    //Checks whether the dog is looking away from the player
+                    bool isLookingAway = dogMovement.CheckAngle(Camera.main.transform.position, 90f);
+                    //If the dog is facing the player play a reaction (dogs look at the player when they see this item before it's been clicked)
+                    if (!isLookingAway)
                     {
                         dogAnimation.ReactionReadyRandom();
                     }
