@@ -322,9 +322,9 @@ public class ItemHelmet : ItemClass
                         dogMovement.ResetDog();
                         dogMovement.StopMoving();
 
-                        bool dogFacing = dogMovement.CheckAngle(Camera.main.transform.position, 90);
+                        bool isLookingAway = dogMovement.CheckAngle(Camera.main.transform.position, 90);
 
-                        if (dogFacing)
+                        if (isLookingAway)
                         {
                             dogMovement.TurnTowardsCamera();
                         }
@@ -442,9 +442,9 @@ public class ItemHelmet : ItemClass
                     StopCoroutine("ResetPlug");
                     StartCoroutine("ResetPlug");
 
-                    bool dogFacing = dogMovement.CheckAngle(Camera.main.transform.position, 90);
+                    bool isLookingAway = dogMovement.CheckAngle(Camera.main.transform.position, 90);
 
-                    if (!dogFacing)
+                    if (!isLookingAway)
                     {
                         dogMovement.ResetDog();
                         dogMovement.StopMoving();
@@ -836,7 +836,7 @@ public class ItemHelmet : ItemClass
         if (other.tag == "Window")
         {
             // A helmet that reaches a window is always destroyed. The dog only laughs when it is
-            // excited or very happy, free, and facing away from the storm aim point.
+            // excited or very happy, free, and facing the storm aim point.
             if (!pluggedIn && !puttingOn)
             {
                 if (EmotionClass.currentEmotionType == EmotionClass.emotion.excited
@@ -849,9 +849,9 @@ public class ItemHelmet : ItemClass
                     {
                         RemoveFromLookAtList();
 
-                        bool dogFacing = dogMovement.CheckAngle(gameSystem.thunderStormAim.position, 90);
+                        bool isLookingAway = dogMovement.CheckAngle(gameSystem.thunderStormAim.position, 90);
 
-                        if (!dogFacing)
+                        if (!isLookingAway)
                         {
                             dogMovement.StopMoving();
                             dogMovement.ResetDog();
