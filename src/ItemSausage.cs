@@ -184,9 +184,9 @@ public class ItemSausage : ItemClass
                     else
                     {
                         // Dogs already excited or very happy stop and play a ready reaction only
-                        // when the sausage lies outside a 90 degree view.
-                        bool angle = dogMovement.CheckAngle(gameObject.transform.position, 90);
-                        if (!angle)
+                        // when the sausage lies within a 90 degree view.
+                        bool isLookingAway = dogMovement.CheckAngle(gameObject.transform.position, 90);
+                        if (!isLookingAway)
                         {
                             dogMovement.StopMoving();
                             dogAnimation.ReactionReadyRandom();
@@ -228,14 +228,14 @@ public class ItemSausage : ItemClass
         {
             if (clicked) ActivateFlash();
 
-            // A sausage on the window pane is never fetched. An excited dog facing away from the
+            // A sausage on the window pane is never fetched. An excited dog facing the
             // camera barks before the item is reset.
             if (WindowPaneCheck())
             {
                 if (EmotionClass.currentEmotionType == EmotionClass.emotion.excited || EmotionClass.currentEmotionType == EmotionClass.emotion.veryHappy)
                 {
-                    bool angle = dogMovement.CheckAngle(Camera.main.transform.position, 90);
-                    if (!angle)
+                    bool isLookingAway = dogMovement.CheckAngle(Camera.main.transform.position, 90);
+                    if (!isLookingAway)
                     {
                         dogMovement.ResetDog();
                         dogMovement.StopMoving();
@@ -295,8 +295,8 @@ public class ItemSausage : ItemClass
                     // straight away.
                     if (distanceToDog < dogOffset)
                     {
-                        bool angle = dogMovement.CheckAngle(gameObject.transform.position, 45);
-                        if (angle)
+                        bool isLookingAway = dogMovement.CheckAngle(gameObject.transform.position, 45);
+                        if (isLookingAway)
                         {
                             Vector3 closePoint = gameObject.transform.position;
                             closePoint.y = 0;
@@ -701,7 +701,7 @@ public class ItemSausage : ItemClass
         }
 
         // Leaving through the window always destroys the sausage; the dog is stopped only if it
-        // was following this one, and a cheerful dog facing away from the storm aim laughs.
+        // was following this one, and a cheerful dog facing the storm aim laughs.
         if (other.tag == "Window")
         {
             if (gameSystem.currentActivity == gameObject || !dogMovement.hasActivity)
@@ -720,8 +720,8 @@ public class ItemSausage : ItemClass
                      && !dogMovement.isGoingToBed && !dogMovement.isJumpingOutWindow && !dogMovement.hasStick)
                     {
                         RemoveFromLookAtList();
-                        bool angle = dogMovement.CheckAngle(gameSystem.thunderStormAim.position, 90);
-                        if (!angle)
+                        bool isLookingAway = dogMovement.CheckAngle(gameSystem.thunderStormAim.position, 90);
+                        if (!isLookingAway)
                         {
                             dogMovement.StopMoving();
                             dogMovement.ResetDog();
