@@ -425,11 +425,11 @@ public class ItemStick : ItemClass
                                     // dog back turned, then turn the dog
                                     if (backturned)
                                     {
-                                        Vector3 checkAngle = gameObject.transform.position;
+                                        Vector3 stickPosition = gameObject.transform.position;
                                         // The turn target is flattened to the floor so the dog
                                         // turns only around the vertical axis.
-                                        checkAngle.y = 0f;
-                                        dogMovement.TurnOnSpot(checkAngle);
+                                        stickPosition.y = 0f;
+                                        dogMovement.TurnOnSpot(stickPosition);
                                     }
 
                                     // dog facing item but inside offset start playing
