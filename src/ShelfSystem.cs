@@ -710,7 +710,7 @@ public class ShelfSystem : MonoBehaviour
 			{
 				// Slot 3 holds the hair dryer, whose ItemClass sits on a child and has its own
 				// hint method.
-				if(itemSlot == 3)
+				if(itemSlot == (int)ItemScript.ItemTypes.Hairdryer)
 				{
 					shelfItemList[itemSlot].GetComponentInChildren<ItemClass>().HairdryerShelfHint(true);
 				}
@@ -721,7 +721,7 @@ public class ShelfSystem : MonoBehaviour
 			}
 			else
 			{
-				if(itemSlot == 3)
+				if(itemSlot == (int)ItemScript.ItemTypes.Hairdryer)
 				{
 					shelfItemList[itemSlot].GetComponentInChildren<ItemClass>().HairdryerShelfHint(false);
 				}
