@@ -427,7 +427,7 @@ public class ShelfSystem : MonoBehaviour
 	{		
 		if(!airplaneOnShelf)
 		{
-			GameObject item = Instantiate(airplanePrefab, airplanePosition.position, airplanePosition.rotation) as GameObject;
+			GameObject item = Instantiate(airplanePrefab, airplanePosition.position, airplanePosition.rotation);
 			item.transform.SetParent(airplanePosition);
 			airplaneOnShelf = true;
 			AddToShelfItemList(item, item.GetComponent<ItemClass>().itemSlot);
@@ -438,7 +438,7 @@ public class ShelfSystem : MonoBehaviour
 	{		
 		if(!bandaidOnShelf)
 		{
-			GameObject item = Instantiate(bandaidPrefab, bandaidPosition.position, bandaidPosition.rotation) as GameObject;
+			GameObject item = Instantiate(bandaidPrefab, bandaidPosition.position, bandaidPosition.rotation);
 			item.transform.SetParent(bandaidPosition);
 			bandaidOnShelf = true;
 			
@@ -450,7 +450,7 @@ public class ShelfSystem : MonoBehaviour
 	{		
 		if(!bouncingballOnShelf)
 		{
-			GameObject item = Instantiate(bouncingballPrefab, bouncingballPosition.position, bouncingballPosition.rotation) as GameObject;
+			GameObject item = Instantiate(bouncingballPrefab, bouncingballPosition.position, bouncingballPosition.rotation);
 			item.transform.SetParent(bouncingballPosition);
 			bouncingballOnShelf = true;
 			
@@ -462,7 +462,7 @@ public class ShelfSystem : MonoBehaviour
 	{		
 		if(!crackerOnShelf)
 		{
-			GameObject item = Instantiate(crackerPrefab, crackerPosition.position, crackerPosition.rotation) as GameObject;
+			GameObject item = Instantiate(crackerPrefab, crackerPosition.position, crackerPosition.rotation);
 			item.transform.SetParent(crackerPosition);
 			crackerOnShelf = true;
 			
@@ -474,7 +474,7 @@ public class ShelfSystem : MonoBehaviour
 	{		
 		if(!cushionOnShelf)
 		{
-			GameObject item = Instantiate(cushionPrefab, cushionPosition.position, cushionPosition.rotation) as GameObject;
+			GameObject item = Instantiate(cushionPrefab, cushionPosition.position, cushionPosition.rotation);
 			item.transform.SetParent(cushionPosition);
 			cushionOnShelf = true;
 			
@@ -486,7 +486,7 @@ public class ShelfSystem : MonoBehaviour
 	{		
 		if(!featherOnShelf)
 		{
-			GameObject item = Instantiate(featherPrefab, featherPosition.position, featherPosition.rotation) as GameObject;
+			GameObject item = Instantiate(featherPrefab, featherPosition.position, featherPosition.rotation);
 			item.transform.SetParent(featherPosition);
 			featherOnShelf = true;
 			
@@ -498,7 +498,7 @@ public class ShelfSystem : MonoBehaviour
 	{		
 		if(!footballOnShelf)
 		{
-			GameObject item = Instantiate(footballPrefab, footballPosition.position, footballPosition.rotation) as GameObject;
+			GameObject item = Instantiate(footballPrefab, footballPosition.position, footballPosition.rotation);
 			item.transform.SetParent(footballPosition);
 			footballOnShelf = true;
 			
@@ -510,7 +510,7 @@ public class ShelfSystem : MonoBehaviour
 	{		
 		if(!hairdryerOnShelf)
 		{
-			GameObject item = Instantiate(hairdryerPrefab, hairdryerPosition.position, hairdryerPosition.rotation) as GameObject;
+			GameObject item = Instantiate(hairdryerPrefab, hairdryerPosition.position, hairdryerPosition.rotation);
 			item.transform.SetParent(hairdryerPosition);
 			hairdryerOnShelf = true;
 			
@@ -523,7 +523,7 @@ public class ShelfSystem : MonoBehaviour
 	{		
 		if(!helmetOnShelf)
 		{
-			GameObject item = Instantiate(helmetPrefab, helmetPosition.position, helmetPosition.rotation) as GameObject;
+			GameObject item = Instantiate(helmetPrefab, helmetPosition.position, helmetPosition.rotation);
 			item.transform.SetParent(helmetPosition);
 			helmetOnShelf = true;
 			
@@ -535,7 +535,7 @@ public class ShelfSystem : MonoBehaviour
 	{		
 		if(!pillowOnShelf)
 		{
-			GameObject item = Instantiate(pillowPrefab, pillowPosition.position, pillowPosition.rotation) as GameObject;
+			GameObject item = Instantiate(pillowPrefab, pillowPosition.position, pillowPosition.rotation);
 			item.transform.SetParent(pillowPosition);
 			pillowOnShelf = true;
 			
@@ -547,7 +547,7 @@ public class ShelfSystem : MonoBehaviour
 	{		
 		if(!piratehatOnShelf)
 		{
-			GameObject item = Instantiate(piratehatPrefab, piratehatPosition.position, piratehatPosition.rotation) as GameObject;
+			GameObject item = Instantiate(piratehatPrefab, piratehatPosition.position, piratehatPosition.rotation);
 			item.transform.SetParent(piratehatPosition);
 			piratehatOnShelf = true;
 			
@@ -559,7 +559,7 @@ public class ShelfSystem : MonoBehaviour
 	{		
 		if(!towelOnShelf)
 		{
-			GameObject item = Instantiate(towelPrefab, towelPosition.position, towelPosition.rotation) as GameObject;
+			GameObject item = Instantiate(towelPrefab, towelPosition.position, towelPosition.rotation);
 			item.transform.SetParent(towelPosition);
 			towelOnShelf = true;
 			
@@ -571,7 +571,7 @@ public class ShelfSystem : MonoBehaviour
 	{		
 		if(!stickOnShelf)
 		{
-			GameObject item = Instantiate(stickPrefab, stickPosition.position, stickPosition.rotation) as GameObject;
+			GameObject item = Instantiate(stickPrefab, stickPosition.position, stickPosition.rotation);
 			item.transform.SetParent(stickPosition);
 			stickOnShelf = true;
 			
@@ -583,7 +583,7 @@ public class ShelfSystem : MonoBehaviour
 	{		
 		if(!squeakyToyOnShelf)
 		{
-			GameObject item = Instantiate(squeakyToyPrefab, squeakyToyPosition.position, squeakyToyPosition.rotation) as GameObject;
+			GameObject item = Instantiate(squeakyToyPrefab, squeakyToyPosition.position, squeakyToyPosition.rotation);
 			item.transform.SetParent(squeakyToyPosition);
 			squeakyToyOnShelf = true;
 			
@@ -595,7 +595,7 @@ public class ShelfSystem : MonoBehaviour
 	{		
 		if(!waterballoonOnShelf)
 		{
-			GameObject item = Instantiate(waterballoonPrefab, waterballoonPosition.position, waterballoonPosition.rotation) as GameObject;
+			GameObject item = Instantiate(waterballoonPrefab, waterballoonPosition.position, waterballoonPosition.rotation);
 			item.transform.SetParent(waterballoonPosition);
 			waterballoonOnShelf = true;
 			
