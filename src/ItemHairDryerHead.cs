@@ -12,7 +12,7 @@ public class ItemHairDryerHead : ItemClass {
 	/// Two vertices only: the cord is drawn as one straight segment from the head connector to the
 	/// plug connector.
 	/// </summary>
-	private int			cordLength = 2;
+	private int			cordVertexCount = 2;
 
 	public float 		crazyTimer;
 	public float 		crazyTime;
@@ -64,7 +64,7 @@ public class ItemHairDryerHead : ItemClass {
 		onShelf           			= true;
 		interactionItem				= false;
 
-		hairDryerCord.SetVertexCount(cordLength);
+		hairDryerCord.SetVertexCount(cordVertexCount);
 		happyTeeth.SetActive(true);
 		angryTeeth.SetActive(false);
 
