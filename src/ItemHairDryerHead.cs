@@ -374,9 +374,9 @@ public class ItemHairDryerHead : ItemClass {
 			dogMovement.isScared			= true;
 			// Distance is measured on the floor plane from the crazy target, not from the
 			// hairdryer itself.
-			Vector3 toeNailPos			= hairDryerCrazy.position;
-			toeNailPos.y				= 0.0f;
-			float distance				= Vector3.Distance(toeNailPos, dog.transform.position);
+			Vector3 crazyFloorPos			= hairDryerCrazy.position;
+			crazyFloorPos.y				= 0.0f;
+			float distance				= Vector3.Distance(crazyFloorPos, dog.transform.position);
 			// The dog also flees whenever it stands beyond x 0.5 or z -1.2, regardless of
 			// scaryRadius.
 			if (distance < scaryRadius || (dog.transform.position.x > 0.5f || dog.transform.position.z < -1.2f)) {
