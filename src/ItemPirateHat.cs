@@ -330,8 +330,8 @@ public class ItemPirateHat : ItemClass
 
     IEnumerator PluggingIn()
     {
-		float placeHelmetStartTime = Time.time;
-		float placeHelmetDistance = Vector3.Distance(transform.position, dogPirateHatPosition.position + new Vector3(0,0.5f,0));
+		float placeHatStartTime = Time.time;
+		float placeHatDistance = Vector3.Distance(transform.position, dogPirateHatPosition.position + new Vector3(0,0.5f,0));
 
         itemRigidbody.isKinematic = true;
         itemRigidbody.useGravity = false;
@@ -344,11 +344,11 @@ public class ItemPirateHat : ItemClass
 			// Elapsed time is measured from the start of the whole placement, not the start of
 			// this leg, so the fraction keeps growing across both legs and the second leg begins
 			// already partway along.
-			float distanceCovered = (Time.time - placeHelmetStartTime) * 1f;
+			float distanceCovered = (Time.time - placeHatStartTime) * 1f;
 			// Lerping from the current position by a growing fraction eases in and reaches the
 			// target once the fraction passes 1. For example, with a start distance of 2 units,
 			// the fraction is 0.5 after one second and 1 after two seconds.
-			float fracJourney = distanceCovered / placeHelmetDistance;
+			float fracJourney = distanceCovered / placeHatDistance;
 			transform.position = Vector3.Lerp(transform.position, dogPirateHatPosition.position + new Vector3(0, 0.5f, 0), fracJourney);
 			transform.rotation = Quaternion.Lerp(transform.rotation, dogPirateHatPosition.rotation, fracJourney);
 			yield return null;
@@ -356,11 +356,11 @@ public class ItemPirateHat : ItemClass
 
 		// The distance is measured again for the second leg. If the hat already sits within 0.05
 		// of the anchor, this leg's loop never runs and the fraction is never computed.
-		placeHelmetDistance = Vector3.Distance(transform.position, dogPirateHatPosition.position);
+		placeHatDistance = Vector3.Distance(transform.position, dogPirateHatPosition.position);
 		while (Vector3.Distance(transform.position, dogPirateHatPosition.position) > 0.05f)
 		{
-			float distanceCovered = (Time.time - placeHelmetStartTime) * 1f;
-			float fracJourney = distanceCovered / placeHelmetDistance;
+			float distanceCovered = (Time.time - placeHatStartTime) * 1f;
+			float fracJourney = distanceCovered / placeHatDistance;
 			transform.position = Vector3.Lerp(transform.position, dogPirateHatPosition.position, fracJourney);
 			transform.rotation = Quaternion.Lerp(transform.rotation, dogPirateHatPosition.rotation, fracJourney);
 			yield return null;
