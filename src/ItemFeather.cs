@@ -69,13 +69,13 @@ public class ItemFeather : ItemClass
 			// One input reading scales all six trail values, so a stronger press gives a denser,
 			// faster and longer-lived trail; the results are only as large as what MyInputPressure
 			// returns for these arguments.
-			float inputAim = inputSystem.MyInputPressure(1, 1, 4);
-			featherTrailA.emissionRate = emissionRateA * inputAim;
-			featherTrailA.startSpeed = startSpeedA * inputAim;
-			featherTrailA.startLifetime = startLifetimeA * inputAim;
-			featherTrailB.emissionRate = emissionRateB * inputAim;
-			featherTrailB.startSpeed = startSpeedB * inputAim;
-			featherTrailB.startLifetime = startLifetimeB * inputAim;
+			float inputPressure = inputSystem.MyInputPressure(1, 1, 4);
+			featherTrailA.emissionRate = emissionRateA * inputPressure;
+			featherTrailA.startSpeed = startSpeedA * inputPressure;
+			featherTrailA.startLifetime = startLifetimeA * inputPressure;
+			featherTrailB.emissionRate = emissionRateB * inputPressure;
+			featherTrailB.startSpeed = startSpeedB * inputPressure;
+			featherTrailB.startLifetime = startLifetimeB * inputPressure;
 		}
 	}
 
