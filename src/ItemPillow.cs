@@ -212,8 +212,8 @@ public class ItemPillow : ItemClass
 			// window close
 			if (WindowPaneCheck ()) {
 				if (EmotionClass.currentEmotionType == EmotionClass.emotion.excited || EmotionClass.currentEmotionType == EmotionClass.emotion.veryHappy) {
-					bool isLooking = dogMovement.CheckAngle (Camera.main.transform.position, 90f);
-					if (!isLooking) {
+					bool isLookingAway = dogMovement.CheckAngle (Camera.main.transform.position, 90f);
+					if (!isLookingAway) {
 						dogMovement.ResetDog ();
 						dogMovement.StopMoving ();
 						dogAnimation.ReactionBarkRandom ();
@@ -497,8 +497,8 @@ public class ItemPillow : ItemClass
 			// function check
 			if (inputSystem.dogInputReady && !dogMovement.hasActivity && !dogMovement.hasEmotionChange && !dogMovement.isVerySad && !dogMovement.isScared && !dogMovement.isHurt && !dogMovement.isGoingToBed && !dogMovement.isJumpingOutWindow && !dogMovement.hasStick) {
 				// look forward
-				bool isLooking = dogMovement.CheckAngle (Camera.main.transform.position, 90f);
-				if (!isLooking) {
+				bool isLookingAway = dogMovement.CheckAngle (Camera.main.transform.position, 90f);
+				if (!isLookingAway) {
 					dogMovement.ResetDog ();
 					dogMovement.StopMoving ();
 					dogAnimation.ReactionRefuse ();
@@ -529,8 +529,8 @@ public class ItemPillow : ItemClass
 			// function check
 			if (EmotionClass.currentEmotionType == EmotionClass.emotion.tired && inputSystem.dogInputReady && !dogMovement.hasActivity && !dogMovement.hasEmotionChange && !dogMovement.isVerySad && !dogMovement.isScared && !dogMovement.isHurt && !dogMovement.isGoingToBed && !dogMovement.isJumpingOutWindow && !dogMovement.hasStick) {
 				// look forward
-				bool isLooking = dogMovement.CheckAngle (Camera.main.transform.position, 90f);
-				if (!isLooking) {
+				bool isLookingAway = dogMovement.CheckAngle (Camera.main.transform.position, 90f);
+				if (!isLookingAway) {
 					dogMovement.ResetDog ();
 					dogMovement.StopMoving ();
 					dogAnimation.ReactionBarkTired ();
@@ -840,8 +840,8 @@ public class ItemPillow : ItemClass
 			if (EmotionClass.currentEmotionType == EmotionClass.emotion.excited || EmotionClass.currentEmotionType == EmotionClass.emotion.veryHappy) {
 				if (inputSystem.dogInputReady && !dogMovement.hasActivity && !dogMovement.hasEmotionChange && !dogMovement.isVerySad && !dogMovement.isScared && !dogMovement.isHurt && !dogMovement.isGoingToBed && !dogMovement.isJumpingOutWindow && !dogMovement.hasStick) {
 					RemoveFromLookAtList ();
-					bool isLooking = dogMovement.CheckAngle (gameSystem.thunderStormAim.position, 90f);
-					if (!isLooking) {
+					bool isLookingAway = dogMovement.CheckAngle (gameSystem.thunderStormAim.position, 90f);
+					if (!isLookingAway) {
 						dogMovement.StopMoving ();
 						dogMovement.ResetDog ();
 						dogAnimation.ReactionLaughRandom ();
