@@ -179,10 +179,10 @@ public class ItemCushion : ItemClass
 				dogMovement.StopMoving();
 				
 				//check to see if dog is at his deadzone position.
-				bool stopTurning = dogMovement.CheckAngle(gameObject.transform.position, 90f);
+				bool needToTurn = dogMovement.CheckAngle(gameObject.transform.position, 90f);
 				
 				//check to see if we are clear to turn.
-				if (stopTurning)
+				if (needToTurn)
 				{
 					//set a new turn position.
 					Vector3 turnPosition = gameObject.transform.position;
@@ -231,10 +231,10 @@ public class ItemCushion : ItemClass
 				dogMovement.StopMoving();
 				
 				//check to see if dog is at his deadzone position.
-				bool stopTurning = dogMovement.CheckAngle(gameObject.transform.position, 90f);
+				bool needToTurn = dogMovement.CheckAngle(gameObject.transform.position, 90f);
 				
 				//check to see if we are clear to turn.
-				if (stopTurning)
+				if (needToTurn)
 				{
 					//set a new turn position.
 					Vector3 turnPosition = gameObject.transform.position;
