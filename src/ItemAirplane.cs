@@ -215,8 +215,8 @@ public class ItemAirplane : ItemClass
 				dogMovement.ResetDog();
 				dogMovement.StopMoving();
 				
-				bool cameraAngle = dogMovement.CheckAngle(gameObject.transform.position, 90);
-				if(cameraAngle)
+				bool needToTurn = dogMovement.CheckAngle(gameObject.transform.position, 90);
+				if(needToTurn)
 				{
 					Vector3 neutralPos = gameObject.transform.position;
 					neutralPos.y = 0;
@@ -244,8 +244,8 @@ public class ItemAirplane : ItemClass
 				dogMovement.ResetDog();
 				dogMovement.StopMoving();
 				
-				bool cameraAngle = dogMovement.CheckAngle(gameObject.transform.position, 90);
-				if(cameraAngle)
+				bool needToTurn = dogMovement.CheckAngle(gameObject.transform.position, 90);
+				if(needToTurn)
 				{
 					Vector3 neutralPos = gameObject.transform.position;
 					neutralPos.y = 0;
@@ -649,8 +649,8 @@ public class ItemAirplane : ItemClass
 				dogMovement.ResetDog();
 				dogMovement.StopMoving();
 				
-				bool cameraAngle = dogMovement.CheckAngle(gameObject.transform.position, 90);
-				if(cameraAngle)
+				bool needToTurn = dogMovement.CheckAngle(gameObject.transform.position, 90);
+				if(needToTurn)
 				{
 					Vector3 neutralPos = gameObject.transform.position;
 					neutralPos.y = 0;
