@@ -11,7 +11,7 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float time { get; internal set; }
-		public static float deltaTime { get; internal set; } = 0.02f;
+		public static float deltaTime { get; internal set; } = Engine.FrameStep;
 		public static float fixedDeltaTime { get { return Engine.FrameStep; } }
 		public static int frameCount { get; internal set; }
 	}
