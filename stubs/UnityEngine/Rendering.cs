@@ -201,7 +201,7 @@ namespace UnityEngine
 	{
 		public static Color color = Color.white;
 		public static string lastLabel; // host: text of the last Label drawn
-		public static readonly System.Collections.Generic.List<string> labels = new System.Collections.Generic.List<string>(); // host: the Labels drawn in the last frame
+		public static readonly List<string> labels = new List<string>(); // host: the Labels drawn in the last frame
 
 		public static void DrawTexture(Rect position, Texture image) { }
 		public static void Label(Rect position, string text, GUIStyle style) { lastLabel = text; labels.Add(text); }
