@@ -60,7 +60,7 @@ public class InputSystem : MonoBehaviour
     public float heartsTimer;
     public float rainbowTimer;
     /// <summary>
-    /// This field is not read or written by the code shown here.
+    /// No code reads or writes this field.
     /// </summary>
     public float holdDist;
     /// <summary>
@@ -1058,10 +1058,10 @@ public class InputSystem : MonoBehaviour
                 // When the finger is off the drag planes, a ray is cast from the fixed-depth point
                 // with direction (0, -y/2, -z/2), aimed back at the planes. A miss leaves
                 // inputPlaneItemHit from an earlier hit.
-                Vector3 temp = InputPositionStatic(3.75f);
-                Vector3 temp2 = new Vector3(temp.x, temp.y * 0.5f, temp.z * 0.5f) - temp;
-                inputPlaneItemRay = new Ray(temp, temp2);
-                Debug.DrawRay(temp, temp2, Color.red, 1f);         
+                Vector3 rayOrigin = InputPositionStatic(3.75f);
+                Vector3 rayDirection = new Vector3(rayOrigin.x, rayOrigin.y * 0.5f, rayOrigin.z * 0.5f) - rayOrigin;
+                inputPlaneItemRay = new Ray(rayOrigin, rayDirection);
+                Debug.DrawRay(rayOrigin, rayDirection, Color.red, 1f);         
                 Physics.Raycast(inputPlaneItemRay, out inputPlaneItemHit, 20f, inputPlaneMask);
                 Vector3 distance = inputPlaneItemHit.point - grabbedRigidbody.position + mouseOffset;
                 // Fixed speed 3 for this fallback path.
@@ -1154,11 +1154,11 @@ public class InputSystem : MonoBehaviour
         // an open shelf.
         if (shelfSystem.shelfUp == true)
         {
-            Vector3 temp = InputPositionStatic(3.75f);
+            Vector3 fingerPos = InputPositionStatic(3.75f);
 
             if (shelfInputReady == true)
             {
-                if ((temp.y > 2f) && (temp.x < -0.75f))
+                if ((fingerPos.y > 2f) && (fingerPos.x < -0.75f))
                 {
                     shelfSystem.ToggleShelf();
                 }
@@ -1284,17 +1284,17 @@ public class InputSystem : MonoBehaviour
                 }
                 else
                 {
-                    Vector3 temp = InputPositionStatic(3.75f);
+                    Vector3 fingerPos = InputPositionStatic(3.75f);
 
                     bool lookAhead = dogMovement.CheckAngle(
-                        temp, 80);
+                        fingerPos, 80);
 
                     if (lookAhead)
                     {
                         dogMovement.StopMoving();
-                        Vector3 temp2 = temp;
-                        temp2.y = 0;
-                        dogMovement.TurnTowards(temp2);
+                        Vector3 temp = fingerPos;
+                        temp.y = 0;
+                        dogMovement.TurnTowards(temp);
                     }
                     else
                     {
@@ -2089,10 +2089,9 @@ public class InputSystem : MonoBehaviour
     //positions with offsets
     private Vector3 InputLookAtDynamic(float offset)
     {
-        Vector3 temp = this.primaryInputPos;
-        temp.z = (dogHead.position - Camera.main.transform.position).z + offset;
-        Vector3 temp2 = Camera.main.ScreenToWorldPoint(temp);
-        return temp2;
+        Vector3 screenPos = this.primaryInputPos;
+        screenPos.z = (dogHead.position - Camera.main.transform.position).z + offset;
+        return Camera.main.ScreenToWorldPoint(screenPos);
     }
 
     /// <summary>
@@ -2101,19 +2100,17 @@ public class InputSystem : MonoBehaviour
     /// </summary>
     private Vector3 InputPositionStatic(float offset)
     {
-        Vector3 temp = this.primaryInputPos;
-        temp.z = offset;
-        Vector3 temp2 = Camera.main.ScreenToWorldPoint(temp);
-        Vector3 temp3 = new Vector3(temp2.x, temp2.y, offset * -1);
-        return temp3;
+        Vector3 screenPos = this.primaryInputPos;
+        screenPos.z = offset;
+        Vector3 worldPos = Camera.main.ScreenToWorldPoint(screenPos);
+        return new Vector3(worldPos.x, worldPos.y, offset * -1);
     }
 
     private Vector3 InputPositionDynamic(float offset)
     {
-        Vector3 temp = this.primaryInputPos;
-        temp.z = (dog.transform.position - Camera.main.transform.position).z + offset;
-        Vector3 temp2 = Camera.main.ScreenToWorldPoint(temp);
-        return temp2;
+        Vector3 screenPos = this.primaryInputPos;
+        screenPos.z = (dog.transform.position - Camera.main.transform.position).z + offset;
+        return Camera.main.ScreenToWorldPoint(screenPos);
     }
 
     /// <summary>
@@ -2121,10 +2118,9 @@ public class InputSystem : MonoBehaviour
     /// </summary>
     private Vector3 InputPositionShelf()
     {
-        Vector3 temp = this.primaryInputPos;
-        temp.z = -2.8f;
-        Vector3 temp2 = Camera.main.ScreenToWorldPoint(temp);
-        return temp2;
+        Vector3 screenPos = this.primaryInputPos;
+        screenPos.z = -2.8f;
+        return Camera.main.ScreenToWorldPoint(screenPos);
     }
 
     //effects
@@ -2139,10 +2135,9 @@ public class InputSystem : MonoBehaviour
 
     public void EffectClickActivate()
     {
-        Vector2 temp = this.primaryInputPos;
-        Vector3 temp3 = Camera.main.ScreenToWorldPoint(new Vector3(temp.x, temp.y, 3.75f));
-        Quaternion newQuart = Quaternion.identity;
-        Instantiate(effectClickActivate, temp3, newQuart);
+        Vector2 screenPos = this.primaryInputPos;
+        Vector3 worldPos = Camera.main.ScreenToWorldPoint(new Vector3(screenPos.x, screenPos.y, 3.75f));
+        Instantiate(effectClickActivate, worldPos, Quaternion.identity);
     }
 
     public void EffectStartHold()
@@ -2152,10 +2147,9 @@ public class InputSystem : MonoBehaviour
 
     public void EffectTouchTest(Vector3 position)
     {
-        Vector2 temp = position;
-        Vector3 temp3 = Camera.main.ScreenToWorldPoint(new Vector3(temp.x, temp.y, 3.75f));
-        Quaternion newQuart = Quaternion.identity;
-        Instantiate(effectClickActivate, temp3, newQuart);
+        Vector2 screenPos = position;
+        Vector3 worldPos = Camera.main.ScreenToWorldPoint(new Vector3(screenPos.x, screenPos.y, 3.75f));
+        Instantiate(effectClickActivate, worldPos, Quaternion.identity);
     }
 
     public void HeartsExplosion()

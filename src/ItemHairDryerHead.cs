@@ -12,7 +12,7 @@ public class ItemHairDryerHead : ItemClass {
 	/// Two vertices only: the cord is drawn as one straight segment from the head connector to the
 	/// plug connector.
 	/// </summary>
-	private int			cordLength = 2;
+	private int			cordVertexCount = 2;
 
 	public float 		crazyTimer;
 	public float 		crazyTime;
@@ -64,7 +64,7 @@ public class ItemHairDryerHead : ItemClass {
 		onShelf           			= true;
 		interactionItem				= false;
 
-		hairDryerCord.SetVertexCount(cordLength);
+		hairDryerCord.SetVertexCount(cordVertexCount);
 		happyTeeth.SetActive(true);
 		angryTeeth.SetActive(false);
 
@@ -374,9 +374,9 @@ public class ItemHairDryerHead : ItemClass {
 			dogMovement.isScared			= true;
 			// Distance is measured on the floor plane from the crazy target, not from the
 			// hairdryer itself.
-			Vector3 toeNailPos			= hairDryerCrazy.position;
-			toeNailPos.y				= 0.0f;
-			float distance				= Vector3.Distance(toeNailPos, dog.transform.position);
+			Vector3 crazyFloorPos			= hairDryerCrazy.position;
+			crazyFloorPos.y				= 0.0f;
+			float distance				= Vector3.Distance(crazyFloorPos, dog.transform.position);
 			// The dog also flees whenever it stands beyond x 0.5 or z -1.2, regardless of
 			// scaryRadius.
 			if (distance < scaryRadius || (dog.transform.position.x > 0.5f || dog.transform.position.z < -1.2f)) {

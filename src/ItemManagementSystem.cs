@@ -68,8 +68,7 @@ public class ItemManagementSystem : MonoBehaviour
 	{
 		// The clear only happens if the item is somewhere in the list, but it clears the given
 		// slot, not where the item was found.
-		bool foundBool = sausageList.Contains (oldSausage);
-		if (foundBool) {
+		if (sausageList.Contains (oldSausage)) {
 			sausageList [itemSlot] = null;
 		}
 	}
@@ -156,8 +155,7 @@ public class ItemManagementSystem : MonoBehaviour
 
 	public void RemoveFromSingleItemList(GameObject item, int itemSlot)
 	{
-		bool foundBool = singleItemList.Contains (item);
-		if (foundBool) {
+		if (singleItemList.Contains (item)) {
 			singleItemList [singleItemList.IndexOf (item)] = null;
 		}
 	}
@@ -192,8 +190,8 @@ public class ItemManagementSystem : MonoBehaviour
 	/// </summary>
 	public void ActivateHairdryer()
 	{
-		if (singleItemList [3] != null) {
-			singleItemList [3].GetComponent<ItemClass> ().PluggedInActivate ();
+		if (singleItemList [(int)ItemScript.ItemTypes.Hairdryer] != null) {
+			singleItemList [(int)ItemScript.ItemTypes.Hairdryer].GetComponent<ItemClass> ().PluggedInActivate ();
 		}
 	}
 
@@ -215,8 +213,7 @@ public class ItemManagementSystem : MonoBehaviour
 
 	public void RemoveFromFootballList(GameObject item, int itemSlot)
 	{
-		bool foundBool = footballList.Contains (item);
-		if (foundBool) {
+		if (footballList.Contains (item)) {
 			footballList [footballList.IndexOf (item)] = null;
 		}
 	}
@@ -276,8 +273,7 @@ public class ItemManagementSystem : MonoBehaviour
 
 	public void RemoveFromBouncingBallList(GameObject item, int itemSlot)
 	{
-		bool foundBool = bouncingBallList.Contains (item);
-		if (foundBool) {
+		if (bouncingBallList.Contains (item)) {
 			bouncingBallList [bouncingBallList.IndexOf (item)] = null;
 		}
 	}
@@ -300,8 +296,7 @@ public class ItemManagementSystem : MonoBehaviour
 
 	public void RemoveFromCrackerList(GameObject item, int itemSlot)
 	{
-		bool foundBool = crackerList.Contains (item);
-		if (foundBool) {
+		if (crackerList.Contains (item)) {
 			crackerList [crackerList.IndexOf (item)] = null;
 		}
 	}
@@ -348,13 +343,13 @@ public class ItemManagementSystem : MonoBehaviour
 	public bool CheckForWetHints()
 	{
 		if (dogMovement.isWet) {
-			if (singleItemList [3] != null && singleItemList [7] != null) {
-				singleItemList [3].GetComponent<ItemClass> ().PlayHint ();
+			if (singleItemList [(int)ItemScript.ItemTypes.Hairdryer] != null && singleItemList [7] != null) {
+				singleItemList [(int)ItemScript.ItemTypes.Hairdryer].GetComponent<ItemClass> ().PlayHint ();
 				singleItemList [7].GetComponent<ItemClass> ().PlayHint ();
 				return true;
 			} 
-			else if (singleItemList [3] != null) {
-				singleItemList [3].GetComponent<ItemClass> ().PlayHint ();
+			else if (singleItemList [(int)ItemScript.ItemTypes.Hairdryer] != null) {
+				singleItemList [(int)ItemScript.ItemTypes.Hairdryer].GetComponent<ItemClass> ().PlayHint ();
 				return true;
 			} 
 			else if (singleItemList [7] != null) {
@@ -368,8 +363,8 @@ public class ItemManagementSystem : MonoBehaviour
 
 	public void HintHairdryer()
 	{
-		if (singleItemList [3] != null) {
-			singleItemList [3].GetComponent<ItemClass> ().PlayHint ();
+		if (singleItemList [(int)ItemScript.ItemTypes.Hairdryer] != null) {
+			singleItemList [(int)ItemScript.ItemTypes.Hairdryer].GetComponent<ItemClass> ().PlayHint ();
 		}
 	}
 }
