@@ -235,21 +235,21 @@ public static partial class Scenes
 	/// <summary>Adds a layer's rows (see dogBase): each state gets its behaviours, then a Flow, then its events.</summary>
 	static void StateLayer(Animator animator, int layer, string[] rows, Dictionary<char, StateMachineBehaviour> behaviours, string cancel)
 	{
-		var m = new StateFlows { cancel = cancel };
+		var shared = new StateFlows { cancel = cancel };
 		foreach (string row in rows)
 		{
 			string[] c = row.Split('|');
 			float length = float.Parse(c[2], CultureInfo.InvariantCulture);
 			AnimatorState s = animator.AddState(c[0], c[1], length, layer);
-			m.first ??= s;
-			var flow = new Flow { m = m, state = s, next = c[4].Split(',', StringSplitOptions.RemoveEmptyEntries), passOn = length == 0f };
-			if (flow.passOn) m.passOns.Add(s);
+			shared.first ??= s;
+			var flow = new Flow { shared = shared, state = s, next = c[4].Split(',', StringSplitOptions.RemoveEmptyEntries), passOn = length == 0f };
+			if (flow.passOn) shared.passOns.Add(s);
 			foreach (string flag in c[3].Split(' ', StringSplitOptions.RemoveEmptyEntries))
 			{
 				string[] kv = flag.Split(':');
 				if (kv[0] == "loop") s.loop = true;
 				else if (kv[0] == "home") flow.home = kv.Length > 1 ? kv[1] : s.name;
-				else if (kv[0] == "over") m.overs.Add(kv[1] + ">" + s.name);
+				else if (kv[0] == "over") shared.overs.Add(kv[1] + ">" + s.name);
 				else if (kv[0] == "while") flow.whileBool = kv[1];
 				else if (kv[0] == "turn" && kv.Length > 1) s.turn = float.Parse(kv[1], CultureInfo.InvariantCulture);
 				else if (kv[0] == "turn") flow.turnByFloat = true;
@@ -302,7 +302,7 @@ public static partial class Scenes
 	/// TurnOnSpot float. It is the last behaviour of its state, so the others have had their callbacks first.</summary>
 	class Flow : StateMachineBehaviour
 	{
-		public StateFlows m;
+		public StateFlows shared;
 		public AnimatorState state;
 		public string[] next;
 		public string home, whileBool;
@@ -310,19 +310,19 @@ public static partial class Scenes
 
 		public override void OnStateEnter(Animator a, AnimatorStateInfo info, int layer)
 		{
-			if (home != null) m.home = home;
+			if (home != null) shared.home = home;
 			if (turnByFloat) state.turn = a.GetFloat("TurnOnSpot") / state.length;
 			if (passOn) Next(a, layer);
-			else if (state == m.first && m.Home(a) != state.name) m.Go(a, m.Home(a), layer);
+			else if (state == shared.first && shared.Home(a) != state.name) shared.Go(a, shared.Home(a), layer);
 		}
 
 		// OnStateMove is a state's last callback in a frame.
 		public override void OnStateMove(Animator a, AnimatorStateInfo info, int layer)
 		{
-			if (m.cancel != null && a.GetBool(m.cancel))
+			if (shared.cancel != null && a.GetBool(shared.cancel))
 			{
-				a.ResetTrigger(m.cancel);
-				if (cancellable) { m.Leave(a, layer); return; }
+				a.ResetTrigger(shared.cancel);
+				if (cancellable) { shared.Leave(a, layer); return; }
 			}
 			if (whileBool != null ? !a.GetBool(whileBool) : !state.loop && next.Length > 0 && info.normalizedTime >= 1f) Next(a, layer);
 		}
@@ -334,10 +334,10 @@ public static partial class Scenes
 				int k = option.IndexOf('>');
 				if (k >= 0 && !a.GetBool(option.Substring(0, k))) continue;
 				string target = option.Substring(k + 1);
-				m.Go(a, target == "~" ? m.Home(a) : target, layer);
+				shared.Go(a, target == "~" ? shared.Home(a) : target, layer);
 				return;
 			}
-			m.Leave(a, layer);
+			shared.Leave(a, layer);
 		}
 	}
 }
