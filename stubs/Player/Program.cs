@@ -1,4 +1,4 @@
-// Stand-in for the Unity player: builds the scenes in code (Scenes*.cs), runs frames at a fixed step, feeds the
+// Stand-in for the Unity player: builds the scenes in code (class Scenes), runs frames at a fixed step, feeds the
 // touches, buttons and keys typed on standard input, and prints what happens (Engine.Log).
 using System;
 using System.Collections.Generic;
