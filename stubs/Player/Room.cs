@@ -490,7 +490,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>The 15 item prefabs in their shelf slots (bandaid 1, hair dryer 3, pillow 5, stick 6, towel 7, football 11
-	/// (the third angry hint), cushion 13, squeaky toy 15).</summary>
+	/// (an angry hint, with pillow and squeaky toy), cushion 13, squeaky toy 15).</summary>
 	static void ItemPrefabs(ShelfSystem s)
 	{
 		s.bandaidPrefab = Prefab<ItemBandaid>("Bandaid", 1, true, b =>
