@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-/// <summary>The room objects of part one: radio, lamp and cord, light switch, curtain, window, wheel, storm, bed.</summary>
+/// <summary>Room objects: radio, lamp and cord, light switch, curtain, window, wheel, storm, bed.</summary>
 public class RoomObjectTests : PlayerTest
 {
 	static Animator DogAnimator => GameObject.FindWithTag("Player").GetComponent<Animator>();
