@@ -60,7 +60,7 @@ public class RoomTests : PlayerTest
 	{
 		foreach (string back in new[] { "tap BackButton", "key Escape" })
 		{
-			GameSystem game = IntoRoom();
+			IntoRoom();
 			Animator button = GameObject.Find("BackButton").GetComponentInChildren<Animator>();
 			Run("tap BackButton");
 			Assert.Empty(button.triggerLog);
