@@ -276,7 +276,7 @@ public class ShelfToyTests : PlayerTest
 		Assert.Same(first, items.singleItemList[0]);
 		Until(() => first == null, 10f);
 		Assert.Same(second, items.singleItemList[6]);
-		Assert.Null((object)items.singleItemList[0]); // not the gone stick
+		Assert.Null(items.singleItemList[0]); // not the gone stick
 	}
 
 	[Fact]
@@ -300,7 +300,7 @@ public class ShelfToyTests : PlayerTest
 		Assert.Same(balls[0], items.footballList[0]);
 		Until(() => balls[0] == null, 10f);
 		Assert.Same(balls[3], items.footballList[1]);
-		Assert.Null((object)items.footballList[0]);
+		Assert.Null(items.footballList[0]);
 	}
 
 	[Fact]
