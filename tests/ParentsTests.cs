@@ -42,7 +42,7 @@ public class ParentsTests : PlayerTest
 		{
 			Run("press ParentsButton");
 			forParents gate = Gate();
-			Run(cancel ?? new[] { "swipe2 " + directions[(gate.index + 1) % 4] });
+			Run(cancel ?? new[] { "swipe2 " + directions[(gate.index + 1) % directions.Length] });
 			Assert.False(gate.swipeObject.activeSelf);
 			Assert.All(gate.texts, t => Assert.False(t.gameObject.activeSelf));
 			Assert.False(gate.logoButton.enabled);

@@ -31,7 +31,7 @@ public class RoomObjectTests : PlayerTest
 	{
 		string[] rim = { "2 1.7 2.35", "2.3 1.4 2.35", "2 1.1 2.35", "1.7 1.4 2.35" };
 		Run("touch " + rim[0], "wait 0.3");
-		for (int q = 1; q <= most && !until(SunUp); q++) Run("move " + rim[q % 4] + " 0.3");
+		for (int q = 1; q <= most && !until(SunUp); q++) Run("move " + rim[q % rim.Length] + " 0.3");
 	}
 
 	static void OpenWindow() { Run("touch Window", "wait 0.3", "move -1.6 2.6 2.45 0.5", "release", "wait 2"); }
