@@ -26,7 +26,7 @@ public class TouchTests : PlayerTest
 
 	static bool Triggered(string trigger) { return dog.triggerLog.Any(t => t == trigger); }
 
-	static void Meters(float happy, float sad, float angry)
+	static void MetersAre(float happy, float sad, float angry)
 	{
 		Assert.Equal(happy, EmotionSystem.happyMeter, 3);
 		Assert.Equal(sad, EmotionSystem.sadMeter, 3);
@@ -81,7 +81,7 @@ public class TouchTests : PlayerTest
 		Assert.Equal(input.dogHitboxDefaultRadius, input.dogHitbox.radius);
 		Assert.True(move.isIdling);
 		Run("wait 2");
-		Meters(1.2f, 0f, 0f);
+		MetersAre(1.2f, 0f, 0f);
 
 		// Indifferent: tickled, it turns excited.
 		RoomIn(0.2f);
@@ -115,7 +115,7 @@ public class TouchTests : PlayerTest
 			Run("touch Dog", "rub 3", "release");
 			Assert.True(Triggered(comfort));
 			Run("wait 1");
-			Meters(1f, 0f, 0f);
+			MetersAre(1f, 0f, 0f);
 			Assert.Equal(EmotionClass.emotion.excited, EmotionClass.currentEmotionType);
 			Assert.True(Triggered("GetExcited"));
 		}
@@ -189,7 +189,7 @@ public class TouchTests : PlayerTest
 		RoomIn(0.2f);
 		Run("touch 0 2 2.4", "wait 1.4", "move 300 600 0.3", "release");
 		Assert.Equal(EmotionClass.emotion.excited, EmotionClass.currentEmotionType);
-		Meters(1f, 0f, 0f);
+		MetersAre(1f, 0f, 0f);
 	}
 
 	[Fact]
@@ -317,6 +317,6 @@ public class TouchTests : PlayerTest
 		Assert.False(effects.dogBumpA.activeSelf || effects.dogBumpB.activeSelf || effects.dogBumpC.activeSelf);
 		Assert.True(input.dogInputReady);
 		Run("wait 2");
-		Meters(1f, 0f, 0f);
+		MetersAre(1f, 0f, 0f);
 	}
 }
