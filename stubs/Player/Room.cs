@@ -1,6 +1,6 @@
 // Stand-in for the Unity editor's play scene (the room): builds the GameController, the dog, the emotions, the camera and its
-// back button, the shelf with the item prefabs, the floor, walls and named positions in code, as ../shared/scene-map.md
-// describes. RoomObjects.cs adds the room objects, DogController.cs the dog's and the shelf's animator states.
+// back button, the shelf with the item prefabs, the floor, walls and named positions in code.
+// RoomObjects.cs adds the room objects, DogController.cs the dog's and the shelf's animator states.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -490,7 +490,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>The 15 item prefabs in their shelf slots (bandaid 1, hair dryer 3, pillow 5, stick 6, towel 7, football 11
-	/// (the third angry hint), cushion 13, squeaky toy 15).</summary>
+	/// (an angry hint, with pillow and squeaky toy), cushion 13, squeaky toy 15).</summary>
 	static void ItemPrefabs(ShelfSystem s)
 	{
 		s.bandaidPrefab = Prefab<ItemBandaid>("Bandaid", 1, true, b =>
