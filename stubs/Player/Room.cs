@@ -1,6 +1,6 @@
 // Stand-in for the Unity editor's play scene (the room): builds the GameController, the dog, the emotions, the camera and its
-// back button, the shelf with the item prefabs, the floor, walls and named positions in code.
-// RoomObjects.cs adds the room objects, DogController.cs the dog's and the shelf's animator states.
+// back button, the shelf with the item prefabs, the floor, walls and named positions in code, as ../shared/scene-map.md
+// describes. RoomObjects.cs adds the room objects, DogController.cs the dog's and the shelf's animator states.
 using System;
 using System.Linq;
 using System.Reflection;

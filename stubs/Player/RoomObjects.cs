@@ -1,6 +1,6 @@
 // Stand-in for the play scene's room objects (balloons, curtain, frame, pot, wheel, lamp and cord, light switch, propeller,
 // radio, sausage machine, socket, water tap and basin, window, bed, storm, sun, clouds, rain, screen-shape collider sets),
-// built in code. Floor at y 0, rear wall near z 2.5, camera in front.
+// built in code as ../shared/scene-map.md ("Room objects") describes. Floor at y 0, rear wall near z 2.5, camera in front.
 using System.Globalization;
 using System.Linq;
 using UnityEngine;

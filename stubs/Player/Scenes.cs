@@ -1,5 +1,5 @@
 // Stand-in for the Unity editor's scene files: builds the starter, intro, credits and subscribe scenes in code
-// (objects, tags, components and the Inspector's field values).
+// (objects, tags, components and the Inspector's field values), as ../shared/scene-map.md describes.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
